@@ -1,0 +1,12 @@
+namespace JaltaTor
+{
+    public enum ECameraMenuId
+    {
+        /// <summary>
+        /// Custom is 0 and the default.
+        /// </summary>
+        Custom,
+        ZoomIn
+    }
+
+}

@@ -1,0 +1,14 @@
+namespace JaltaTor
+{
+    public enum ERarityId
+    {
+        /// <summary>
+        /// Basic is 0 and the default.
+        /// </summary>
+        Basic,
+        Rare,
+        Epic,
+        Raccoon,
+        Ads
+    }
+}

@@ -1,0 +1,7 @@
+namespace JaltaTor
+{
+    public interface IPoolableObject
+    {
+        void OnReset();
+    }
+}
