@@ -19,9 +19,9 @@ public class ChangeFireState : StateMachineBehaviour
             _playableInstance = animator.GetComponentInParent<PlayableInstance>();
         }
         
-        // Guns switch layer 3 on at once, while other weapons ease it in over one and a half times
+        // Launchers switch layer 3 on at once, while other weapons ease it in over one and a half times
         // the state length.
-        if (_playableInstance.weaponTypeUsed == WeaponType.Gun)
+        if (_playableInstance.weaponTypeUsed == EWeaponTypeUsed.launcher)
         {
             animator.SetLayerWeight(3, 1);
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using JaltaTor;
+using Sequence = JaltaTor.Timeline.Sequence;
 
 public class UniqueDamagePowerUpController : APowerUpController
 {

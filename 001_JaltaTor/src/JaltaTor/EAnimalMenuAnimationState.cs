@@ -11,6 +11,7 @@ namespace JaltaTor
         running,
         fishing,
         chilling,
-        buoy
+        buoy,
+        idle
     }
 }

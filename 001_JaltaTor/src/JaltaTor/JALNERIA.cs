@@ -32,12 +32,12 @@ namespace JaltaTor
 
         public static void Log(object message)
         {
-            NativeInterface.O7Logger.Log(message.ToString());
+            NativeInterface.O7Logger.Log(message.ToString(), O7LogType.DEBUG);
         }
 
         public static void LogError(object message)
         {
-            NativeInterface.O7Logger.Log(message.ToString(), O7LogType.Error);
+            NativeInterface.O7Logger.Log(message.ToString(), O7LogType.ERROR);
         }
 
         public Action<bool, VesselPurchase> OnPurchaseCallback;

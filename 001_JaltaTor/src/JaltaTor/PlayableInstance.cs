@@ -3,7 +3,7 @@ using DG.Tweening.Plugins.Options;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using static Projectile;
+using static JaltaTor.Projectile;
 
 namespace JaltaTor
 {

@@ -2,6 +2,7 @@ using Cinemachine;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Playables;
+using Sequence = JaltaTor.Timeline.Sequence;
 
 
 namespace JaltaTor

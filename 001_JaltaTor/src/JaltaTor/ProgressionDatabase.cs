@@ -27,7 +27,7 @@ namespace JaltaTor
                 return progressionDatas[0];
             }
             // Only an empty list reaches here, and callers then get null.
-            O7.LogError("No Progression Data in database");
+            JALNERIA.LogError("No Progression Data in database");
             return null;
         }
     }

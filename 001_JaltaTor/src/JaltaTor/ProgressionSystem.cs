@@ -364,13 +364,13 @@ namespace JaltaTor
         #endregion CURRENCYCHANGES        
 
         /// <summary>
-        /// GetNextRegionName returns "-1" when no next region exists; in that case nothing is
+        /// GetNextRegionName returns "null" when no next region exists; in that case nothing is
         /// unlocked.
         /// </summary>
         public void UnlockNextRegion()
         {
             var nextRegion = _regionDatabase.GetNextRegionName(_playerData.GetRegionSelected());
-            if (nextRegion != "-1")
+            if (nextRegion != "null")
             {
                 UnlockRegion(nextRegion);
             }

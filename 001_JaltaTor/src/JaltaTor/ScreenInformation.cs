@@ -140,7 +140,7 @@ namespace JaltaTor
         {
             var screen = new RectInt(0, 0, Screen.width, Screen.height);
             var safe = ComputeSafeArea();
-            O7.Log($"Update Safe Area | Orientation: {_screenOrientation} | Safe Area: {safe} | Screen Rect: {screen}");
+            JALNERIA.Log($"Update Safe Area | Orientation: {_screenOrientation} | Safe Area: {safe} | Screen Rect: {screen}");
             // Anchors are screen fractions; e.g. a 132 px left border on a 2688 px screen gives
             // anchorMin.x of about 0.049.
             var shiftX = (float)safe.x / screen.width;
@@ -184,7 +184,7 @@ namespace JaltaTor
 
         private RectInt ComputeSafeArea()
         {
-            var info = Singleton<O7>.Instance.GetNotchInfo();
+            var info = Singleton<JALNERIA>.Instance.GetNotchInfo();
             var infoOrientation = info.Orientation.ToLower();
             var screenOrientation = _screenOrientation.ToString().ToLower();
             // True when the notch report describes the other orientation, in which case the left

@@ -154,7 +154,7 @@ namespace JaltaTor
             // The continue offer needs a connection, a loaded rewarded video and the progression
             // system allowing this ad type; otherwise the panel goes straight to the default
             // screen.
-            if (Singleton<O7>.Instance.IsInternetConnectionAvailable() && Singleton<O7>.Instance.IsRewardedVideoLoaded()
+            if (Singleton<JALNERIA>.Instance.IsInternetConnectionAvailable() && Singleton<JALNERIA>.Instance.IsRewardedVideoLoaded()
                 && Singleton<ProgressionSystem>.Instance.CanShowAd(ERewardVideoType.ContinueBattle))
             {
                 Title.text = Localization.Instance.GetTranslationText("GAME_BATTLE_LOSE_DEFEAT");
@@ -175,7 +175,7 @@ namespace JaltaTor
 
         public override void Hide()
         {
-            O7.Log("*** AD - Hide battle lose");
+            JALNERIA.Log("*** AD - Hide battle lose");
             base.Hide();
             Singleton<SoundManager>.Instance.UnPauseAllSound();
             // Dropping the tween means a later Show restarts the countdown.
@@ -192,7 +192,7 @@ namespace JaltaTor
 
         public void OnContinue()
         {
-            O7.Log("*** AD - On Continue -> slider paused");
+            JALNERIA.Log("*** AD - On Continue -> slider paused");
             // Pauses so the timeout cannot switch to the default screen while the ad runs. Assumes
             // StartSlider ran first, because slider is null otherwise.
             slider.Pause();
@@ -207,7 +207,7 @@ namespace JaltaTor
         /// </summary>
         public void ShowDefault()
         {
-            O7.Log("*** AD - In show default");
+            JALNERIA.Log("*** AD - In show default");
             Title.text = Localization.Instance.GetTranslationText("GAME_BATTLE_LOSE_DEFEAT_NO_AD");
             CollectionText.text = Localization.Instance.GetTranslationText("GAME_BATTLE_LOSE_YOULOST");
             FreeButton.SetActive(false);

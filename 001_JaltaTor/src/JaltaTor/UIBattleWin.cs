@@ -184,7 +184,7 @@ namespace JaltaTor
 
             // Exactly one box-button state is shown: Open (an ad can give a box when the normal
             // limit is reached), OneBox (a box is available now or waiting), or Empty.
-            if (Singleton<O7>.Instance.IsRewardedVideoLoaded() && !Singleton<ProgressionSystem>.Instance.CanGetAnotherRewardBox() && Singleton<GameManager>.Instance.RaccoonBoxGained.Count > 0)
+            if (Singleton<JALNERIA>.Instance.IsRewardedVideoLoaded() && !Singleton<ProgressionSystem>.Instance.CanGetAnotherRewardBox() && Singleton<GameManager>.Instance.RaccoonBoxGained.Count > 0)
             {
                 Open.SetActive(true);
             }
@@ -288,14 +288,14 @@ namespace JaltaTor
         /// </summary>
         public void OnOpenBox()
         {
-            if (Singleton<O7>.Instance.IsRewardedVideoLoaded())
+            if (Singleton<JALNERIA>.Instance.IsRewardedVideoLoaded())
             {
-                Singleton<O7>.Instance.ShowRewardVideo(OnAdVideoWached, ERewardVideoType.VictoryOpenGiftBox, 1L);
+                Singleton<JALNERIA>.Instance.ShowRewardVideo(OnAdVideoWached, ERewardVideoType.VictoryOpenGiftBox, 1L);
                 Singleton<SoundManager>.Instance.PlayUISound(Singleton<SoundManager>.Instance.UISfx.UIButtonOpen);
             }
             else
             {
-                Singleton<O7>.Instance.ShowNoInternet();
+                Singleton<JALNERIA>.Instance.ShowNoInternet();
                 Show();
             }
 

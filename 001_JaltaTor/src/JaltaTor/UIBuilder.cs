@@ -253,7 +253,7 @@ namespace JaltaTor
                 cageProgression.unlockButton.GetComponent<ButtonBehavior>().Valid = false;
                 UINotEnoughMoney ui = Singleton<UIMenuManager>.Instance.ShowAsPopup(EMenuPanelID.UINotEnoughMoney) as UINotEnoughMoney;
                 // Shortfall shown in the popup, e.g. a cost of 10 with 4 keys reports 6 missing.
-                ui.MissingKeys(Singleton<ProgressionSystem>.Instance.GetNextCageKeyCost() - Singleton<DataManager>.Instance.PlayerData.GetKeys());
+                ui.MissingKeys(Singleton<ProgressionSystem>.Instance.GetNextCageKeyCost() - Singleton<DataManager>.Instance.PlayerData.GetKeys(), true);
             }
         }
 
@@ -335,7 +335,7 @@ namespace JaltaTor
                 Singleton<SoundManager>.Instance.PlayUISound(Singleton<SoundManager>.Instance.UISfx.UIUseCoinsFail);
                 housesProgression[houseIndex].unlockButton.GetComponent<ButtonBehavior>().Valid = false;
                 UINotEnoughMoney ui = Singleton<UIMenuManager>.Instance.ShowAsPopup(EMenuPanelID.UINotEnoughMoney) as UINotEnoughMoney;
-                ui.MissingCoins(Singleton<ProgressionSystem>.Instance.GetNextHouseUpgradeCoinCost(houseIndex) - Singleton<DataManager>.Instance.PlayerData.GetCoins());
+                ui.MissingCoins(Singleton<ProgressionSystem>.Instance.GetNextHouseUpgradeCoinCost(houseIndex) - Singleton<DataManager>.Instance.PlayerData.GetCoins(), true);
             }
         }
 

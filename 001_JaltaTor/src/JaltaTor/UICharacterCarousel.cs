@@ -327,24 +327,24 @@ namespace JaltaTor
         //ui
         public void BuyCharacterWithIAP()
         {
-            if (!Singleton<O7>.Instance.IsInternetConnectionAvailable())
+            if (!Singleton<JALNERIA>.Instance.IsInternetConnectionAvailable())
             {
-                Singleton<O7>.Instance.ShowNoInternet();
+                Singleton<JALNERIA>.Instance.ShowNoInternet();
                 return;
             }
             // The handler unsubscribes itself on the callback; the blocker stops further taps
             // while the purchase is pending.
-            Singleton<O7>.Instance.OnPurchaseCallback += OnPurchaseCallback;
+            Singleton<JALNERIA>.Instance.OnPurchaseCallback += OnPurchaseCallback;
             _raycastBlocker.SetActive(true);
             CharacterSelectionData data = characterDatabase.GetCharacterAtIndex(_currentCharacterIndex);
-            Singleton<O7>.Instance.PurchaseIapItem(data.InAppKey);
-            O7.Log("Buy " + data.Id + " with IAP called");
+            Singleton<JALNERIA>.Instance.PurchaseIapItem(data.InAppKey);
+            JALNERIA.Log("Buy " + data.Id + " with IAP called");
         }
 
         //internal
         private void OnPurchaseCallback(bool success, VesselPurchase purchase)
         {
-            Singleton<O7>.Instance.OnPurchaseCallback -= OnPurchaseCallback;
+            Singleton<JALNERIA>.Instance.OnPurchaseCallback -= OnPurchaseCallback;
             _raycastBlocker.SetActive(false);
             if (success)
             {
@@ -357,7 +357,7 @@ namespace JaltaTor
                 _buttonBuyIAP.GetComponent<ButtonBehavior>().Valid = false;
             }
             
-            O7.Log("OnPurchaseCallback " + (success ? "success" : "failed"));
+            JALNERIA.Log("OnPurchaseCallback " + (success ? "success" : "failed"));
         }
 
         //ui

@@ -112,12 +112,12 @@ namespace JaltaTor
             HidePanelInternal(panelID);
         }
         /// <summary>
-        /// UINone is a no-op value. A missing id only logs, but the public callers then call
+        /// Nothing is a no-op value. A missing id only logs, but the public callers then call
         /// GetPanel and dereference null.
         /// </summary>
         private void ShowPanelInternal(EGamePanelID panelID)
         {
-            if (panelID == EGamePanelID.UINone) return;
+            if (panelID == EGamePanelID.Nothing) return;
             UIPanel panel;
             dicoPanel.TryGetValue(panelID, out panel);
             if (!panel)
@@ -129,7 +129,7 @@ namespace JaltaTor
         }
         private void HidePanelInternal(EGamePanelID panelID)
         {
-            if (panelID == EGamePanelID.UINone) return;
+            if (panelID == EGamePanelID.Nothing) return;
             UIPanel panel;
 
             dicoPanel.TryGetValue(panelID, out panel);

@@ -65,7 +65,7 @@ namespace JaltaTor
                 {
                     ShowPanelInternal(panelsToShow[i]);
                 }
-                // Throws on a UINone or unregistered id, because GetPanel then returns null.
+                // Throws on a Nothing or unregistered id, because GetPanel then returns null.
                 GetPanel(panelsToShow[i]).transform.SetParent(defaultLayout, false);
                 GetPanel(panelsToShow[i]).transform.SetSiblingIndex(i);
             }
@@ -118,7 +118,7 @@ namespace JaltaTor
         }
         private UIPanel ShowPanelInternal(EMenuPanelID panelID)
         {
-            if (panelID == EMenuPanelID.UINone) return null;
+            if (panelID == EMenuPanelID.Nothing) return null;
             UIPanel panel;
             dicoPanel.TryGetValue(panelID, out panel);
             if (!panel)
@@ -131,7 +131,7 @@ namespace JaltaTor
         }
         private void HidePanelInternal(EMenuPanelID panelID)
         {
-            if (panelID == EMenuPanelID.UINone) return;
+            if (panelID == EMenuPanelID.Nothing) return;
             UIPanel panel;
 
             dicoPanel.TryGetValue(panelID, out panel);

@@ -3,7 +3,6 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static TutoStepData;
 using Random = UnityEngine.Random;
 
 namespace JaltaTor
@@ -588,7 +587,7 @@ namespace JaltaTor
                         delayedRewardBoxButtonGroup.GetComponent<ButtonBehavior>().Valid = false;
                         Singleton<SoundManager>.Instance.PlayUISound(Singleton<SoundManager>.Instance.UISfx.UIUseCoinsFail);
                         UINotEnoughMoney uiNotEnoughMoney = Singleton<UIMenuManager>.Instance.ShowAsPopup(EMenuPanelID.UINotEnoughMoney, true) as UINotEnoughMoney;
-                        uiNotEnoughMoney.MissingCoins(price - Singleton<DataManager>.Instance.PlayerData.GetCoins());
+                        uiNotEnoughMoney.MissingCoins(price - Singleton<DataManager>.Instance.PlayerData.GetCoins(), true);
                         return;
                     }
                 }

@@ -82,7 +82,7 @@ namespace JaltaTor
             {
                // Timer still running: the skip-by-ad group is shown only when a rewarded video is
                // loaded and an ad is allowed, otherwise the offline timer group is shown.
-               if(Singleton<O7>.Instance.IsRewardedVideoLoaded() && Singleton<ProgressionSystem>.Instance.CanShowAd(ERewardVideoType.CompletedMission))
+               if(Singleton<JALNERIA>.Instance.IsRewardedVideoLoaded() && Singleton<ProgressionSystem>.Instance.CanShowAd(ERewardVideoType.CompletedMission))
                 {
                     newSoakBoxGroup.SetActive(true);
                     // Endless spin of the clock icon; it is killed at the top of every refresh so
@@ -125,14 +125,14 @@ namespace JaltaTor
         public void OnNewSoakBoxButtonClicked()
         {
 
-            if(Singleton<O7>.Instance.IsRewardedVideoLoaded())
+            if(Singleton<JALNERIA>.Instance.IsRewardedVideoLoaded())
             {
-                Singleton<O7>.Instance.ShowRewardVideo(OnSoakBoxVideoWached, ERewardVideoType.CompletedMission);
+                Singleton<JALNERIA>.Instance.ShowRewardVideo(OnSoakBoxVideoWached, ERewardVideoType.CompletedMission);
             }
             else
             {
                 // No video to show; refresh so the ad group switches to the offline one.
-                Singleton<O7>.Instance.ShowNoInternet();
+                Singleton<JALNERIA>.Instance.ShowNoInternet();
 
                 UpdateSoakBox();
             }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using JaltaTor.Terrain.Ground;
 
 namespace JaltaTor.FSM
 {

@@ -5,7 +5,6 @@ using JaltaTor.Core;
 using JaltaTor.Managers;
 using JaltaTor.UI;
 using UnityEngine;
-using LevelManager = Refactor.DesignPatterns.LevelManager;
 
 namespace JaltaTor.FSM
 {

@@ -10,8 +10,6 @@ using JaltaTor.Managers;
 using JaltaTor.Shop;
 using JaltaTor.UI;
 using UnityEngine;
-using EventType = JaltaTor.Events.EventType;
-using LevelManager = Refactor.DesignPatterns.LevelManager;
 using Object = UnityEngine.Object;
 
 namespace JaltaTor.FSM
@@ -124,7 +122,7 @@ namespace JaltaTor.FSM
             // The counter is reset after saving so later visits without changes do not save again.
             if (upgradeThisTime > 0)
             {
-                Singleton<Managers.DataManager>.Instance.PlayerData.SaveLocalAndO7();
+                Singleton<DataManager>.Instance.PlayerData.SaveLocalAndO7();
                 upgradeThisTime = 0;
             }
         }

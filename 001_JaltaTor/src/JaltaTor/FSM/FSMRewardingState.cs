@@ -18,7 +18,7 @@ namespace JaltaTor.FSM
         {
             base.OnStateEnter(animator, animatorStateInfo, layerIndex);
 
-            ERegion currentRegion = Singleton<DataManager>.Instance.MemoryData.GetCurrentRegion();
+            DataRegion currentRegion = Singleton<DataManager>.Instance.MemoryData.GetCurrentRegion();
 
             // Tweens built while this state is active stay paused until Play is called, so the
             // accuracy sequence can be filled first. OnStateExit puts autoplay back.

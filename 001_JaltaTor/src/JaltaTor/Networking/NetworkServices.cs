@@ -17,5 +17,8 @@ namespace JaltaTor.Networking {
     public void Connect() {
       
     }
+    public UnityEngine.GameObject Spawn(UnityEngine.GameObject prefab, UnityEngine.Vector3 position, UnityEngine.Quaternion rotation) {
+      return Instantiate(prefab, position, rotation);
+    }
   }
 }

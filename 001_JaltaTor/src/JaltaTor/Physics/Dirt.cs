@@ -18,7 +18,7 @@ namespace JaltaTor.Physics
 			// editor.
 			if (Application.isPlaying)
 			{
-				_layerMaskProjectile = LayerMask.GetMask("DeadPlaybaleInstance") | LayerMask.GetMask("Enemy") | LayerMask.GetMask("PhysicObject");
+				_layerMaskProjectile = LayerMask.GetMask("DeadPlaybaleInstance") | LayerMask.GetMask("Enemy") | LayerMask.GetMask("PhysicsObject");
 				_rb = GetComponentInChildren<Collider2D>().attachedRigidbody;
 			}
 		}

@@ -37,7 +37,7 @@ namespace JaltaTor.Physics
             {
                 _layerMaskProjectile = LayerMask.GetMask("DeadPlaybaleInstance")
                                                     | LayerMask.GetMask("Enemy")
-                                                    | LayerMask.GetMask("PhysicObject");
+                                                    | LayerMask.GetMask("PhysicsObject");
 
                 // The body is taken from the first child collider, which may differ from the
                 // Rigidbody2D on this object that OnPhysicObjectBlown pushes.

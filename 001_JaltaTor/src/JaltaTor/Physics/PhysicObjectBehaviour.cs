@@ -35,8 +35,6 @@ namespace JaltaTor.Physics
 
 
                 Rigidbody2D rb = GetComponent<Rigidbody2D>();
-                // The layer name here is "PhysicsObject", while FlyingObject's projectile mask
-                // uses "PhysicObject".
                 _layerMask = LayerMask.GetMask("Enemy")
                                                    | LayerMask.GetMask("DeadPlaybaleInstance")
 

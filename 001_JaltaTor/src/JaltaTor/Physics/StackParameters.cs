@@ -294,9 +294,9 @@ namespace JaltaTor.Physics {
 			//initial physic object replacement
 			var stackObjectsBehaviours = _root.GetComponentsInChildren<PhysicObjectBehaviour>();
 			foreach (var pob in stackObjectsBehaviours) {
-				// Objects of type NONE keep their generated form; every other one is rebuilt from
+				// Objects of type UNDEFINED keep their generated form; every other one is rebuilt from
 				// its settings entry.
-				if(pob.settings.objectType != PhysicalObjectType.NONE)
+				if(pob.settings.objectType != PhysicalObjectType.UNDEFINED)
 					UpdateObject(pob);
 			}
 

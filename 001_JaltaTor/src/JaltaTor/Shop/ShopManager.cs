@@ -292,7 +292,7 @@ namespace JaltaTor.Shop
                         {
                             CharacterSelectionData chara = Singleton<DataManager>.Instance.MemoryData.GetCharacterDatabase().GetCharacterWithIapKey(purchase.purchaseId);
                             // Character lookup uses the purchase id, not the item name.
-                            Singleton<ProgressionSystem>.Instance.UnlockCharacter(chara.Id, "IAP"); 
+                            Singleton<ProgressionSystem>.Instance.UnlockCharacter(chara.Id, "IAP", false); 
              
                             JALNERIA.Log("Character " + chara.Id + " added from IAP");
 

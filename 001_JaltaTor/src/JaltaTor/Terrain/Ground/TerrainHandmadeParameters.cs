@@ -84,7 +84,7 @@ namespace JaltaTor.Terrain.Ground
 			
 			for (int s = 0; s < archipelagoSpots.Length; s++)
 			{
-				List<SpotElementHandmade> elements = archipelagoSpots[s].Elements;
+				SpotElementHandmade[] elements = archipelagoSpots[s].Elements;
 
 				foreach (SpotElementHandmade element in elements)
 				{
@@ -117,7 +117,7 @@ namespace JaltaTor.Terrain.Ground
 		{
 			for (int s = 0; s < archipelagoSpots.Length; s++)
 			{
-				List<SpotElementHandmade> elements = archipelagoSpots[s].Elements;
+				SpotElementHandmade[] elements = archipelagoSpots[s].Elements;
 
 				foreach (SpotElementHandmade element in elements)
 				{
@@ -146,7 +146,7 @@ namespace JaltaTor.Terrain.Ground
 		{
 			for (int s = 0; s < archipelagoSpots.Length; s++)
 			{
-				List<SpotElementHandmade> elements = archipelagoSpots[s].Elements;
+				SpotElementHandmade[] elements = archipelagoSpots[s].Elements;
 
 				foreach (SpotElementHandmade element in elements)
 				{

@@ -90,7 +90,7 @@ namespace JaltaTor.Terrain.Ground
 					stackEnemiesIndex.Add(index);
 					// The element index i is the stack's index in the shrunk list, which matches
 					// its position in stackEnemiesIndex.
-					archipelagoEnemiesSpots[index].AddElement(new SpotElement(i, SpotElementType.Stack, stackBounds.size, GetStackPivotOffset(stackBounds), 0, stackBounds));
+					archipelagoEnemiesSpots[index].AddElement(new SpotElement(i, SpotElementType.Stack, stackBounds.size, GetStackPivotOffset(stackBounds), 0, stackBounds, 0));
 				}
 				else
 				{
@@ -262,7 +262,7 @@ namespace JaltaTor.Terrain.Ground
 				if (selectedSpot != null)
 				{
 					charactersSpotsData[c] = selectedSpot;
-					selectedSpot.AddElement(new SpotElement(c, SpotElementType.Character, TerrainGenerator.CharacterSize, Vector2.zero, 0, default));
+					selectedSpot.AddElement(new SpotElement(c, SpotElementType.Character, TerrainGenerator.CharacterSize, Vector2.zero, 0, default, 0));
 				}
 				else
 				{

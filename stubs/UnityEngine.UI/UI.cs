@@ -1,0 +1,92 @@
+// Stand-in for the Unity engine, written for this project: UnityEngine.UI. Graphics and controls
+// keep the state the game sets and reads back; nothing is drawn and no input reaches them here.
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class Graphic : UIBehaviour
+	{
+		Material _material;
+		public Color color { get; set; } = Color.white;
+		public bool raycastTarget { get; set; } = true;
+		// With no material of its own a graphic uses a blank default one.
+		public Material material { get => _material ?? (_material = new Material((Shader)null)); set => _material = value; }
+	}
+
+	public class MaskableGraphic : Graphic
+	{
+	}
+
+	public class Image : MaskableGraphic
+	{
+		float _fillAmount = 1f;
+		public Sprite sprite { get; set; }
+		public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
+	}
+
+	public class Text : MaskableGraphic
+	{
+		public string text { get; set; } = "";
+	}
+
+	public struct ColorBlock
+	{
+		public Color normalColor;
+	}
+
+	public class Selectable : UIBehaviour
+	{
+		public bool interactable { get; set; } = true;
+		public Graphic targetGraphic { get; set; }
+		public ColorBlock colors { get; set; } = new ColorBlock { normalColor = Color.white };
+	}
+
+	public class Button : Selectable
+	{
+		[System.Serializable] public class ButtonClickedEvent : UnityEvent { }
+		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+	}
+
+	public class Slider : Selectable
+	{
+		[System.Serializable] public class SliderEvent : UnityEvent<float> { }
+		float _value;
+		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+		public float minValue { get; set; }
+		public float maxValue { get; set; } = 1f;
+		// Kept within [minValue, maxValue]; listeners hear of each change.
+		public float value
+		{
+			get => _value;
+			set
+			{
+				float v = Mathf.Clamp(value, minValue, maxValue);
+				if (v == _value) return;
+				_value = v;
+				onValueChanged.Invoke(v);
+			}
+		}
+	}
+
+	public class CanvasScaler : UIBehaviour
+	{
+		public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
+		public float matchWidthOrHeight { get; set; }
+	}
+
+	// Hits nothing: no graphics are laid out on a screen here.
+	public class GraphicRaycaster : BaseRaycaster
+	{
+		public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
+	}
+
+	public class Shadow : UIBehaviour
+	{
+	}
+
+	public class VerticalLayoutGroup : UIBehaviour
+	{
+	}
+}

@@ -1,0 +1,137 @@
+// Stand-in for the Unity engine, written for this project: a GameObject with its components, tag,
+// layer, active state (OnEnable/OnDisable down the hierarchy) and scene.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal bool selfActive = true, building, destroying;
+		internal SceneManager.SceneData sceneData;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, false) { }
+		public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
+		{
+			foreach (var t in components) if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
+		}
+		internal GameObject(string name, bool rect)
+		{
+			this.name = name;
+			sceneData = SceneManager.activeScene;
+			Engine.gameObjects.Add(this);
+			Attach(rect ? typeof(RectTransform) : typeof(Transform));
+		}
+
+		public string tag { get; set; } = "Untagged";
+		public bool CompareTag(string t) => tag == t;
+		public int layer { get; set; }
+		public Transform transform => (Transform)components[0];
+		public GameObject gameObject => this;
+		public bool activeSelf => selfActive;
+		public bool activeInHierarchy => selfActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		public Scene scene => new Scene(transform.root.gameObject.sceneData);
+
+		public void SetActive(bool value)
+		{
+			if (selfActive == value) return;
+			selfActive = value;
+			RefreshTree(this);
+		}
+
+		internal static void RefreshTree(GameObject go)
+		{
+			if (go.building || go.destroyed) return;
+			foreach (var c in go.components.ToArray()) Engine.Refresh(c);
+			foreach (var child in go.transform.children.ToArray()) RefreshTree(child.gameObject);
+		}
+
+		internal Component Attach(Type type)
+		{
+			var c = Component.Create(type, this);
+			if (c is Transform && components.Count > 0) components[0] = c; else components.Add(c);
+			Engine.components.Add(c);
+			return c;
+		}
+
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		public Component AddComponent(Type type)
+		{
+			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+					if (t != null && GetComponent(t) == null) AddComponent(t);
+			if (type == typeof(RectTransform)) return transform is RectTransform r ? r : Transform.Replace(transform);
+			var c = Attach(type);
+			if (!building) Engine.Refresh(c);
+			return c;
+		}
+
+		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
+		public Component GetComponent(Type type)
+		{
+			foreach (var c in components) if (type.IsInstanceOfType(c)) return c;
+			return null;
+		}
+		public T[] GetComponents<T>() => Collect<T>(this, false, true, 0);
+		public T GetComponentInChildren<T>(bool includeInactive = false)
+		{
+			var all = Collect<T>(this, includeInactive, false, 1);
+			return all.Length > 0 ? all[0] : default;
+		}
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect<T>(this, includeInactive, false, 1);
+		public T GetComponentInParent<T>(bool includeInactive = false)
+		{
+			var all = Collect<T>(this, includeInactive, false, -1);
+			return all.Length > 0 ? all[0] : default;
+		}
+		public T[] GetComponentsInParent<T>(bool includeInactive = false) => Collect<T>(this, includeInactive, false, -1);
+
+		// direction 0: this object only; 1: this and its children depth first; -1: this and its parents.
+		static T[] Collect<T>(GameObject go, bool includeInactive, bool anyActive, int direction)
+		{
+			var found = new List<T>();
+			void Visit(GameObject g)
+			{
+				if (anyActive || includeInactive || g.activeInHierarchy)
+					foreach (var c in g.components) if (c is T t) found.Add(t);
+				if (direction > 0) foreach (var child in g.transform.children) Visit(child.gameObject);
+				if (direction < 0 && g.transform.parent != null) Visit(g.transform.parent.gameObject);
+			}
+			Visit(go);
+			return found.ToArray();
+		}
+
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			bool received = false;
+			foreach (var c in components.ToArray())
+				if (!c.destroyed) received |= Engine.Send(c, methodName, value);
+			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessage {methodName} has no receiver!");
+		}
+
+		internal void DestroyTree()
+		{
+			if (destroying) return;
+			var tree = GetComponentsInChildren<Transform>(true);
+			foreach (var t in tree) t.gameObject.destroying = true;
+			foreach (var t in tree) foreach (var c in t.gameObject.components.ToArray()) Engine.Refresh(c);
+			foreach (var t in tree)
+				foreach (var c in t.gameObject.components.ToArray())
+					if (c.awoken && !(c is Transform)) Engine.Send(c, "OnDestroy");
+			foreach (var t in tree)
+			{
+				var g = t.gameObject;
+				foreach (var c in g.components) c.Forget();
+				g.destroyed = true;
+				Engine.gameObjects.Remove(g);
+			}
+			var parent = transform.parent;
+			if (parent != null) { parent.children.Remove(transform); transform.parentInternal = null; }
+		}
+	}
+}

@@ -1,0 +1,30 @@
+// Stand-in for the Unity engine, written for this project: what a 2D collision reports. Contacts are
+// not solved here, so nothing produces these; the game's handlers only compile against them.
+namespace UnityEngine
+{
+	public struct ContactPoint2D
+	{
+		public Vector2 point { get; internal set; }
+		public Vector2 normal { get; internal set; }
+		public Vector2 relativeVelocity { get; internal set; }
+		public Collider2D collider { get; internal set; }
+		public Collider2D otherCollider { get; internal set; }
+	}
+
+	public class Collision2D
+	{
+		internal ContactPoint2D[] contacts = new ContactPoint2D[0];
+
+		// The other party: its collider, body and object.
+		public Collider2D collider { get; internal set; }
+		public Collider2D otherCollider { get; internal set; }
+		public Rigidbody2D rigidbody => collider == null ? null : collider.attachedRigidbody;
+		public GameObject gameObject => collider == null ? null : collider.gameObject;
+		public Transform transform => collider == null ? null : collider.transform;
+		public Vector2 relativeVelocity { get; internal set; }
+		// False when an effector (e.g. a one-way platform) let the bodies pass.
+		public bool enabled { get; internal set; } = true;
+		public int contactCount => contacts.Length;
+		public ContactPoint2D GetContact(int index) => contacts[index];
+	}
+}
