@@ -1,6 +1,7 @@
-// Stand-in for DOTween, written for this project: the shortcut tweens the game starts on transforms. Each tweens one property from its value when the tween
-// starts; its object is the tween's target, so a destroyed object kills the tween. The snapping
-// arguments are taken and not used (the game passes false).
+// Stand-in for DOTween, written for this project: the shortcut tweens the game starts on transforms.
+// Each tweens one property from its value when the tween starts; its object is the tween's target, so
+// a destroyed object kills the tween. The snapping arguments are taken and not used (the game passes
+// false).
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using UnityEngine;

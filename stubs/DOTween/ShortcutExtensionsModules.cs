@@ -36,7 +36,6 @@ namespace DG.Tweening
 			=> ShortcutExtensions.Float(target, () => target.value, v => target.value = v, endValue, duration);
 	}
 
-#if DOTWEEN_PHYSICS2D_READY
 	public static class DOTweenModulePhysics2D
 	{
 		public static TweenerCore<Vector2, Vector2, VectorOptions> DOJump(this Rigidbody2D target, Vector2 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
@@ -44,7 +43,6 @@ namespace DG.Tweening
 				(a, b, t) => Vector2.LerpUnclamped(a, b, t) + Vector2.up * ShortcutExtensions.JumpArc(t, jumpPower, numJumps)), target);
 	}
 
-#endif
 
 	public static class ShortcutExtensionsTMPText
 	{

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using JaltaTor.Data;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace JaltaTor.Tests
@@ -75,6 +76,29 @@ namespace JaltaTor.Tests
 			// The fresh data replaces the broken file.
 			Engine.Step();
 			Assert.Equal(9, FileExt.Load<SaveData>(Path.GetDirectoryName(file), Path.GetFileName(file)).SaveVersion);
+		}
+
+		[Fact]
+		public void SingletonIsOneObjectAndOnlyAPersistentOneOutlivesASceneLoad()
+		{
+			Engine.Reset();
+			NewSaveFolder();
+			Assert.False(Singleton<CoroutineManager>.IsInstantiated);
+			DataManager data = Singleton<DataManager>.Instance;
+			CoroutineManager coroutines = Singleton<CoroutineManager>.Instance;
+			Assert.True(Singleton<CoroutineManager>.IsInstantiated);
+
+			// A second one destroys itself and the first stays the instance.
+			CoroutineManager second = new GameObject("second").AddComponent<CoroutineManager>();
+			Engine.Step();
+			Assert.True(second == null);
+			Assert.Same(coroutines, Singleton<CoroutineManager>.Instance);
+
+			SceneManager.LoadScene("Menu");
+			Engine.Step();
+			Assert.Same(data, Singleton<DataManager>.Instance);
+			Assert.False(Singleton<CoroutineManager>.IsInstantiated);
+			Assert.NotSame(coroutines, Singleton<CoroutineManager>.Instance);
 		}
 
 		static GameStateDatabase Database(params (StateMachineState state, GameScene scene)[] entries)

@@ -39,7 +39,7 @@ namespace JaltaTor
             button.interactable = interactable;
             if (button.targetGraphic != null)
             {
-                button.targetGraphic.color = interactable ? Color.white : DisableColor;
+                button.targetGraphic.color = interactable ? button.colors.normalColor : DisableColor;
             }
         }
 

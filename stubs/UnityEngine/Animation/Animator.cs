@@ -105,7 +105,6 @@ namespace UnityEngine
 		public float GetFloat(int id) => floats.TryGetValue(id, out var v) ? v : 0f;
 
 		// ---- layers
-		public int layerCount => layers.Count;
 		public int GetLayerIndex(string layerName) => layers.FindIndex(l => l.def.Name == layerName);
 		public void SetLayerWeight(int layerIndex, float weight) => weights[layerIndex] = weight;
 		public float GetLayerWeight(int layerIndex) =>
@@ -136,14 +135,6 @@ namespace UnityEngine
 				name = state.Name, fullPath = path, shortNameHash = StringToHash(state.Name), fullPathHash = StringToHash(path),
 				length = state.Length, speed = state.Speed, normalizedTime = state.Length > 0f ? layer.time / state.Length : 0f,
 			};
-		}
-
-		public T GetBehaviour<T>() where T : StateMachineBehaviour
-		{
-			foreach (var layer in layers)
-				foreach (var list in layer.behaviours.Values)
-					foreach (var b in list) if (b is T t) return t;
-			return null;
 		}
 
 		public T[] GetBehaviours<T>() where T : StateMachineBehaviour

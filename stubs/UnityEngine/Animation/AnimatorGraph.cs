@@ -7,7 +7,7 @@
 //   g.AddTransition("Boot", "Menu", AnimatorCondition.Trigger("Continue"));
 //   g.AddTransition("Boot", "Portal", AnimatorCondition.Trigger("Alternate"), AnimatorCondition.IntEquals("AlternateId", 1));
 //   animator.Graph = g;
-// Behaviours given to AddState are templates: each Animator works on its own copies (GetBehaviour<T>).
+// Behaviours given to AddState are templates: each Animator works on its own copies (GetBehaviours<T>).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -96,7 +96,7 @@ namespace UnityEngine
 		public static AnimatorCondition Bool(string name, bool value) => new AnimatorCondition(value ? AnimatorConditionMode.If : AnimatorConditionMode.IfNot, name);
 		public static AnimatorCondition IntEquals(string name, int value) => new AnimatorCondition(AnimatorConditionMode.Equals, name, value);
 		public static AnimatorCondition IntNotEqual(string name, int value) => new AnimatorCondition(AnimatorConditionMode.NotEqual, name, value);
-		// On an int parameter these compare its value, on a float one its value too.
+		// These compare the int parameter of that name when one was set, else the float one.
 		public static AnimatorCondition Greater(string name, float value) => new AnimatorCondition(AnimatorConditionMode.Greater, name, value);
 		public static AnimatorCondition Less(string name, float value) => new AnimatorCondition(AnimatorConditionMode.Less, name, value);
 	}

@@ -26,7 +26,8 @@ namespace UnityEngine
 			pending.Enqueue(assetBundleName);
 			while (pending.Count > 0)
 			{
-				var entry = bundles.Find(b => b.name == pending.Dequeue());
+				string name = pending.Dequeue();
+				var entry = bundles.Find(b => b.name == name);
 				if (entry == null) continue;
 				foreach (var d in entry.dependencies)
 					if (d != assetBundleName && !found.Contains(d)) { found.Add(d); pending.Enqueue(d); }

@@ -13,10 +13,10 @@ namespace UnityEngine
 	public abstract class PropertyAttribute : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-	public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-	public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-	public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-	public sealed class MinAttribute : PropertyAttribute { public readonly float min; public MinAttribute(float min) { this.min = min; } }
+	public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
+	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
+	public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+	public sealed class MinAttribute : PropertyAttribute { public MinAttribute(float min) { } }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class CreateAssetMenuAttribute : Attribute
@@ -29,10 +29,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		internal readonly Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 }
 
@@ -41,7 +39,6 @@ namespace UnityEngine.Serialization
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class FormerlySerializedAsAttribute : Attribute
 	{
-		public string oldName { get; }
-		public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+		public FormerlySerializedAsAttribute(string oldName) { }
 	}
 }

@@ -73,6 +73,7 @@ namespace UnityEngine
 				var all = gameObjects.ToArray();
 				foreach (var go in all) if (!go.destroyed && go.transform.parent == null) Object.DestroyNow(go);
 			}
+			foreach (var go in gameObjects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
 			gameObjects.Clear(); components.Clear(); coroutines.Clear(); pendingStart.Clear(); destroyQueue.Clear(); invokes.Clear();
 			fixedSteps = 0; inFixed = false; QuitRequested = false; FrameTime = 1f / 60f;
 			Time.Reset();
@@ -174,17 +175,16 @@ namespace UnityEngine
 			return methods[(type, name)] = found;
 		}
 
-		internal static bool Send(Object target, string name, object arg = null)
+		internal static void Send(Object target, string name, object arg = null)
 		{
 			var m = Find(target.GetType(), name);
-			if (m == null) return false;
+			if (m == null) return;
 			try
 			{
 				object result = m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg });
 				if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
 			}
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
-			return true;
 		}
 	}
 }

@@ -6,8 +6,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
@@ -16,10 +14,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0)
-		{
-			foreach (var t in components) if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
-		}
 		internal GameObject(string name, bool rect)
 		{
 			this.name = name;
@@ -63,8 +57,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (t != null && GetComponent(t) == null) AddComponent(t);
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			if (type == typeof(RectTransform)) return transform is RectTransform r ? r : Transform.Replace(transform);
 			var c = Attach(type);
 			if (!building) Engine.Refresh(c);
@@ -104,14 +97,6 @@ namespace UnityEngine
 			}
 			Visit(go);
 			return found.ToArray();
-		}
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			foreach (var c in components.ToArray())
-				if (!c.destroyed) received |= Engine.Send(c, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessage {methodName} has no receiver!");
 		}
 
 		internal void DestroyTree()

@@ -19,16 +19,13 @@ namespace UnityEngine.SceneManagement
 
 	public struct Scene : IEquatable<Scene>
 	{
-		readonly SceneManager.SceneData data;
+		internal readonly SceneManager.SceneData data;
 		internal Scene(SceneManager.SceneData data) { this.data = data; }
-		internal SceneManager.SceneData Data => data;
 
 		public int handle => data?.handle ?? 0;
 		public string name => data?.name;
 		public bool isLoaded => data != null && data.loaded;
-		public int buildIndex => data?.buildIndex ?? -1;
-		public bool IsValid() => data != null && SceneManager.scenes.Contains(data);
-		public GameObject[] GetRootGameObjects()
+		internal GameObject[] GetRootGameObjects()
 		{
 			var d = data;
 			return Engine.gameObjects.FindAll(g => !g.destroyed && g.transform.parent == null && g.sceneData == d).ToArray();
@@ -43,7 +40,7 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		internal sealed class SceneData { public int handle; public string name; public bool loaded; public int buildIndex = -1; }
+		internal sealed class SceneData { public int handle; public string name; public bool loaded; }
 
 		internal static readonly List<SceneData> scenes = new List<SceneData>();
 		internal static SceneData activeScene, dontDestroyScene;
@@ -54,30 +51,18 @@ namespace UnityEngine.SceneManagement
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 		public static event Action<Scene> sceneUnloaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
 
 		internal static void Reset()
 		{
 			scenes.Clear();
 			pending.Clear();
 			dontDestroyScene = new SceneData { handle = ++nextHandle, name = "DontDestroyOnLoad", loaded = true };
-			activeScene = new SceneData { handle = ++nextHandle, name = "", loaded = true, buildIndex = 0 };
+			activeScene = new SceneData { handle = ++nextHandle, name = "", loaded = true };
 			scenes.Add(activeScene);
 		}
 
-		public static int sceneCount => scenes.Count;
-		public static Scene GetSceneAt(int index) => new Scene(scenes[index]);
 		public static Scene GetActiveScene() => new Scene(activeScene);
 		public static Scene GetSceneByName(string name) => new Scene(scenes.Find(s => s.name == name));
-		public static bool SetActiveScene(Scene scene)
-		{
-			if (!scene.isLoaded || !scene.IsValid()) return false;
-			var old = activeScene;
-			activeScene = scene.Data;
-			if (old != activeScene) activeSceneChanged?.Invoke(new Scene(old), scene);
-			return true;
-		}
-
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
 		{
 			var data = new SceneData { handle = ++nextHandle, name = sceneName };
@@ -88,7 +73,7 @@ namespace UnityEngine.SceneManagement
 					foreach (var s in scenes.ToArray())
 						if (s != data) Unload(s);
 				data.loaded = true;
-				if (mode == LoadSceneMode.Single) SetActiveScene(new Scene(data));
+				if (mode == LoadSceneMode.Single) activeScene = data;
 				sceneLoaded?.Invoke(new Scene(data), mode);
 			});
 		}
@@ -96,7 +81,7 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation UnloadSceneAsync(Scene scene)
 		{
 			var op = new AsyncOperation();
-			var data = scene.Data;
+			var data = scene.data;
 			pending.Add(() => { if (data != null && scenes.Contains(data)) Unload(data); op.isDone = true; });
 			return op;
 		}
@@ -107,11 +92,7 @@ namespace UnityEngine.SceneManagement
 			scenes.Remove(s);
 			if (!s.loaded) return;
 			s.loaded = false;
-			if (s == activeScene)
-			{
-				activeScene = scenes.Find(x => x.loaded) ?? activeScene;
-				if (activeScene != s) activeSceneChanged?.Invoke(new Scene(s), new Scene(activeScene));
-			}
+			if (s == activeScene) activeScene = scenes.Find(x => x.loaded) ?? activeScene;
 			sceneUnloaded?.Invoke(new Scene(s));
 		}
 

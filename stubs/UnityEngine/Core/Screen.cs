@@ -2,7 +2,7 @@
 // (a landscape phone by default) that the start and the tests may change.
 namespace UnityEngine
 {
-	public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+	public enum ScreenOrientation { LandscapeLeft = 3 }
 
 	public static class Screen
 	{

@@ -11,10 +11,8 @@ namespace UnityEngine
 		public static float deltaTime => Engine.inFixed ? fixedDeltaTime : _deltaTime;
 		public static float unscaledDeltaTime => _unscaledDeltaTime;
 		public static float time => (float)(Engine.inFixed ? fixedTimeD : timeD);
-		public static float unscaledTime => (float)unscaledTimeD;
-		public static float fixedTime => (float)fixedTimeD;
 		public static float realtimeSinceStartup => (float)unscaledTimeD;
-		public static int frameCount { get; private set; }
+		internal static int frameCount;
 
 		internal static void BeginFrame(float frameTime)
 		{

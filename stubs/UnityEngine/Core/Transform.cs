@@ -49,7 +49,6 @@ namespace UnityEngine
 			return Vector3.Scale(Inverse(m_LocalScale), Quaternion.Inverse(m_LocalRotation) * (inParent - m_LocalPosition));
 		}
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 		static Vector3 Inverse(Vector3 s) => new Vector3(s.x == 0f ? 0f : 1f / s.x, s.y == 0f ? 0f : 1f / s.y, s.z == 0f ? 0f : 1f / s.z);
 
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
@@ -105,7 +104,6 @@ namespace UnityEngine
 		}
 
 		List<Transform> Siblings => parentInternal?.children;
-		public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? 0;
 		public void SetSiblingIndex(int index)
 		{
 			var s = Siblings;
@@ -113,7 +111,6 @@ namespace UnityEngine
 			s.Remove(this);
 			s.Insert(Math.Clamp(index, 0, s.Count), this);
 		}
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
 		// AddComponent<RectTransform> swaps the plain Transform for a RectTransform in place, as Unity does.

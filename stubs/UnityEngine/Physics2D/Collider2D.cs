@@ -63,7 +63,6 @@ namespace UnityEngine
 		Vector2[] m_Points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
 
 		public float edgeRadius { get; set; }
-		public int pointCount => m_Points.Length;
 		public Vector2[] points { get => (Vector2[])m_Points.Clone(); set => m_Points = (Vector2[])value.Clone(); }
 
 		internal override List<Vector2> LocalPoints() => new List<Vector2>(m_Points);
@@ -74,15 +73,8 @@ namespace UnityEngine
 	{
 		readonly List<Vector2[]> paths = new List<Vector2[]> { new Vector2[0] };
 
-		public int pathCount
-		{
-			get => paths.Count;
-			set { while (paths.Count < value) paths.Add(new Vector2[0]); if (value < paths.Count) paths.RemoveRange(value, paths.Count - value); }
-		}
-		public Vector2[] points { get => GetPath(0); set => SetPath(0, value); }
-		public Vector2[] GetPath(int index) => (Vector2[])paths[index].Clone();
+		// Path 0 exists from the start; any other index is out of range.
 		public void SetPath(int index, Vector2[] points) => paths[index] = (Vector2[])points.Clone();
-		public void SetPath(int index, List<Vector2> points) => paths[index] = points.ToArray();
 
 		internal override List<Vector2> LocalPoints()
 		{

@@ -81,7 +81,6 @@ namespace UnityEngine
 		}
 
 		public bool IsSleeping() => sleeping;
-		public bool IsAwake() => !sleeping;
 		public void WakeUp() { sleeping = false; sleepTime = 0f; }
 
 		public void Sleep()
