@@ -16,13 +16,14 @@ namespace Start
 		{
 			float seconds = 20f;
 			string data = null, save = null;
-			for (int i = 0; i + 1 < args.Length; i += 2)
+			for (int i = 0; i < args.Length; i += 2)
 			{
-				switch (args[i])
+				string value = i + 1 < args.Length ? args[i + 1] : null;
+				switch (value == null ? null : args[i])
 				{
-					case "--seconds": seconds = float.Parse(args[i + 1], CultureInfo.InvariantCulture); break;
-					case "--data": data = args[i + 1]; break;
-					case "--save": save = args[i + 1]; break;
+					case "--seconds": seconds = float.Parse(value, CultureInfo.InvariantCulture); break;
+					case "--data": data = value; break;
+					case "--save": save = value; break;
 					default: Console.Error.WriteLine("usage: player [--seconds N] [--data DIR] [--save DIR]"); return 2;
 				}
 			}
@@ -30,7 +31,8 @@ namespace Start
 			Application.streamingAssetsPath = Path.GetFullPath(data ?? FindData());
 			Application.persistentDataPath = Path.GetFullPath(save ?? Path.Combine(local.Length > 0 ? local : Path.GetTempPath(), "JaltaTor"));
 			Console.WriteLine("[start] data folder: " + Application.streamingAssetsPath);
-			Console.WriteLine("[start] save folder: " + Application.persistentDataPath + " (" + Directory.GetFiles(Application.persistentDataPath, "*", SearchOption.AllDirectories).Length + " files)");
+			string[] saved = Directory.GetFiles(Application.persistentDataPath, "*", SearchOption.AllDirectories);
+			Console.WriteLine("[start] save folder: " + Application.persistentDataPath + (saved.Length == 0 ? " (empty)" : " holding " + string.Join(", ", Array.ConvertAll(saved, f => Path.GetRelativePath(Application.persistentDataPath, f)))));
 
 			Scenes.OpenFirstScene();
 			var clock = Stopwatch.StartNew();
@@ -40,8 +42,7 @@ namespace Start
 				double ahead = Time.realtimeSinceStartup - clock.Elapsed.TotalSeconds;
 				if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(ahead));
 			}
-			if (!Engine.QuitRequested) Application.Quit();
-			Console.WriteLine("[start] stopped after " + Time.realtimeSinceStartup.ToString("0.#", CultureInfo.InvariantCulture) + " s");
+			Console.WriteLine(Engine.QuitRequested ? "[start] the game quit" : "[start] stopped after " + seconds + " s");
 			return 0;
 		}
 

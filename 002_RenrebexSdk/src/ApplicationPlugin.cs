@@ -18,10 +18,12 @@ namespace Renrebex.Sdk
 		protected UserState userState;
 
 		VesselCompletedInitialTasks vesselCompletedInitialTasks;
+		VesselCompletedInitialTasks lateSubscribers;
 		bool initialTasksCompleted;
 
 		/// <summary>
-		/// The initial tasks complete once; a subscriber that comes after that is called at once.
+		/// The initial tasks complete once; a subscriber that comes after that is told on the next
+		/// frame, as a native callback would arrive.
 		/// </summary>
 		public event VesselCompletedInitialTasks VesselCompletedInitialTasks
 		{
@@ -30,12 +32,23 @@ namespace Renrebex.Sdk
 				vesselCompletedInitialTasks += value;
 				if (initialTasksCompleted)
 				{
-					value();
+					lateSubscribers += value;
 				}
 			}
 			remove
 			{
 				vesselCompletedInitialTasks -= value;
+				lateSubscribers -= value;
+			}
+		}
+
+		void Update()
+		{
+			if (lateSubscribers != null)
+			{
+				var subscribers = lateSubscribers;
+				lateSubscribers = null;
+				subscribers();
 			}
 		}
 

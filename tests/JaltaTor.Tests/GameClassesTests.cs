@@ -117,6 +117,19 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
+		public void ShotMessageFadesOutAndComesBackFull()
+		{
+			Engine.Reset();
+			var message = new GameObject("Great").AddComponent<ShootAccuracyText>();
+			var group = message.GetComponent<CanvasGroup>();
+			message.FadeOut();
+			Engine.RunSeconds(message.fadeTime + 0.1f);
+			Assert.False(message.gameObject.activeSelf);
+			message.gameObject.SetActive(true);
+			Assert.Equal(1f, group.alpha);
+		}
+
+		[Fact]
 		public void PoolHandsOutFreeObjectsAndTakesThemBack()
 		{
 			Engine.Reset();

@@ -10,7 +10,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float deltaTime => Engine.inFixed ? fixedDeltaTime : _deltaTime;
 		public static float unscaledDeltaTime => _unscaledDeltaTime;
-		public static float time => (float)(Engine.inFixed ? fixedTimeD : timeD);
 		public static float realtimeSinceStartup => (float)unscaledTimeD;
 		internal static int frameCount;
 

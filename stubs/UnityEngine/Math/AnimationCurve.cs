@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's AnimationCurve, written for this project: keys sorted by time,
+// Stand-in for the Unity engine's AnimationCurve, written for this project: keys in time order,
 // cubic Hermite interpolation with the keys' tangents, clamped before the first and after the last key.
 // The keys are a public field so JsonUtility can fill the curve from data.
 using System;
@@ -9,26 +9,6 @@ namespace UnityEngine
     public class AnimationCurve
     {
         public Keyframe[] keys = new Keyframe[0];
-
-        public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = (Keyframe[])keys.Clone(); Sort(); }
-
-        public int length => keys == null ? 0 : keys.Length;
-        public Keyframe this[int index] => keys[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            var list = new System.Collections.Generic.List<Keyframe>(keys ?? new Keyframe[0]);
-            if (list.Exists(k => k.time == key.time)) return -1;
-            list.Add(key);
-            keys = list.ToArray();
-            Sort();
-            return Array.FindIndex(keys, k => k.time == key.time);
-        }
-
-        void Sort() => Array.Sort(keys, (a, b) => a.time.CompareTo(b.time));
 
         public float Evaluate(float time)
         {

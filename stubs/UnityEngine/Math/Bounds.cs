@@ -6,23 +6,26 @@ namespace UnityEngine
     [Serializable]
     public struct Bounds
     {
-        Vector3 m_Center, m_Extents;
+        [SerializeField] Vector3 m_Center, m_Extents;
 
         public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
         public Vector3 center { get => m_Center; set => m_Center = value; }
         public Vector3 extents { get => m_Extents; set => m_Extents = value; }
         public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
-        public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+        public Vector3 min => m_Center - m_Extents;
+        public Vector3 max => m_Center + m_Extents;
 
-        public void SetMinMax(Vector3 min, Vector3 max)
+        void SetMinMax(Vector3 min, Vector3 max)
         {
             m_Extents = (max - min) * 0.5f;
             m_Center = min + m_Extents;
         }
 
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+        public void Expand(float amount) => m_Extents += new Vector3(amount, amount, amount) * 0.5f;
+        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
+        public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
 
         public void Encapsulate(Bounds b)
         {
@@ -30,27 +33,12 @@ namespace UnityEngine
             Encapsulate(b.center + b.extents);
         }
 
-        public void Expand(float amount) => m_Extents += new Vector3(amount, amount, amount) * 0.5f;
-        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
-
         public bool Contains(Vector3 p)
         {
             Vector3 lo = min, hi = max;
             return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
         }
 
-        public bool Intersects(Bounds b)
-        {
-            Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
-            return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
-        }
-
-        public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
-
-        public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
-        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
-        public override bool Equals(object obj) => obj is Bounds b && m_Center.Equals(b.m_Center) && m_Extents.Equals(b.m_Extents);
-        public override int GetHashCode() => HashCode.Combine(m_Center, m_Extents);
         public override string ToString() => $"Center: {m_Center}, Extents: {m_Extents}";
     }
 }

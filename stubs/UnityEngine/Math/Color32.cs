@@ -15,7 +15,5 @@ namespace UnityEngine
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
 
         static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-
-        public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
     }
 }

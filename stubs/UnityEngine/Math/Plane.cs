@@ -15,9 +15,6 @@ namespace UnityEngine
             m_Distance = -Vector3.Dot(m_Normal, inPoint);
         }
 
-        public Vector3 normal => m_Normal;
-        public float distance => m_Distance;
-
         // Signed: positive on the side the normal points to.
         public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance;
         public Vector3 ClosestPointOnPlane(Vector3 point) => point - m_Normal * GetDistanceToPoint(point);

@@ -33,7 +33,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Repeat360(ex * Mathf.Rad2Deg), Repeat360(ey * Mathf.Rad2Deg), Repeat360(ez * Mathf.Rad2Deg));
             }
-            set { this = Euler(value); }
         }
 
         static float Repeat360(float a)
@@ -115,31 +114,19 @@ namespace UnityEngine
         }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-        public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+        static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
-        public static Quaternion Normalize(Quaternion q)
+        static Quaternion Normalize(Quaternion q)
         {
             float m = (float)Math.Sqrt(Dot(q, q));
             return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
 
-        public Quaternion normalized => Normalize(this);
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return dot > 0.999999f ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
+        static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
         {
             if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
             return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
         }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
 
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
         {
@@ -149,13 +136,6 @@ namespace UnityEngine
             float theta = (float)Math.Acos(dot), sin = (float)Math.Sin(theta);
             float wa = (float)Math.Sin((1f - t) * theta) / sin, wb = (float)Math.Sin(t * theta) / sin;
             return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f) return to;
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
@@ -171,9 +151,6 @@ namespace UnityEngine
             Vector3 t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
         }
-
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
         public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
         public override bool Equals(object obj) => obj is Quaternion q && Equals(q);

@@ -11,7 +11,5 @@ namespace UnityEngine
         public int length;
 
         public RangeInt(int start, int length) { this.start = start; this.length = length; }
-
-        public int end => start + length;
     }
 }

@@ -10,24 +10,16 @@ namespace UnityEngine
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-        public float this[int i]
-        {
-            get { switch (i) { case 0: return x; case 1: return y; default: throw new IndexOutOfRangeException("Invalid Vector2 index!"); } }
-            set { switch (i) { case 0: x = value; break; case 1: y = value; break; default: throw new IndexOutOfRangeException("Invalid Vector2 index!"); } }
-        }
-
         public static Vector2 zero => new Vector2(0f, 0f);
         public static Vector2 one => new Vector2(1f, 1f);
         public static Vector2 up => new Vector2(0f, 1f);
         public static Vector2 down => new Vector2(0f, -1f);
-        public static Vector2 left => new Vector2(-1f, 0f);
         public static Vector2 right => new Vector2(1f, 0f);
 
         public float sqrMagnitude => x * x + y * y;
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public Vector2 normalized { get { Vector2 v = this; v.Normalize(); return v; } }
 
-        public void Set(float newX, float newY) { x = newX; y = newY; }
         public void Normalize()
         {
             float m = magnitude;
@@ -37,42 +29,10 @@ namespace UnityEngine
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-        public static Vector2 Min(Vector2 a, Vector2 b) => new Vector2(Math.Min(a.x, b.x), Math.Min(a.y, b.y));
-        public static Vector2 Max(Vector2 a, Vector2 b) => new Vector2(Math.Max(a.x, b.x), Math.Max(a.y, b.y));
         // Rotated a quarter turn counter-clockwise.
         public static Vector2 Perpendicular(Vector2 d) => new Vector2(-d.y, d.x);
-        public static Vector2 Reflect(Vector2 dir, Vector2 normal) => dir - 2f * Dot(normal, dir) * normal;
 
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-        {
-            Vector2 d = target - current;
-            float m = d.magnitude;
-            if (m <= maxDistanceDelta || m == 0f) return target;
-            return current + d / m * maxDistanceDelta;
-        }
-
-        public static Vector2 ClampMagnitude(Vector2 v, float maxLength)
-        {
-            float sq = v.sqrMagnitude;
-            if (sq > maxLength * maxLength) return v / (float)Math.Sqrt(sq) * maxLength;
-            return v;
-        }
-
-        public static float Angle(Vector2 from, Vector2 to)
-        {
-            float den = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (den < 1e-15f) return 0f;
-            return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / den, -1f, 1f)) * Mathf.Rad2Deg;
-        }
-
-        public static float SignedAngle(Vector2 from, Vector2 to)
-        {
-            float angle = Angle(from, to);
-            return from.x * to.y - from.y * to.x < 0f ? -angle : angle;
-        }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -81,7 +41,6 @@ namespace UnityEngine
         public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 
@@ -92,6 +51,5 @@ namespace UnityEngine
         public override bool Equals(object obj) => obj is Vector2 v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y);
         public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2})");
-        public string ToString(string format) => $"({x.ToString(format, System.Globalization.CultureInfo.InvariantCulture)}, {y.ToString(format, System.Globalization.CultureInfo.InvariantCulture)})";
     }
 }

@@ -11,41 +11,24 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
-        public float this[int i]
-        {
-            get { switch (i) { case 0: return x; case 1: return y; case 2: return z; default: throw new IndexOutOfRangeException("Invalid Vector3 index!"); } }
-            set { switch (i) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; default: throw new IndexOutOfRangeException("Invalid Vector3 index!"); } }
-        }
-
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
-        public static Vector3 down => new Vector3(0f, -1f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
         public static Vector3 back => new Vector3(0f, 0f, -1f);
 
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
-        public Vector3 normalized => Normalize(this);
+        public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
-        public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
-        public void Normalize() { this = Normalize(this); }
-
-        public static Vector3 Normalize(Vector3 v)
-        {
-            float m = v.magnitude;
-            return m > 1e-5f ? v / m : zero;
-        }
+        public void Normalize() { this = normalized; }
 
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static float Magnitude(Vector3 v) => v.magnitude;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
         public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
         public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
 
@@ -53,33 +36,8 @@ namespace UnityEngine
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) =>
             new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 d = target - current;
-            float m = d.magnitude;
-            if (m <= maxDistanceDelta || m == 0f) return target;
-            return current + d / m * maxDistanceDelta;
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 v, float maxLength)
-        {
-            float sq = v.sqrMagnitude;
-            if (sq > maxLength * maxLength) return v / (float)Math.Sqrt(sq) * maxLength;
-            return v;
-        }
-
-        public static Vector3 Project(Vector3 v, Vector3 onNormal)
-        {
-            float sq = Dot(onNormal, onNormal);
-            if (sq < Mathf.Epsilon) return zero;
-            return onNormal * (Dot(v, onNormal) / sq);
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal) => v - Project(v, planeNormal);
-        public static Vector3 Reflect(Vector3 dir, Vector3 normal) => dir - 2f * Dot(normal, dir) * normal;
-
         // Unsigned angle in degrees between two directions.
-        public static float Angle(Vector3 from, Vector3 to)
+        static float Angle(Vector3 from, Vector3 to)
         {
             float den = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
             if (den < 1e-15f) return 0f;
@@ -91,20 +49,6 @@ namespace UnityEngine
         {
             float angle = Angle(from, to);
             return Dot(axis, Cross(from, to)) < 0f ? -angle : angle;
-        }
-
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float ma = a.magnitude, mb = b.magnitude;
-            if (ma < 1e-6f || mb < 1e-6f) return LerpUnclamped(a, b, t);
-            Vector3 na = a / ma, nb = b / mb;
-            float dot = Mathf.Clamp(Dot(na, nb), -1f, 1f);
-            float theta = (float)Math.Acos(dot) * t;
-            Vector3 rel = nb - na * dot;
-            if (rel.sqrMagnitude < 1e-12f) return LerpUnclamped(a, b, t);
-            Vector3 dir = na * (float)Math.Cos(theta) + rel.normalized * (float)Math.Sin(theta);
-            return dir * (ma + (mb - ma) * t);
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -122,6 +66,5 @@ namespace UnityEngine
         public override bool Equals(object obj) => obj is Vector3 v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y, z);
         public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2}, {z:F2})");
-        public string ToString(string format) => $"({x.ToString(format, System.Globalization.CultureInfo.InvariantCulture)}, {y.ToString(format, System.Globalization.CultureInfo.InvariantCulture)}, {z.ToString(format, System.Globalization.CultureInfo.InvariantCulture)})";
     }
 }
