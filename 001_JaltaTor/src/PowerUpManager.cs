@@ -80,6 +80,7 @@ public class PowerUpManager : Singleton<PowerUpManager>
         if (_powerUpDatabase.GetPowerUpController(_selectedPowerUp).UsePowerUp())
         {
             (UIGameManager.Instance.GetPanel(EGamePanelID.UIPowerupPanel) as UIPowerUppanel).GetPowerUpButton(_selectedPowerUp).SetPowerUpToLauch(PowerUpDatabase.EPowerUpName.None);
+            OnPowerUpLaunch?.Invoke();
             return true;
         }
 

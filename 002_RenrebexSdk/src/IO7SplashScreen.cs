@@ -68,14 +68,16 @@ namespace Renrebex.Sdk
 		}
 
 		/// <summary>
-		/// In the editor no splash screen is shown, so all three calls are no-ops.
+		/// In the editor no splash screen is shown, so progress and hiding only go to the log.
 		/// </summary>
 		public override void SetProgress(int progress)
 		{
+			NativeInterface.O7Logger.Log(GetType().Name + " SetProgress, progress=" + progress, O7LogType.DEBUG);
 		}
 
 		public override void Hide()
 		{
+			NativeInterface.O7Logger.Log(GetType().Name + " Hide", O7LogType.DEBUG);
 		}
 	}
 

@@ -76,10 +76,21 @@ namespace UnityEngine.UI
 		public float matchWidthOrHeight { get; set; }
 	}
 
-	// Hits nothing: no graphics are laid out on a screen here.
+	// Hits the active raycast-target graphics under it whose rect (its size in pixels), centred where the
+	// main camera sees the graphic, holds the pointer; the last drawn (latest in the hierarchy) first.
 	public class GraphicRaycaster : BaseRaycaster
 	{
-		public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
+		public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+		{
+			Graphic[] graphics = GetComponentsInChildren<Graphic>();
+			for (int i = graphics.Length - 1; i >= 0; i--)
+			{
+				Vector2 size = graphics[i].transform is RectTransform rect ? rect.sizeDelta : Vector2.zero;
+				Vector3 at = Camera.main != null ? Camera.main.WorldToScreenPoint(graphics[i].transform.position) : graphics[i].transform.position;
+				if (graphics[i].isActiveAndEnabled && graphics[i].raycastTarget && Mathf.Abs(eventData.position.x - at.x) <= size.x / 2 && Mathf.Abs(eventData.position.y - at.y) <= size.y / 2)
+					resultAppendList.Add(new RaycastResult { gameObject = graphics[i].gameObject, module = this });
+			}
+		}
 	}
 
 	public class Shadow : UIBehaviour

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -7,31 +8,35 @@ using System.Runtime.CompilerServices;
 using Cinemachine;
 using JaltaTor.Data;
 using JaltaTor.FSM;
-using TMPro;
+using JaltaTor.Terrain.Coins;
+using JaltaTor.Terrain.Ground;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using P = JaltaTor.EGamePanelID;
 using Object = UnityEngine.Object;
 
 namespace JaltaTor.Tests
 {
-	// The battle jobs (9-17 of JOBS.md) through the game's flow states. The battle scene and its prefabs
-	// are not part of the code, so each test builds the objects a battle scene holds (cameras, UI panels,
-	// characters, projectiles) with the game's components, as the prefabs would, and the game spawns
-	// the characters from its data as FSMBattleReset does.
+	// The battle jobs (9-17 of JOBS.md) through the game's flow states. The battle scene, prefabs and data are
+	// not part of the code: each test builds them with the game's components and fields set as they would be;
+	// the game generates the arena and spawns the fighters from the data as FSMBattleReset does.
 	public class BattleJobsTests
 	{
 		static string ThisFile([CallerFilePath] string path = null) => path;
 
-		// A private serialized field, as a prefab or data asset sets it.
+		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+		// A serialized field, as a prefab or data asset sets it.
 		static T Set<T>(T target, string field, object value)
 		{
-			for (var t = target.GetType(); t != null; t = t.BaseType)
+			for (var t = target.GetType(); ; t = t.BaseType)
 			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				var f = t.GetField(field, Fields);
 				if (f != null) { f.SetValue(target, value); return target; }
 			}
-			throw new MissingFieldException(field);
 		}
 
 		static T Asset<T>(string json = "{}") where T : ScriptableObject
@@ -41,7 +46,9 @@ namespace JaltaTor.Tests
 			return so;
 		}
 
-		// An asset of a bundle whose data file would hold prefabs: handed to the loaded bundle.
+		static MemoryData Memory => Singleton<DataManager>.Instance.MemoryData;
+
+		// An asset of a battle bundle (no data file holds them), handed to the loaded bundle.
 		static void Put(string bundle, string name, Object asset)
 		{
 			var bundles = Singleton<DataManager>.Instance.GetComponent<AssetBundleManager>().LoadedBundles;
@@ -49,13 +56,11 @@ namespace JaltaTor.Tests
 			bundles[bundle].Objects[name] = asset;
 		}
 
-		static MemoryData Memory => Singleton<DataManager>.Instance.MemoryData;
-
-		// Prefabs sit under an inactive holder, so they never wake; copies are made by the game.
+		// Prefabs sit under an inactive holder, so they never wake; the game makes the copies.
 		static Transform prefabs;
-		static GameObject Prefab(string name, Transform parent = null, int layer = 0)
+		static GameObject Prefab(string name, Transform parent = null, string layer = "Default")
 		{
-			var go = new GameObject(name) { layer = layer };
+			var go = new GameObject(name) { layer = LayerMask.NameToLayer(layer) };
 			go.transform.SetParent(parent ?? prefabs, false);
 			return go;
 		}
@@ -67,74 +72,111 @@ namespace JaltaTor.Tests
 			return rect;
 		}
 
+		static T Add<T>(Transform parent, string name = null) where T : Component => Rect(name ?? typeof(T).Name, parent).gameObject.AddComponent<T>();
+
+		// A panel prefab whose object fields each hold an object of their own.
 		static T Panel<T>(UIGameDatabase db, EGamePanelID id) where T : UIPanel
 		{
-			var panel = Prefab(id.ToString()).AddComponent<T>();
-			db.panels.Add(new DirtyDicoGamePanel { id = id, panel = panel.gameObject });
+			var go = Prefab(id.ToString());
+			go.AddComponent<RectTransform>();
+			var panel = go.AddComponent<T>();
+			for (var t = typeof(T); t != typeof(UIPanel); t = t.BaseType)
+				foreach (var f in t.GetFields(Fields))
+				{
+					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (f.FieldType == typeof(GameObject) || f.FieldType == typeof(RectTransform))
+						f.SetValue(panel, f.FieldType == typeof(GameObject) ? Rect(f.Name, panel.transform).gameObject : Rect(f.Name, panel.transform));
+					else if (typeof(Component).IsAssignableFrom(f.FieldType))
+						f.SetValue(panel, Rect(f.Name, panel.transform).gameObject.AddComponent(f.FieldType));
+				}
+			db.panels.Add(new DirtyDicoGamePanel { id = id, panel = go });
 			return panel;
 		}
 
-		// The character animator: "Fired" plays the fire state, whose exit shoots (ChangeFireState).
-		static AnimatorGraph CharacterGraph()
+		static AnimatorGraph Graph(params (string from, string to, string trigger)[] transitions)
 		{
 			var graph = new AnimatorGraph();
-			graph.AddState("Idle");
-			graph.AddState("Fire", ScriptableObject.CreateInstance<ChangeFireState>()).Length = 0.2f;
-			graph.AddTransition("Idle", "Fire", AnimatorCondition.Trigger("Fired"));
-			graph.AddTransition("Fire", "Idle").ExitTime = 1f;
+			foreach (var (from, to, trigger) in transitions)
+			{
+				if (graph.Layers[0].Find(from) == null) graph.AddState(from);
+				if (graph.Layers[0].Find(to) == null) graph.AddState(to);
+				graph.AddTransition(from, to, AnimatorCondition.Trigger(trigger));
+			}
 			return graph;
 		}
 
-		static T Character<T>(string id, int layer, string weaponJson, string dataJson = "{\"maxHp\":100}") where T : DataPlayableCharacter
+		// A fighter's prefab and data. Its model plays "Fired" in a state whose end shoots (ChangeFireState);
+		// an enemy's brain aims, shoots and taps on Continue.
+		static T Character<T>(string id) where T : DataPlayableCharacter
 		{
 			var root = Prefab(id);
-			var instance = root.AddComponent(id == "tom" ? typeof(Player) : typeof(Enemy)) as PlayableInstance;
+			var instance = (PlayableInstance)root.AddComponent(typeof(T) == typeof(DataPlayer) ? typeof(Player) : typeof(Enemy));
 			root.AddComponent<CharacterPhysiqueBehaviour>();
-			root.AddComponent<Rigidbody2D>().gravityScale = 0f; // stands on its island: no contacts here
+			var body = root.AddComponent<Rigidbody2D>();
+			body.gravityScale = 0f; // it stands on its island; with no contacts here, drag stands for the ground's friction
+			body.drag = 8f;
 			instance.Model = Prefab("Model", root.transform);
-			var animator = instance.Model.AddComponent<Animator>();
-			animator.Graph = CharacterGraph();
-			root.GetComponent<CharacterState>().mAnimator = animator;
-			foreach (var part in new[] { "Head", "Body" })
+			var look = Graph(("Idle", "Fire", "Fired"));
+			look.Layers[0].Find("Fire").Behaviours.Add(ScriptableObject.CreateInstance<ChangeFireState>());
+			look.Layers[0].Find("Fire").Length = 0.2f;
+			look.AddTransition("Fire", "Idle").ExitTime = 1f;
+			(root.GetComponent<CharacterState>().mAnimator = instance.Model.AddComponent<Animator>()).Graph = look;
+			foreach (var (part, y) in new[] { ("Head", 1f), ("Leg", 0.4f) })
 			{
-				var collider = Prefab(part, root.transform, LayerMask.NameToLayer(id == "tom" ? "Player" : "Enemy")).AddComponent<CircleCollider2D>();
+				var collider = Prefab(part, root.transform, instance is Player ? "Player" : "Enemy").AddComponent<CircleCollider2D>();
 				collider.gameObject.tag = part;
-				collider.transform.localPosition = new Vector3(0f, part == "Head" ? 1f : 0.4f, 0f);
+				collider.transform.localPosition = new Vector3(0f, y, 0f);
 			}
-			instance.HeadCollider = root.transform.Find("Head");
-			instance.BodyCollider = root.transform.Find("Body");
-			instance.HeadLocator = instance.ControllerOrigin = instance.HeadCollider;
+			instance.HeadLocator = instance.ControllerOrigin = instance.HeadCollider = root.transform.Find("Head");
+			instance.BodyCollider = root.transform.Find("Leg");
 			instance.ProjectileOrigin = Prefab("Origin", root.transform).transform;
 			instance.tempProjectileOrigin = Prefab("TempOrigin", root.transform).transform;
-			instance.tempProjectileOrigin.localPosition = new Vector3(0.5f, 1f, 0f);
-			if (instance is Enemy enemy) enemy.Behavior = instance.Model.GetComponent<Animator>();
+			instance.tempProjectileOrigin.localPosition = Vector3.up;
+			if (instance is Enemy enemy)
+			{
+				var brain = Graph(("Wait", "Aim", "Continue"), ("Aim", "Shoot", "Continue"), ("Shoot", "Tap", "Continue"), ("Tap", "Wait", "Continue"));
+				var aim = ScriptableObject.CreateInstance<AIAim>();
+				aim.timeToAime = 0.5f;
+				brain.Layers[0].Find("Aim").Behaviours.Add(aim);
+				brain.Layers[0].Find("Shoot").Behaviours.Add(ScriptableObject.CreateInstance<AIShoot>());
+				brain.Layers[0].Find("Tap").Behaviours.Add(ScriptableObject.CreateInstance<AITap>());
+				(enemy.Behavior = root.AddComponent<Animator>()).Graph = brain;
+			}
 
-			var data = Asset<T>(dataJson);
-			Set(data, "characterId", id);
-			Set(data, "characterPrefab", root);
-			Set(data, "_projectileParameters", Asset<ProjectileParameters>(weaponJson));
+			var data = Asset<T>("{\"maxHp\":100}");
+			Set(Set(data, "characterId", id), "characterPrefab", root);
+			Set(data, "_projectileParameters", Asset<ProjectileParameters>("{\"_shotPower\":20,\"_projectileSpeedMultiplier\":1,\"_damage\":40,\"_splashRadius\":1.5}"));
 			Set(data, "_characterSequenceData", Asset<CharacterSequenceData>());
-			data.projectilePrefab = new List<GameObject> { ProjectilePrefab() };
-			data.transformedProjectilePrefab = new List<GameObject> { ProjectilePrefab() };
+			var ball = Prefab("Ball");
+			ball.AddComponent<Rigidbody2D>();
+			ball.AddComponent<CircleCollider2D>().sharedMaterial = new PhysicsMaterial2D();
+			Set(ball.AddComponent<Projectile>(), "model", Prefab("Model", ball.transform));
+			data.projectilePrefab = data.transformedProjectilePrefab = new List<GameObject> { ball };
 			return data;
 		}
 
-		static GameObject ProjectilePrefab()
+		static void BuildPanels(UIGameDatabase db)
 		{
-			var go = Prefab("Ball");
-			go.AddComponent<Rigidbody2D>();
-			go.AddComponent<CircleCollider2D>().sharedMaterial = new PhysicsMaterial2D();
-			var model = Prefab("Model", go.transform);
-			Set(go.AddComponent<Projectile>(), "model", model);
-			return go;
+			var rating = Panel<UIShootAccuracy>(db, P.UIShootAccuracy);
+			rating.greenMessage = rating.purpleMessage = rating.orangeMessage = new List<ShootAccuracyText> { Add<ShootAccuracyText>(rating.transform) };
+			Rect("Coin", Rect("Group", rating.CoinGain.transform));
+			rating.coinsDrop = new List<RectTransform> { Rect("Drop0", rating.transform), Rect("Drop1", rating.transform) };
+			Set(Panel<UIBattleCollectable>(db, P.UICoins), "_coinThingsToBlink", new List<Image>());
+			Panel<UIPickUp>(db, P.UIPickUp);
+			Panel<UIBattleWin>(db, P.UIBattleWin);
+			Panel<UIBattleLose>(db, P.UIBattleLose);
+			Panel<UIThumbnailGoToEnemies>(db, P.UIThumbnail).SideGroup.AddComponent<UIDragHandler>();
+			Panel<UIThumbnailGoToPlayers>(db, P.UIThumbnailPlayers).SideGroup.AddComponent<UIDragHandler>();
+			var powerUps = Panel<UIPowerUppanel>(db, P.UIPowerupPanel);
+			powerUps.powerUpButtons.buttonSprite = powerUps.powerUpButtons.gameObject.AddComponent<Image>();
+			Panel<UIPowerup>(db, P.UIPowerupFireButton);
+			var aiming = Panel<UISwingAimingLine>(db, P.UISwingAimingLine);
+			Rect("Ghost", aiming.transform);
+			Rect("Mask", Add<Image>(aiming.transform, "Arrow").transform);
 		}
 
-		static UIShootAccuracy shootAccuracy;
-
-		// What the battle scene holds and FSMBattleSetup/FSMBattleReset make of it, with one player
-		// ("tom", the default character) and one enemy spawned from their data.
-		static (Player player, Enemy enemy) NewBattle(string playerWeapon = "{\"_shotPower\":20,\"_projectileSpeedMultiplier\":1,\"_damage\":40,\"_splashRadius\":1.5}",
-			string enemyWeapon = "{\"_shotPower\":20,\"_projectileSpeedMultiplier\":1,\"_damage\":30,\"_splashRadius\":1.5}")
+		// The battle scene, and what FSMBattleSetup/FSMBattleReset make of it: the arena, "tom" and the enemies.
+		static (Player player, Enemy enemy) NewBattle(DataBrain brain = null, int enemies = 1)
 		{
 			Engine.Reset();
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "jaltator-battle-" + Guid.NewGuid().ToString("N"));
@@ -146,34 +188,30 @@ namespace JaltaTor.Tests
 			foreach (var field in typeof(SoundManager).GetFields().Where(f => f.FieldType == typeof(AudioSource)))
 				field.SetValue(sound, sound.gameObject.AddComponent<AudioSource>());
 			Memory.Initialisation(null);
-			Set(Memory.GetSoundDatabase(), "_GameplaySfx", Asset<GameplaySfx>());
-			Set(Memory.GetSoundDatabase(), "_UISfx", Asset<UISfx>());
 			sound.Init();
-			Memory.GetProgressionDatabase().progressionDatas = new List<ProgressionData> { Asset<ProgressionData>() };
 			Put("region_jungle", "DataRegion", Asset<DataRegion>());
+			Put("battle_generic", "FlyingCoinsParameters", Asset<FlyingCoinsParameters>());
+			Put("controller_swing", "Swing Controller", Asset<SwingSOController>());
+			Put("controller_swing", "Swing CM Blends", Asset<CinemachineBlenderSettings>());
+			Put("controller_swing", "Swing Aiming Parameters", Asset<SwingAimingParameters>());
+			var lifebar = Prefab("Canvas_Ws");
+			lifebar.AddComponent<Canvas>();
+			Set(Set(Add<UIWSLifebar>(lifebar.transform), "characterLifeBar", Add<Slider>(lifebar.transform)), "characterLifeDelimiter", Prefab("Delimiter", lifebar.transform));
+			Put("ui_battle", "Canvas_Ws", lifebar);
+			Put("character_tom", "DataCharacter", Character<DataPlayer>("tom"));
+			Put("enemy_coon", "DataEnemy", Character<DataEnemy>("coon"));
+			var db = Asset<UIGameDatabase>();
+			db.panels = new List<DirtyDicoGamePanel>();
+			BuildPanels(db);
+			Put("ui_battle", "UIGameDatabase", db);
 
 			var camera = new GameObject("Main Camera") { tag = "MainCamera" };
 			camera.AddComponent<Camera>().orthographic = true;
 			camera.AddComponent<CinemachineBrain>();
-			var canvas = new GameObject("Canvas");
-			Rect("SafeArea", canvas.transform);
-			canvas.AddComponent<ScreenInformation>();
-
-			// The arena: a generated terrain of one island on each side.
-			var ground = new GameObject("Terrain");
-			ground.SetActive(false);
-			var terrain = ground.AddComponent<Terrain.Ground.TerrainGround>();
-			Set(terrain, "_dimensions", Asset<Terrain.Ground.TerrainDimensions>());
-			Set(terrain, "_materials", Asset<Terrain.Ground.TerrainMaterials>());
-			Set(terrain, "_visualParameters", Asset<Terrain.Ground.TerrainVisualParameters>("{\"_propsData\":[]}"));
-			new GameObject("CameraConfiner").AddComponent<PolygonCollider2D>().transform.SetParent(ground.transform);
-			ground.SetActive(true);
-			const string island = "{\"_islandNumber\":{\"_values\":[1],\"_weights\":[1]},\"_islandWidth\":{\"_start\":4,\"_length\":1},"
-				+ "\"_platformNumber\":{\"_values\":[0],\"_weights\":[1]},\"_platformLength\":{\"_values\":[1],\"_weights\":[1]}}";
-			var arena = Asset<Terrain.Ground.TerrainProceduralParameters>("{\"_useSeed\":true,\"_seedValue\":7,\"_opponentDistance\":{\"_min\":10,\"_max\":10}}");
-			Set(arena, "_archipelagoPlayers", Asset<Terrain.Ground.ArchipelagoProceduralParameters>(island));
-			Set(arena, "_archipelagoEnemies", Asset<Terrain.Ground.ArchipelagoProceduralParameters>(island));
-			terrain.CreateTerrainProcedural(arena, 1, 1, 0, new List<GameObject>());
+			(camera.AddComponent<FadeCamera>().Dark = new GameObject("Dark")).AddComponent<MeshRenderer>();
+			new GameObject("EventSystem").AddComponent<EventSystem>();
+			Rect("SafeArea", new GameObject("Canvas").transform).parent.gameObject.AddComponent<ScreenInformation>();
+			Add<UIRunningWheel>(new GameObject("UI").transform).transform.parent.gameObject.AddComponent<UIGameManager>();
 
 			var rig = new GameObject("Cameras");
 			rig.SetActive(false);
@@ -181,123 +219,429 @@ namespace JaltaTor.Tests
 			cameras.ListCamera = new List<CameraManager.DirtyDicoCam>();
 			foreach (ECameraId id in Enum.GetValues(typeof(ECameraId)))
 			{
-				var cam = new GameObject(id.ToString());
-				cam.transform.SetParent(rig.transform);
-				cam.AddComponent<CinemachineCameraOffset>();
-				cameras.ListCamera.Add(new CameraManager.DirtyDicoCam { CameraId = id, Camera = cam.AddComponent<CinemachineVirtualCamera>() });
+				var cam = Add<CinemachineVirtualCamera>(rig.transform, id.ToString());
+				cam.gameObject.AddComponent<CinemachineCameraOffset>();
+				cameras.ListCamera.Add(new CameraManager.DirtyDicoCam { CameraId = id, Camera = cam });
 			}
 			rig.AddComponent<CinemachineConfiner>();
 			rig.AddComponent<CinemachineStateDrivenCamera>();
-			cameras.TomTeamTG = new GameObject("TomTeam").AddComponent<CinemachineTargetGroup>();
-			cameras.RaccoonTeamTG = new GameObject("RaccoonTeam").AddComponent<CinemachineTargetGroup>();
-			cameras.ProjectileTG = new GameObject("Projectiles").AddComponent<CinemachineTargetGroup>();
-			cameras.customTranformFollow = new GameObject("Follow").transform;
-			cameras.customTranformFollow2 = new GameObject("Follow2").transform;
+			cameras.TomTeamTG = Add<CinemachineTargetGroup>(rig.transform);
+			cameras.RaccoonTeamTG = Add<CinemachineTargetGroup>(rig.transform);
+			cameras.ProjectileTG = Add<CinemachineTargetGroup>(rig.transform);
+			cameras.customTranformFollow = Rect("Follow", rig.transform);
+			cameras.customTranformFollow2 = Rect("Follow2", rig.transform);
 			rig.SetActive(true);
 
-			// The data the battle bundles would hold.
-			Put("controller_swing", "Swing Controller", Asset<SwingSOController>());
-			Put("controller_swing", "Swing CM Blends", Asset<CinemachineBlenderSettings>());
-			Put("controller_swing", "Swing Aiming Parameters", Asset<SwingAimingParameters>());
-			var lifebar = Prefab("Canvas_Ws");
-			lifebar.AddComponent<Canvas>();
-			var bar = Prefab("Lifebar", lifebar.transform).AddComponent<UIWSLifebar>();
-			Set(bar, "characterLifeBar", Prefab("Slider", bar.transform).AddComponent<Slider>());
-			Set(bar, "characterLifeDelimiter", Prefab("Delimiter", bar.transform));
-			Put("ui_battle", "Canvas_Ws", lifebar);
-			Put("character_tom", "DataCharacter", Character<DataPlayer>("tom", 0, playerWeapon));
-			Put("enemy_coon", "DataEnemy", Character<DataEnemy>("coon", 0, enemyWeapon));
-			var db = Asset<UIGameDatabase>();
-			db.panels = new List<DirtyDicoGamePanel>();
-			BuildPanels(db);
-			Put("ui_battle", "UIGameDatabase", db);
+			// The arena: one island on each side, 10 units of sea between them.
+			var ground = new GameObject("Terrain");
+			ground.SetActive(false);
+			var terrain = ground.AddComponent<TerrainGround>();
+			Set(Set(terrain, "_dimensions", Asset<TerrainDimensions>()), "_materials", Asset<TerrainMaterials>());
+			Set(terrain, "_visualParameters", Asset<TerrainVisualParameters>("{\"_propsData\":[]}"));
+			Add<PolygonCollider2D>(ground.transform, "CameraConfiner");
+			ground.SetActive(true);
+			const string island = "{\"_islandNumber\":{\"_values\":[1],\"_weights\":[1]},\"_islandWidth\":{\"_start\":4,\"_length\":1},"
+				+ "\"_platformNumber\":{\"_values\":[0],\"_weights\":[1]},\"_platformLength\":{\"_values\":[1],\"_weights\":[1]}}";
+			var arena = Asset<TerrainProceduralParameters>("{\"_useSeed\":true,\"_seedValue\":7,\"_opponentDistance\":{\"_min\":10,\"_max\":10}}");
+			Set(Set(arena, "_archipelagoPlayers", Asset<ArchipelagoProceduralParameters>(island)), "_archipelagoEnemies", Asset<ArchipelagoProceduralParameters>(island));
+			terrain.CreateTerrainProcedural(arena, 1, enemies, 0, new List<GameObject>());
+			SceneManager.LoadScene("Jungle", LoadSceneMode.Additive);
+			Engine.Step();
 
-			Engine.Step(); // the scene's Start messages
-			Singleton<UIGameManager>.Instance.Init(Memory.GetUiBattleDatabase());
+			Game.RegionScene = SceneManager.GetSceneByName("Jungle");
+			UI.Init(Memory.GetUiBattleDatabase());
 			Singleton<PlayerController>.Instance.Init();
-			Singleton<CameraManager>.Instance.Init(Memory.GetCameraData());
-
-			var battle = Singleton<GameManager>.Instance.BattleState = new BattleState();
-			battle.SelectedRaccoons.Add(new ConfiguredEnemy { enemy_id = "coon" });
-			Singleton<EnemyManager>.Instance.SpawnRaccoons(1);
+			cameras.Init(Memory.GetCameraData());
+			Game.BattleState = new BattleState();
+			for (int i = 0; i < enemies; i++)
+				Game.BattleState.SelectedRaccoons.Add(new ConfiguredEnemy { enemy_id = "coon", brain = brain });
+			Singleton<EnemyManager>.Instance.SpawnRaccoons(enemies);
 			Singleton<PlayerManager>.Instance.SpawnPlayers(1);
 			Singleton<AimingManager>.Instance.Init();
-			Singleton<CameraManager>.Instance.ResetPlayers();
-			Singleton<UIGameManager>.Instance.ResetPanels();
-			Player player = Singleton<PlayerManager>.Instance.GetOwner();
-			Enemy enemy = Singleton<EnemyManager>.Instance.GetCurrent();
-			player.ResetPlayableInstance();
-			enemy.ResetPlayableInstance();
-			player.transform.position = terrain.TerrainSpots.GetPlayerSpot(0);
-			enemy.transform.position = terrain.TerrainSpots.GetEnemySpot(0);
+			cameras.ResetPlayers();
+			UI.ResetPanels();
+			Singleton<PlayerManager>.Instance.ResetPlayers();
+			Singleton<EnemyManager>.Instance.ResetEnemies();
 			Engine.Step();
-			return (player, enemy);
+			return (Singleton<PlayerManager>.Instance.GetOwner(), Singleton<EnemyManager>.Instance.GetCurrent());
 		}
 
-		static void BuildPanels(UIGameDatabase db)
-		{
-			shootAccuracy = Panel<UIShootAccuracy>(db, EGamePanelID.UIShootAccuracy);
-			var t = shootAccuracy.transform;
-			shootAccuracy.greenMessage = new List<ShootAccuracyText> { Rect("Great", t).gameObject.AddComponent<ShootAccuracyText>() };
-			shootAccuracy.purpleMessage = new List<ShootAccuracyText> { Rect("Good", t).gameObject.AddComponent<ShootAccuracyText>() };
-			shootAccuracy.orangeMessage = new List<ShootAccuracyText> { Rect("Fatality", t).gameObject.AddComponent<ShootAccuracyText>() };
-			shootAccuracy.CoinGain = Rect("CoinGain", t).gameObject;
-			Rect("Coin", Rect("Group", shootAccuracy.CoinGain.transform));
-			shootAccuracy.coinsDrop = new List<RectTransform> { Rect("Drop0", t), Rect("Drop1", t) };
-			Set(shootAccuracy, "baseCoinTransform", Rect("Base", t));
-			shootAccuracy.coinAmount = Rect("Amount", t).gameObject.AddComponent<TextMeshProUGUI>();
-			shootAccuracy.CoinAnchor = Rect("Anchor", t);
-
-			var coins = Panel<UIBattleCollectable>(db, EGamePanelID.UICoins);
-			Set(coins, "coinsAmount", Rect("Amount", coins.transform).gameObject.AddComponent<TextMeshProUGUI>());
-			Set(coins, "CoinsToken", Rect("Token", coins.transform));
-			coins._coinGroup = Rect("Group", coins.transform).gameObject;
-			Set(coins, "_coinThingsToBlink", new List<Image>());
-			Panel<UIPickUp>(db, EGamePanelID.UIPickUp);
-
-			var aiming = Panel<UISwingAimingLine>(db, EGamePanelID.UISwingAimingLine);
-			Rect("Ghost", aiming.transform);
-			Rect("Mask", Rect("Arrow", aiming.transform));
-			aiming.transform.GetChild(1).gameObject.AddComponent<Image>();
-		}
-
-		// A flow animator (the battle controller's states), entered at its first state.
-		static Animator Flow(params (string name, StateMachineBehaviour state)[] states)
+		// A flow animator (the battle controller's states), entered at its first state. Transitions are
+		// "From>To" on Continue, "From>To:n" on Alternate n, "From>To:P" on Previous, "From>To:Name" on that trigger.
+		static Animator Flow(string transitions, params (string name, StateMachineBehaviour state)[] states)
 		{
 			var graph = new AnimatorGraph();
 			foreach (var (name, state) in states)
 			{
-				if (state is GameStateMachinePanel panel) panel.panelsToShow = new List<EGamePanelID>();
+				if (state is GameStateMachinePanel panel && panel.panelsToShow == null) panel.panelsToShow = new List<EGamePanelID>();
 				graph.AddState(name, state ?? ScriptableObject.CreateInstance<FlowTestState>());
+			}
+			foreach (string t in transitions.Split(','))
+			{
+				string[] p = t.Trim().Split('>', ':');
+				graph.AddTransition(p[0], p[1], p.Length == 2 ? new[] { AnimatorCondition.Trigger("Continue") }
+					: p[2] == "P" ? new[] { AnimatorCondition.Trigger("Previous") }
+					: !char.IsDigit(p[2][0]) ? new[] { AnimatorCondition.Trigger(p[2]) }
+					: new[] { AnimatorCondition.Trigger("Alternate"), AnimatorCondition.IntEquals("AlternateId", int.Parse(p[2])) });
 			}
 			var animator = new GameObject("Battle").AddComponent<Animator>();
 			animator.Graph = graph;
-			Singleton<GameManager>.Instance.CurrentAnimator = animator;
-			return animator;
+			return Game.CurrentAnimator = animator;
 		}
 
-		static (string, StateMachineBehaviour) S<T>(string name) where T : StateMachineBehaviour => (name, ScriptableObject.CreateInstance<T>());
+		static (string, StateMachineBehaviour) S<T>(string name, params EGamePanelID[] panels) where T : GameStateMachinePanel
+		{
+			var state = ScriptableObject.CreateInstance<T>();
+			state.panelsToShow = panels.ToList();
+			return (name, state);
+		}
 
 		static bool In(Animator animator, string state) => animator.GetCurrentAnimatorStateInfo(0).IsName(state);
 
+		// One frame of a finger on the screen, at a point in screen heights as InputManager reports it.
+		static void Touch(TouchPhase phase, Vector2 point)
+		{
+			Input.QueueTouches(new UnityEngine.Touch { fingerId = 1, phase = phase, position = point * Screen.height });
+			Engine.Step();
+		}
+
+		// A swipe over a thumbnail, as the event system hands it to the thumbnail's drag handler.
+		static void Swipe(EGamePanelID id, float dx)
+		{
+			var handler = UI.GetPanel(id).GetComponentInChildren<UIDragHandler>();
+			var data = new PointerEventData(EventSystem.current) { position = new Vector2(960f, 100f) };
+			handler.OnPointerDown(data);
+			for (int i = 0; i < 5; i++, Engine.Step())
+			{
+				data.position += new Vector2(dx / 5f, 0f);
+				handler.OnDrag(data);
+			}
+			handler.OnPointerUp(data);
+			Engine.Run(3);
+		}
+
+		static ProjectileManager Shots => Singleton<ProjectileManager>.Instance;
+		static GameManager Game => Singleton<GameManager>.Instance;
+		static UIGameManager UI => Singleton<UIGameManager>.Instance;
+
+		static void HitHead(PlayableInstance target, float damage) => target.Hit(target.HeadCollider.GetComponent<Collider2D>(), damage, target.transform.position, 0f);
+
 		[Fact]
-		public void Job11_ShotIsRatedAndItsCoinsCountForTheBattle()
+		public void Job9_SwipeAimsAndTheFireAnimationLaunchesTheProjectile()
 		{
 			var (player, enemy) = NewBattle();
-			var flow = Flow(S<FSMReactionHub>("Hub"), S<FSMHitRaccoonReaction>("Hit"), S<FSMRewardingState>("Reward"), S<FSMCheckGameStatePlayer>("Check"), ("Turn", null));
-			flow.Graph.AddTransition("Hub", "Hit", AnimatorCondition.Trigger("Alternate"), AnimatorCondition.IntEquals("AlternateId", 1));
-			flow.Graph.AddTransition("Hit", "Reward", AnimatorCondition.Trigger("Continue"));
-			flow.Graph.AddTransition("Reward", "Check", AnimatorCondition.Trigger("Continue"));
-			flow.Graph.AddTransition("Check", "Turn", AnimatorCondition.Trigger("Continue"));
-			flow.Graph = flow.Graph;
-			// The shot: 40 damage on the enemy's head (x1.5 = 60 of its 100 hp).
-			enemy.Hit(enemy.HeadCollider.GetComponent<Collider2D>(), 40f, enemy.transform.position, 1f);
+			var flow = Flow("Control>Aiming, Aiming>Pending, Pending>Flight", S<FSMPlayerControl>("Control"), S<FSMPlayerAiming>("Aiming"),
+				S<FSMPlayerFirePending>("Pending"), ("Flight", null));
 			Engine.Run(3);
-			Assert.Equal(ShotType.GoodShot, Singleton<ProjectileManager>.Instance.shotType);
-			Engine.RunSeconds(3f);
-			Assert.True(In(flow, "Turn"));
-			// 60 damage / 3 (coin adjustment) = 20, x1.5 for a good shot.
-			Assert.Equal(30, Singleton<GameManager>.Instance.CoinsGainInBattle);
+			// The swipe starts on the player and pulls down and back: a shot up and forward.
+			Vector2 start = Camera.main.WorldToScreenPoint(player.transform.position + Vector3.up * 0.5f) / Screen.height;
+			Touch(TouchPhase.Began, start);
+			Touch(TouchPhase.Moved, start - new Vector2(0.15f, 0.15f));
+			Assert.True(In(flow, "Aiming"));
+			Touch(TouchPhase.Moved, start - new Vector2(0.2f, 0.2f));
+			Touch(TouchPhase.Ended, start - new Vector2(0.2f, 0.2f));
+			Assert.True(In(flow, "Pending"));
+			Assert.Empty(Shots.refProjectiles);
+			var controller = Singleton<PlayerController>.Instance;
+			Assert.Equal(45f, controller.StoredAngle, 3);
+			// A drag of 0.28 screen heights: 0.28 * 2 * 1.2 past the fire limit 0.3 of 1.
+			Assert.Equal(Mathf.InverseLerp(0.3f, 1f, new Vector2(0.2f, 0.2f).magnitude * 2.4f), controller.StoredStrength, 3);
+
+			// The fire animation ends and shoots at 45 degrees with the weapon's power 20 times the strength.
+			Engine.RunSeconds(0.5f);
+			Assert.True(In(flow, "Flight"));
+			Projectile ball = Shots.refProjectiles.Single();
+			Assert.Equal(20f * controller.StoredStrength * Mathf.Cos(45f * Mathf.Deg2Rad), ball.Rigidbody.velocity.x, 3);
+		}
+
+		[Fact]
+		public void Job10_TapExplodesTheProjectileOverTheEnemyAndKillsIt()
+		{
+			var (player, enemy) = NewBattle();
+			Set(player.CharacterData, "_tapAbility", Asset<ExplodeTapAbilityData>("{\"_damageFactor\":2,\"_splashRadiusFactor\":2}"));
+			var flow = Flow("Flight>Settle", S<FSMPlayerProjectile>("Flight"), ("Settle", null));
+			// At 45 degrees the weapon's arc (power 20, gravity 20^2 / (2 * 20) = 10) reaches 40 * strength^2.
+			player.SetProjectileOrigin();
+			player.Fire(Mathf.Sqrt((enemy.HeadCollider.position.x - player.ProjectileOrigin.position.x) / 40f), 45f);
+			Projectile ball = Shots.refProjectiles.Single();
+			while (ball.transform.position.x < enemy.transform.position.x - 0.5f)
+				Engine.Step();
+			Assert.True(In(flow, "Flight"));
+			Assert.InRange(ball.transform.position.y - enemy.HeadCollider.position.y, -1f, 1f);
+
+			// The tap: 40 damage x2 on the head (x1.5) outlasts the enemy's 100 hp.
+			Touch(TouchPhase.Began, new Vector2(0.5f, 0.5f));
+			Engine.Run(3);
+			Assert.True(enemy.IsDead);
+			Assert.Equal(1, Shots.numberOfRaccoonDead);
+			// The ball went back to its pool, which ends the flight.
+			Assert.False(ball.gameObject.activeSelf);
+			Assert.True(In(flow, "Settle"));
+		}
+
+		[Fact]
+		public void Job11_ShotIsRatedAndItsCoinsCountForTheBattleAsTheRatingPlays()
+		{
+			var (player, enemy) = NewBattle();
+			var flow = Flow("Physics>Hub, Hub>Hit:1, Hit>Reward, Reward>Check, Check>Turn", S<FSMPlayerPhysics>("Physics"), S<FSMReactionHub>("Hub"),
+				S<FSMHitRaccoonReaction>("Hit"), S<FSMRewardingState>("Reward"), S<FSMCheckGameStatePlayer>("Check"), ("Turn", null));
+			// The shot: 40 damage on the head (x1.5), 60 of the enemy's 100 hp, knocks it back until it settles.
+			HitHead(enemy, 40f);
+			while (!In(flow, "Turn"))
+				Engine.Step();
+			Assert.Equal(ShotType.GoodShot, Shots.shotType);
+			// The turn goes on while the rating still counts the coins in, one by one.
+			Assert.InRange(Game.CoinsGainInBattle, 0, 29);
+			Engine.RunSeconds(2f);
+			// 60 damage / 3 (coin adjustment), x1.5 for a good shot.
+			Assert.Equal(30, Game.CoinsGainInBattle);
+			Assert.True(((UIShootAccuracy)UI.GetPanel(P.UIShootAccuracy)).IsSequenceEnded());
+		}
+
+		[Fact]
+		public void Job12_EnemyAimsAtThePlayersHeadAndShoots()
+		{
+			var (player, enemy) = NewBattle(Asset<PredefinedDataBrain>("{\"actions\":[{\"Hit\":1}]}"));
+			var flow = Flow("Control>Flight, Flight>Next", S<FSMEnemyControl>("Control"), S<FSMEnemyProjectile>("Flight"), ("Next", null));
+			Engine.RunSeconds(0.5f);
+			Assert.Empty(Shots.refProjectiles);
+			// It aims for 0.5 s, then its fire animation shoots.
+			Engine.RunSeconds(0.5f);
+			Assert.True(In(flow, "Flight"));
+			Projectile ball = Shots.refProjectiles.Single();
+			Assert.Equal(1, enemy.Behavior.GetInteger(AIShoot.NUMBEROFSHOOT));
+			// At full strength on the low arc it reaches the player's head.
+			while (ball.transform.position.x > player.HeadCollider.position.x)
+				Engine.Step();
+			Assert.InRange(ball.transform.position.y - player.HeadCollider.position.y, -0.4f, 0.4f);
+		}
+
+		[Fact]
+		public void Job13_SwipeOnTheThumbnailLooksAtTheEnemiesAndBack()
+		{
+			NewBattle();
+			var flow = Flow("Control>Look:1, Look>Control:P", S<FSMPlayerControl>("Control", P.UIThumbnail),
+				S<FSMFreeLookCam>("Look", P.UIThumbnailPlayers));
+			Game.BattleState.ConsecutiveBattleWithoutScoot = 3;
+			Engine.Run(3);
+			// A swipe to the right on the enemies' thumbnail does nothing; to the left it looks.
+			Swipe(P.UIThumbnail, 200f);
+			Assert.True(In(flow, "Control"));
+			Swipe(P.UIThumbnail, -200f);
+			Assert.True(In(flow, "Look"));
+			Assert.Null(Singleton<InputManager>.Instance.OnTouchBegin);
+			// The free look frames the enemies' island and the sea before it.
+			var terrain = Singleton<TerrainGround>.Instance.TerrainData;
+			var cameras = Singleton<CameraManager>.Instance;
+			Assert.InRange(cameras.customTranformFollow.position.x, terrain.GetMidZoneBounds().center.x, terrain.GetArchipelagoEnemiesBounds().max.x);
+			Assert.True(cameras.GetCam(ECameraId.FreeLook).m_Lens.OrthographicSize >= terrain.GetArchipelagoEnemiesBounds().extents.y);
+
+			Swipe(P.UIThumbnailPlayers, 200f);
+			Assert.True(In(flow, "Control"));
+			Assert.Equal(0, Game.BattleState.ConsecutiveBattleWithoutScoot);
+			Assert.NotNull(Singleton<InputManager>.Instance.OnTouchBegin);
+		}
+
+		[Fact]
+		public void Job14_HealIsChosenOnlyWhenThePlayerIsHurtAndLaunched()
+		{
+			var (player, enemy) = NewBattle();
+			// The power-up data: the heal, whose controller lives on a prefab.
+			var entry = typeof(PowerUpDatabase).GetNestedType("PowerUp", BindingFlags.NonPublic);
+			var entries = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(entry));
+			entries.Add(Activator.CreateInstance(entry, PowerUpDatabase.EPowerUpName.HealPowerUp, null, Prefab("Heal").AddComponent<HealPowerUpController>()));
+			Put("powerups", "PowerUpDatabase", Set(Asset<PowerUpDatabase>(), "powerUps", entries));
+			Singleton<DataManager>.Instance.PlayerData.SetPowerUpInventory(new List<int> { (int)PowerUpDatabase.EPowerUpName.HealPowerUp });
+			Singleton<PowerUpManager>.Instance.DefineDatabase(Memory.GetPowerUpDatabase());
+			Singleton<PowerUpManager>.Instance.Reset();
+			var button = ((UIPowerUppanel)UI.GetPanel(P.UIPowerupPanel)).powerUpButtons;
+			Assert.Equal(PowerUpDatabase.EPowerUpName.HealPowerUp, button.powerUpToLauch);
+
+			var flow = Flow("Control>PowerUp:0, PowerUp>Control:P, PowerUp>Reaction", S<FSMPlayerControl>("Control"), S<FSMPowerup>("PowerUp"), ("Reaction", null));
+			Engine.Run(3);
+			button.OnButtonClick();
+			Engine.Step();
+			Assert.True(In(flow, "Control"));
+			HitHead(player, 40f);
+			button.OnButtonClick();
+			Engine.Step();
+			Assert.True(In(flow, "PowerUp"));
+			((UIPowerup)UI.GetPanel(P.UIPowerupFireButton)).LaunchButton();
+			Engine.Step();
+			// Half of the 100 hp back on the 40 left; the turn is a support power and the button is used up.
+			Assert.Equal(90f, player.Health.CurrentHp);
+			Assert.Equal(ShotType.SuportPower, Shots.shotType);
+			Assert.False(button.gameObject.activeSelf);
+			Assert.True(In(flow, "Reaction"));
+		}
+
+		static T Pickup<T>(string name) where T : FlyingCoin
+		{
+			var go = Prefab(name, null, "Coin");
+			go.AddComponent<CircleCollider2D>().radius = 0.3f;
+			var model = Prefab("Model", go.transform);
+			model.AddComponent<MeshRenderer>();
+			model.AddComponent<Animator>();
+			var coin = go.AddComponent<T>();
+			(coin.goldEffect = Prefab("Sparkles")).AddComponent<ParticleSystem>();
+			return coin;
+		}
+
+		[Fact]
+		public void Job15_AnExplosionPicksUpTheCoinsAndTheTokenInReach()
+		{
+			var (player, enemy) = NewBattle();
+			Set(player.CharacterData, "_tapAbility", Asset<ExplodeTapAbilityData>("{\"_splashRadiusFactor\":2}"));
+			Set(Set(Memory.GetFlyingCoinsParameters(), "_prefab", Pickup<FlyingCoin>("Coin").gameObject), "_spacing", 1f);
+			// Three coins in a line on the full power shot at the enemy, 4 units into the flight.
+			Singleton<FlyingCoinsGenerator>.Instance.PlaceCoins(Asset<CoinsHandmadeParameters>("{\"_coinsPatterns\":[{\"_distance\":4,\"_coinsNumber\":3}]}"));
+			var placed = Object.FindObjectsOfType<FlyingCoin>();
+			Assert.Equal(3, placed.Length);
+			// A token on the same arc, set as FSMBattleReset sets them on their spots.
+			var prefab = Pickup<FlyingToken>("Token");
+			prefab.Token_VFX = prefab.goldEffect;
+			var token = Singleton<ObjectSpawner>.Instance.Spawn(prefab.gameObject).GetComponent<FlyingToken>();
+			token.Init("jungle_currency");
+			Singleton<FlyingCoinsGenerator>.Instance.RegisterToken(token);
+			Vector3 last = placed.OrderBy(c => c.transform.position.x).Last().transform.position;
+			token.transform.position = last + Vector3.up * 0.5f;
+
+			var flow = Flow("Flight>Settle", S<FSMPlayerProjectile>("Flight"), ("Settle", null));
+			Assert.Equal(2, TrajectoryComputer.solve_ballistic_arc(player.HeadCollider.position, 20f, enemy.HeadCollider.position, 10f, out Vector3 low, out _));
+			player.SetProjectileOrigin();
+			player.Fire(1f, Mathf.Atan2(low.y, low.x) * Mathf.Rad2Deg);
+			Projectile ball = Shots.refProjectiles.Single();
+			while (ball.transform.position.x < last.x - 1f)
+				Engine.Step();
+			Touch(TouchPhase.Began, new Vector2(0.5f, 0.5f));
+			Assert.Equal(3, Game.CoinsGainInBattle);
+			Assert.Equal(new List<string> { "jungle_currency" }, Game.BattleState.CurrenciesGained);
+			Assert.True(token.Moving);
+			// The token flies off; the coins go once their sparkles (5 s) are over.
+			Engine.RunSeconds(5.5f);
+			Assert.True(token == null);
+			Assert.Empty(Object.FindObjectsOfType<FlyingCoin>());
+			Assert.True(In(flow, "Settle"));
+		}
+
+		[Fact]
+		public void Job16_WinPaysTheBattleRewardsAndSavesThem()
+		{
+			var (player, enemy) = NewBattle();
+			var flow = Flow("Check>Dance:Win, Dance>Win, Win>Reset", S<FSMCheckGameStatePlayer>("Check"), S<FSMDancing>("Dance"), S<FSMWin>("Win"), ("Reset", null));
+			var game = Game;
+			var save = Singleton<DataManager>.Instance.PlayerData;
+			int coins = save.GetCoins(), soak = save.SoakBoxCounter;
+			// The battle's takings, and the last enemy down.
+			game.IncreaseCoinsGainInBattle(30);
+			game.AddSpecialCurrency("jungle_currency");
+			game.IncRaccoonKilled(1);
+			HitHead(enemy, 100f);
+			Engine.RunSeconds(1f);
+			Assert.True(In(flow, "Win"));
+			Assert.Equal(coins + 30, save.GetCoins());
+			Assert.Equal(1, save.GetCurrency("jungle_currency"));
+			Assert.Equal(soak + 1, save.SoakBoxCounter);
+
+			// Next fight: the region scene is unloaded, then the flow goes on to the next battle.
+			((UIBattleWin)UI.GetPanel(P.UIBattleWin)).OnNextFightButton();
+			Engine.Run(3);
+			Assert.True(In(flow, "Reset"));
+			Assert.Null(game.RegionScene);
+			// What was won is in the save the next run reads.
+			Engine.Reset();
+			Assert.Equal(coins + 30, Singleton<DataManager>.Instance.PlayerData.GetCoins());
+			Assert.Equal(1, Singleton<DataManager>.Instance.PlayerData.GetCurrency("jungle_currency"));
+		}
+
+		[Fact]
+		public void Job17_DefeatWithoutAnAdGoesOnToTheNextBattle()
+		{
+			var (player, enemy) = NewBattle();
+			var flow = Flow("Check>Defeat:Lose, Defeat>Revive:1, Defeat>Reset", S<FSMCheckGameStatePlayer>("Check"),
+				S<FSMDefeat>("Defeat", P.UIBattleLose), S<FSMWatchAndAd>("Revive"), ("Reset", null));
+			HitHead(player, 100f);
+			Engine.RunSeconds(1f);
+			Assert.True(In(flow, "Defeat"));
+			// The editor's SDK has no video to offer, so the panel offers only the next battle.
+			var lose = (UIBattleLose)UI.GetPanel(P.UIBattleLose);
+			Assert.True(lose.GoButton.activeSelf);
+			Assert.False(lose.FreeButton.activeSelf);
+			Assert.Equal(Localization.Instance.GetTranslationText("GAME_BATTLE_LOSE_DEFEAT_NO_AD"), lose.Title.text);
+			UI.OnWatchAdStateRequested();
+			Engine.Step();
+			Assert.True(In(flow, "Defeat"));
+
+			lose.NextBattle();
+			Engine.Run(3);
+			Assert.True(In(flow, "Reset"));
+			Assert.Null(Game.RegionScene);
+			Assert.True(player.IsDead);
+		}
+	
+		// The rules the jobs rest on.
+
+		[Fact]
+		public void ShotTypeAndCoinsFollowTheShareOfAllTheEnemiesHealth()
+		{
+			var (player, enemy) = NewBattle(enemies: 2);
+			// Two enemies of 100 hp: a good shot from 100 damage (0.5), exceptional from 150 (0.75); coins are
+			// the damage paid (within the hp left) / 3, x1.5 or x2.
+			foreach (var (damage, paid, close, type, coins) in new[] { (0f, 0f, false, ShotType.Miss, 1), (0f, 0f, true, ShotType.CloseMiss, 1),
+				(99f, 99f, false, ShotType.WeakShot, 33), (100f, 100f, false, ShotType.GoodShot, 51), (150f, 150f, false, ShotType.ExceptionalShot, 100),
+				(200f, 60f, false, ShotType.ExceptionalShot, 40) })
+			{
+				Shots.Clear();
+				Shots.CumulatedDamageOnPlayableInstance = damage;
+				Shots.CumulatedDamageMaxOnPlayableInstance = paid;
+				if (close) Shots.potentialTargets.Add(enemy);
+				Shots.DefineShotType();
+				Assert.Equal((type, coins), (Shots.shotType, Shots.coinDrop));
+			}
+		}
+
+		[Fact]
+		public void HitsDamageByBodyPartAndADeathCountsOnce()
+		{
+			var (player, enemy) = NewBattle();
+			int deaths = 0;
+			enemy.OnDeath += e => deaths++;
+			var leg = enemy.BodyCollider.GetComponent<Collider2D>();
+			enemy.Hit(leg, 30f, enemy.transform.position, 0f);
+			Assert.Equal(70f, enemy.Health.CurrentHp);
+			// A part that is neither head nor leg takes nothing.
+			leg.gameObject.tag = "Untagged";
+			enemy.Hit(leg, 30f, enemy.transform.position, 0f);
+			Assert.Equal(70f, enemy.Health.CurrentHp);
+			// Head x1.5: 90 on 70 hp left, then a hit on the dead enemy.
+			HitHead(enemy, 60f);
+			HitHead(enemy, 60f);
+			Assert.True(enemy.IsDead);
+			Assert.Equal((1, 1), (deaths, Shots.numberOfRaccoonDead));
+			// Only the hp there was is paid in coins; the shot is rated on all it dealt.
+			Assert.Equal(100f, Shots.CumulatedDamageMaxOnPlayableInstance);
+			Assert.Equal(210f, Shots.CumulatedDamageOnPlayableInstance);
+			Assert.Same(enemy, Shots.hitTarget.Single());
+		}
+
+		[Fact]
+		public void RandomizedBrainShootsFirstAtItsAccuracyThenStepsTowardTheArc()
+		{
+			var brain = Asset<RandomizedDataBrain>("{\"firstShotAccuracy\":100,\"imprecision\":10,\"minCorrectionPercentage\":50,\"maxCorrectionPercentage\":50}");
+			var (player, enemy) = NewBattle(brain);
+			enemy.Behavior.SetBool("FirstShoot", true); // as the brain's controller starts it
+			var angles = new List<float>();
+			for (int shot = 0; shot < 3; shot++)
+			{
+				enemy.StartAI();
+				Engine.RunSeconds(1f);
+				angles.Add(enemy.Behavior.GetFloat("Angle"));
+			}
+			TrajectoryComputer.solve_ballistic_arc(enemy.ProjectileOrigin.position, 20f, player.HeadCollider.position, 10f, out Vector3 low, out _);
+			float arc = Mathf.Atan2(low.y, low.x) * Mathf.Rad2Deg;
+			// Accuracy 100: right on the arc; then it moves by 50% of at least its imprecision (10), so off and back.
+			foreach (var (want, got) in new[] { arc, arc + 5f, arc }.Zip(angles))
+				Assert.Equal(want, got, 3);
 		}
 	}
 }

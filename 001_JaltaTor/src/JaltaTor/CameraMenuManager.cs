@@ -27,7 +27,6 @@ namespace JaltaTor
         public MenuCamParameters MenuCamParameters => _menuCamParameters;
 
         public List<DirtyDicoCam> ListCamera;
-        [NonSerialized]
         public Transform customTranformFollow;
         public Transform transformJustOpened;
 

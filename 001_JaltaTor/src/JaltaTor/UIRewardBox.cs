@@ -470,7 +470,7 @@ namespace JaltaTor
             // in the same showing.
             if (isDone && _isRewardPanelRequested == false)
             {
-                UIOpenRewarBox uiOpenRewardBox = Singleton<UIMenuManager>.Instance.GetPanel(EMenuPanelID.UIOpenRewardBox) as UIOpenRewarBox;
+                UIOpenRewarBox uiOpenRewardBox = Singleton<UIMenuManager>.Instance.ShowAsPopup(EMenuPanelID.UIOpenRewardBox) as UIOpenRewarBox;
                 Singleton<ProgressionSystem>.Instance.OnTutoInstantBoxClicked?.Invoke();
                 Singleton<UIMenuManager>.Instance.OnRewardBoxOpening?.Invoke();
                 // The rarity is read before RemoveInstantRewardBox takes the box out of the queue.
@@ -498,7 +498,7 @@ namespace JaltaTor
 
         private void OpenDelayedRewardBox()
         {
-            UIOpenRewarBox uiOpenRewardBox = Singleton<UIMenuManager>.Instance.GetPanel(EMenuPanelID.UIOpenRewardBox) as UIOpenRewarBox;
+            UIOpenRewarBox uiOpenRewardBox = Singleton<UIMenuManager>.Instance.ShowAsPopup(EMenuPanelID.UIOpenRewardBox) as UIOpenRewarBox;
             // The rarity is read before slot 0 is removed.
             uiOpenRewardBox.SetRewardBox(Singleton<DataManager>.Instance.PlayerData.GetDelayedRewardBox(0).rarity, "battle");
             Singleton<ProgressionSystem>.Instance.RemoveDelayedRewardBox(0);
@@ -572,7 +572,7 @@ namespace JaltaTor
                     if (Singleton<DataManager>.Instance.PlayerData.GetCoins() >= price)
                     {
                         Singleton<ProgressionSystem>.Instance.ModifyCoinsNumber(-price, true);
-                        UIOpenRewarBox uiOpenRewardBox = Singleton<UIMenuManager>.Instance.GetPanel(EMenuPanelID.UIOpenRewardBox) as UIOpenRewarBox;
+                        UIOpenRewarBox uiOpenRewardBox = Singleton<UIMenuManager>.Instance.ShowAsPopup(EMenuPanelID.UIOpenRewardBox) as UIOpenRewarBox;
                         ERarityId rarity = ERarityId.Rare;
                         string type = "buy";
                         O7Analytics.RewardBox("coins", rarity.ToString(), -price, Singleton<DataManager>.Instance.PlayerData.GetCoins(), type);

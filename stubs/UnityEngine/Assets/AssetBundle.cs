@@ -11,6 +11,17 @@
 // "type" is the full name of a ScriptableObject type (or AssetBundleManifest) in any loaded assembly;
 // LoadAsset creates it and fills it with JsonUtility.FromJsonOverwrite(fields). Asset names match
 // without regard to case; a loaded asset is kept and handed out again. "scenes" is optional.
+// A reference to another asset, in a field (or list/array element, also inside nested [Serializable]
+// classes) of a UnityEngine.Object type, is written { "asset": "Name" }: the asset of that name and type
+// from this bundle, else from another loaded bundle, loaded through LoadAsset (the instance the game
+// gets). A prefab is an asset of type "UnityEngine.GameObject": one object, no children, with its
+// components by full type name, each with its fields (a reference to the prefab's own name gives the
+// prefab or its component of the field's type; LoadAsset(name, a Component type) does the same):
+//   { "name": "UITuto", "type": "UnityEngine.GameObject", "components": [
+//       { "type": "UnityEngine.RectTransform" },
+//       { "type": "JaltaTor.UITuto", "fields": { "anim": { "asset": "UITuto" } } } ] }
+// A prefab lives in no scene (no messages, not found by Find*, kept across scene loads); Instantiate
+// makes live copies.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +34,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, AssetBundle> open = new Dictionary<string, AssetBundle>();
 
 		readonly string path;
-		readonly Dictionary<string, (string type, string fields)> assets = new Dictionary<string, (string, string)>(StringComparer.OrdinalIgnoreCase);
+		readonly Dictionary<string, (string type, string fields, JsonElement? components)> assets = new Dictionary<string, (string, string, JsonElement?)>(StringComparer.OrdinalIgnoreCase);
 		readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		readonly List<string> scenes = new List<string>();
 
@@ -52,7 +63,7 @@ namespace UnityEngine
 				if (doc.RootElement.TryGetProperty("assets", out var list))
 					foreach (var a in list.EnumerateArray())
 						bundle.assets[a.GetProperty("name").GetString()] = (a.GetProperty("type").GetString(),
-							a.TryGetProperty("fields", out var f) ? f.GetRawText() : "{}");
+							a.TryGetProperty("fields", out var f) ? f.GetRawText() : "{}", a.TryGetProperty("components", out var c) ? c.Clone() : null);
 				if (doc.RootElement.TryGetProperty("scenes", out var sceneList))
 					foreach (var s in sceneList.EnumerateArray()) bundle.scenes.Add(s.GetString());
 			}
@@ -71,15 +82,43 @@ namespace UnityEngine
 
 		public Object LoadAsset(string name, Type type)
 		{
-			if (loaded.TryGetValue(name, out var asset) && asset != null) return type.IsInstanceOfType(asset) ? asset : null;
+			if (loaded.TryGetValue(name, out var asset) && asset != null) return Pick(asset, type);
 			if (!assets.TryGetValue(name, out var entry)) return null;
 			var assetType = FindType(entry.type);
-			if (assetType == null || !type.IsAssignableFrom(assetType)) return null;
-			asset = typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : (Object)Activator.CreateInstance(assetType, true);
-			JsonUtility.FromJsonOverwrite(entry.fields, asset);
+			if (assetType == null || !type.IsAssignableFrom(assetType) && !(assetType == typeof(GameObject) && typeof(Component).IsAssignableFrom(type))) return null;
+			asset = assetType == typeof(GameObject) ? GameObject.CreateAsset(name)
+				: typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : (Object)Activator.CreateInstance(assetType, true);
 			asset.name = name;
-			loaded[name] = asset;
-			return asset;
+			loaded[name] = asset; // before its fields, so references back to it resolve
+			var outer = JsonUtility.resolver;
+			JsonUtility.resolver = Resolve;
+			try
+			{
+				JsonUtility.FromJsonOverwrite(entry.fields, asset);
+				if (asset is GameObject go && entry.components is JsonElement components)
+					foreach (var c in components.EnumerateArray())
+					{
+						var componentType = FindType(c.GetProperty("type").GetString());
+						if (componentType == null) { Debug.LogWarning("The referenced script (" + c.GetProperty("type").GetString() + ") on the prefab '" + name + "' is missing!"); continue; }
+						var component = go.GetComponent(componentType) ?? go.AddComponent(componentType);
+						if (c.TryGetProperty("fields", out var fields)) JsonUtility.FromJsonOverwrite(fields.GetRawText(), component);
+					}
+			}
+			finally { JsonUtility.resolver = outer; }
+			return Pick(asset, type);
+		}
+
+		static Object Pick(Object asset, Type type) => type.IsInstanceOfType(asset) ? asset
+			: asset is GameObject go && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
+
+		// A { "asset": "Name" } reference: this bundle first, then the other loaded ones.
+		Object Resolve(string assetName, Type type)
+		{
+			var found = LoadAsset(assetName, type);
+			foreach (var other in open.Values)
+				if (found == null && other != this && other != null) found = other.LoadAsset(assetName, type);
+			if (found == null) Debug.LogWarning("The AssetBundle '" + name + "' refers to an asset '" + assetName + "' of type " + type.Name + " that no loaded bundle holds.");
+			return found;
 		}
 
 		public string[] GetAllScenePaths() => scenes.ToArray();

@@ -3,7 +3,9 @@
 // readonly or [NonSerialized]; properties never); nested [Serializable] classes and structs (the
 // engine's own structs such as Vector3 and Color by their fields), List<T> and arrays of those, enums as
 // their number. References to UnityEngine.Object, object, dictionaries and other types are skipped (left as
-// they are when reading). A null string, list or nested class is written as empty/default, as Unity does.
+// they are when reading), except while an asset bundle loads an asset: then a UnityEngine.Object field,
+// or list/array element, written as { "asset": "Name" } is read through the bundle's resolver (see
+// AssetBundle.cs). A null string, list or nested class is written as empty/default, as Unity does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,6 +20,9 @@ namespace UnityEngine
 	public static class JsonUtility
 	{
 		const int MaxDepth = 10; // Unity's serialization depth limit; it also stops reference cycles
+
+		// Set by AssetBundle.LoadAsset while it fills an asset: (asset name, wanted type) -> the asset.
+		[ThreadStatic] internal static Func<string, Type, Object> resolver;
 
 		public static string ToJson(object obj) => ToJson(obj, false);
 
@@ -60,7 +65,7 @@ namespace UnityEngine
 		}
 
 		// ---- which fields, which types
-		internal static IEnumerable<FieldInfo> Fields(Type type)
+		internal static IEnumerable<FieldInfo> Fields(Type type, bool references = false)
 		{
 			var chain = new List<Type>();
 			for (var t = type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType) chain.Insert(0, t);
@@ -69,7 +74,7 @@ namespace UnityEngine
 				{
 					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
-					if (Supported(f.FieldType, 0)) yield return f;
+					if (Supported(f.FieldType, 0) || references && IsReference(ElementType(f.FieldType) ?? f.FieldType)) yield return f;
 				}
 		}
 
@@ -83,6 +88,8 @@ namespace UnityEngine
 			if (typeof(IEnumerable).IsAssignableFrom(t)) return false;
 			return t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && t.Assembly == typeof(JsonUtility).Assembly);
 		}
+
+		static bool IsReference(Type t) => typeof(Object).IsAssignableFrom(t);
 
 		static Type ElementType(Type t)
 		{
@@ -126,7 +133,7 @@ namespace UnityEngine
 		static object ReadObject(JsonElement json, object obj, int depth)
 		{
 			if (depth > MaxDepth) return obj;
-			foreach (var f in Fields(obj.GetType()))
+			foreach (var f in Fields(obj.GetType(), resolver != null))
 				if (json.TryGetProperty(f.Name, out var value))
 				{
 					object current = f.GetValue(obj);
@@ -156,6 +163,9 @@ namespace UnityEngine
 						list.Add(TryRead(item, element, null, depth, out var read) ? read : Default(element));
 					if (type.IsArray) { var array = Array.CreateInstance(element, list.Count); list.CopyTo(array, 0); result = array; }
 					else result = list;
+					return true;
+				case JsonValueKind.Object when resolver != null && IsReference(type):
+					result = json.TryGetProperty("asset", out var name) && name.ValueKind == JsonValueKind.String ? resolver(name.GetString(), type) : null;
 					return true;
 				case JsonValueKind.Object when !type.IsPrimitive && type != typeof(string) && ElementType(type) == null:
 					result = ReadObject(json, current ?? Activator.CreateInstance(type, true), depth + 1);

@@ -139,7 +139,7 @@ namespace UnityEngine
 		// Lifecycle: Awake on first activation, OnEnable/OnDisable as the effective enabled state changes.
 		internal static void Refresh(Component c)
 		{
-			if (c.destroyed || c.gameObject == null || c.gameObject.building) return;
+			if (c.destroyed || c.gameObject == null || c.gameObject.building || c.gameObject.isAsset) return;
 			bool active = c.gameObject.activeInHierarchy && !c.gameObject.destroying;
 			if (active && !c.awoken)
 			{

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine, written for this project: a GameObject with its components, tag,
-// layer, active state (OnEnable/OnDisable down the hierarchy) and scene.
+// layer, active state (OnEnable/OnDisable down the hierarchy) and scene. A prefab asset (read from a
+// bundle) is in no scene and not in the loop's registry: no messages, no Find*, no scene unload.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -9,7 +10,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool selfActive = true, building, destroying;
+		internal bool selfActive = true, building, destroying, isAsset;
 		internal SceneManager.SceneData sceneData;
 
 		public GameObject() : this("New Game Object") { }
@@ -20,6 +21,14 @@ namespace UnityEngine
 			sceneData = SceneManager.activeScene;
 			Engine.gameObjects.Add(this);
 			Attach(rect ? typeof(RectTransform) : typeof(Transform));
+		}
+
+		internal static GameObject CreateAsset(string name)
+		{
+			var go = new GameObject(name) { isAsset = true, sceneData = null };
+			Engine.gameObjects.Remove(go);
+			Engine.components.Remove(go.transform);
+			return go;
 		}
 
 		public string tag { get; set; } = "Untagged";
@@ -49,7 +58,7 @@ namespace UnityEngine
 		{
 			var c = Component.Create(type, this);
 			if (c is Transform && components.Count > 0) components[0] = c; else components.Add(c);
-			Engine.components.Add(c);
+			if (!isAsset) Engine.components.Add(c);
 			return c;
 		}
 
