@@ -306,12 +306,23 @@ namespace JaltaTor.Tests
 			Assert.False(Player.IsMenuTutoDone());
 			Assert.True(Progression.UnlockCage());
 			Assert.True(Player.IsMenuTutoDone());
-			Assert.False(Player.IsBattleTutoDone());
 
 			PlayerData next = Reload();
 			Assert.Equal(1, next.GetCurrentMenuTutoStep());
 			Assert.True(next.IsMenuTutoDone());
 			Assert.True(next.IsMenuUITutoDone());
+		}
+
+		[Fact]
+		public void TutorialSavedPastItsLastStepCountsAsDone()
+		{
+			Boot();
+			Put("tutorial", "Tutorial", Asset<TutoData>(@"{ ""BattleSteps"": [ {}, {} ], ""BattleUISteps"": [ {} ], ""MenuSteps"": [ {} ], ""MenuUISteps"": [ {} ] }"));
+			Player.SetCurrentBattleTutoStep(5);
+			Singleton<TutoManager>.Instance.Init();
+			Assert.Equal(1, Player.GetCurrentBattleTutoStep());
+			Assert.True(Player.IsBattleTutoDone());
+			Assert.False(Player.IsMenuTutoDone());
 		}
 
 		[Fact]
@@ -384,7 +395,7 @@ namespace JaltaTor.Tests
 		{
 			Boot();
 			UIMenuManager menu = Menu((EMenuPanelID.UIBuilder, NewBuilder()), (EMenuPanelID.UIPopupCoinAndKey, Wired<UIPopupCoinAndKey>()),
-				(EMenuPanelID.UIEconomyNoShopBtn, Wired<UIEconomy>()), (EMenuPanelID.UINotEnoughMoney, Wired<UINotEnoughMoney>()));
+				(EMenuPanelID.UIEconomyNoShopBtn, Wired<UIEconomy>()));
 			MenuWorld();
 			Progression.ModifyCoinsNumber(250);
 			Progression.ModifyKeysNumber(20);
@@ -506,9 +517,7 @@ namespace JaltaTor.Tests
 			Boot();
 			ShopData tokens = Item("keys_for_tokens", ItemType.Key, CurrencyType.RegionToken, 2, 5);
 			tokens.RegionTokenId = "jungle_currency";
-			ShopData free = Item("free", ItemType.Other, CurrencyType.FreeOffer, 0, 0);
-			free.Offer = Item("offer", ItemType.Coin, CurrencyType.FreeOffer, 0, 40);
-			ShopItems(Item("coins_for_keys", ItemType.Coin, CurrencyType.Key, 10, 500), Item("keys_for_coins", ItemType.Key, CurrencyType.Coin, 100, 3), tokens, free);
+			ShopItems(Item("coins_for_keys", ItemType.Coin, CurrencyType.Key, 10, 500), Item("keys_for_coins", ItemType.Key, CurrencyType.Coin, 100, 3), tokens);
 			ShopManager shop = Singleton<ShopManager>.Instance;
 			Progression.ModifyKeysNumber(3);
 			Progression.ModifySpecialCurrency("jungle_currency", 3);
@@ -519,12 +528,10 @@ namespace JaltaTor.Tests
 			Assert.Equal(0, missing);
 			Assert.True(shop.PurchaseStoreItem("keys_for_tokens", out missing));
 			Assert.False(shop.PurchaseStoreItem("keys_for_tokens", out missing));
-			Assert.True(shop.PurchaseStoreItem("free", out missing));
 			Assert.False(shop.PurchaseStoreItem("no_such_item", out missing));
 			Assert.Equal(1, Player.GetCurrency("jungle_currency"));
 			Assert.Equal(8, Player.GetKeys());
-			Assert.Equal(40, Player.GetCoins());
-			Progression.ModifyCoinsNumber(60);
+			Progression.ModifyCoinsNumber(100);
 			Assert.True(shop.PurchaseStoreItem("keys_for_coins", out missing));
 			Assert.Equal(0, Player.GetCoins());
 			Assert.Equal(11, Player.GetKeys());

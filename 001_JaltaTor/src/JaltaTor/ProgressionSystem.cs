@@ -678,7 +678,7 @@ namespace JaltaTor
             {
                 _playerData.DelayedRewrdBoxOpeningIndex = -1;
             }
-            else if (indexRewardBox > _playerData.DelayedRewrdBoxOpeningIndex)
+            else if (indexRewardBox < _playerData.DelayedRewrdBoxOpeningIndex)
             {
                 _playerData.DelayedRewrdBoxOpeningIndex--;
             }
@@ -873,7 +873,7 @@ namespace JaltaTor
                     {
                         _playerData.DelayedRewrdBoxOpeningIndex = -1;
                     }
-                    else if (index > _playerData.DelayedRewrdBoxOpeningIndex)
+                    else if (index < _playerData.DelayedRewrdBoxOpeningIndex)
                     {
                         _playerData.DelayedRewrdBoxOpeningIndex--;
                     }
