@@ -41,6 +41,8 @@ namespace JaltaTor.Tests
 			// FSMMenuIntro loaded JungleIntro, whose IntroSequence went on to MENU_MAINMENU.
 			Assert.Equal(new[] { "JungleIntro", "Menu" }, scenes);
 			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "save", "jaltator.data")));
+			// The persistent managers outlived both single scene loads.
+			Assert.True(Singleton<GameManager>.IsInstantiated && Singleton<DataManager>.IsInstantiated && Singleton<JALNERIA>.IsInstantiated);
 			Assert.False(Singleton<DataManager>.Instance.PlayerData.FirstTimeIntro());
 			Assert.Empty(errors);
 		}

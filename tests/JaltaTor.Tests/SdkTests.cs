@@ -94,6 +94,22 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
+		public void NewsImageFromThePlatformBecomesTheNewsSprite()
+		{
+			Boot();
+			// The native layer hands the path of a news image: here a PNG header of 2 x 3 pixels.
+			string path = Path.Combine(Application.persistentDataPath, "news.png");
+			File.WriteAllBytes(path, new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 2, 0, 0, 0, 3 });
+			Sprite changed = null;
+			Singleton<JALNERIA>.Instance.OnSpriteNewsChanged += sprite => changed = sprite;
+
+			((NewsPlugin)UnityEngine.Object.FindObjectOfType<NativeInterface>().News)._OnManualNewsReady(path);
+
+			Assert.Same(changed, Singleton<JALNERIA>.Instance.SpriteNews);
+			Assert.Equal(new Rect(0, 0, 2, 3), changed.rect);
+		}
+
+		[Fact]
 		public void RewardVideoGivesNothingWhenNoneIsLoaded()
 		{
 			var jalneria = Boot();
