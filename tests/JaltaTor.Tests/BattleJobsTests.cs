@@ -163,6 +163,9 @@ namespace JaltaTor.Tests
 			rating.coinsDrop = new List<RectTransform> { Rect("Drop0", rating.transform), Rect("Drop1", rating.transform) };
 			Set(Panel<UIBattleCollectable>(db, P.UICoins), "_coinThingsToBlink", new List<Image>());
 			Panel<UIPickUp>(db, P.UIPickUp);
+			var collectable = Panel<UICollectable>(db, P.UICollectable);
+			Rect("Icon", collectable.raccoonBox.transform);
+			Set(collectable, "specialCurrencies", new[] { Add<Image>(collectable.transform).gameObject });
 			Panel<UIBattleWin>(db, P.UIBattleWin);
 			Panel<UIBattleLose>(db, P.UIBattleLose);
 			Panel<UIThumbnailGoToEnemies>(db, P.UIThumbnail).SideGroup.AddComponent<UIDragHandler>();
@@ -175,8 +178,8 @@ namespace JaltaTor.Tests
 			Rect("Mask", Add<Image>(aiming.transform, "Arrow").transform);
 		}
 
-		// The battle scene, and what FSMBattleSetup/FSMBattleReset make of it: the arena, "tom" and the enemies.
-		static (Player player, Enemy enemy) NewBattle(DataBrain brain = null, int enemies = 1)
+		// The battle scene with its terrain, and the assets of the battle bundles.
+		static TerrainGround BattleScene()
 		{
 			Engine.Reset();
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "jaltator-battle-" + Guid.NewGuid().ToString("N"));
@@ -189,7 +192,7 @@ namespace JaltaTor.Tests
 				field.SetValue(sound, sound.gameObject.AddComponent<AudioSource>());
 			Memory.Initialisation(null);
 			sound.Init();
-			Put("region_jungle", "DataRegion", Asset<DataRegion>());
+			Put("region_jungle", "DataRegion", Asset<DataRegion>("{\"specialCurrencies\":[]}"));
 			Put("battle_generic", "FlyingCoinsParameters", Asset<FlyingCoinsParameters>());
 			Put("controller_swing", "Swing Controller", Asset<SwingSOController>());
 			Put("controller_swing", "Swing CM Blends", Asset<CinemachineBlenderSettings>());
@@ -240,6 +243,14 @@ namespace JaltaTor.Tests
 			Set(terrain, "_visualParameters", Asset<TerrainVisualParameters>("{\"_propsData\":[]}"));
 			Add<PolygonCollider2D>(ground.transform, "CameraConfiner");
 			ground.SetActive(true);
+			return terrain;
+		}
+
+		// The battle scene, and what FSMBattleSetup/FSMBattleReset make of it: the arena, "tom" and the enemies.
+		static (Player player, Enemy enemy) NewBattle(DataBrain brain = null, int enemies = 1)
+		{
+			var terrain = BattleScene();
+			var cameras = Singleton<CameraManager>.Instance;
 			const string island = "{\"_islandNumber\":{\"_values\":[1],\"_weights\":[1]},\"_islandWidth\":{\"_start\":4,\"_length\":1},"
 				+ "\"_platformNumber\":{\"_values\":[0],\"_weights\":[1]},\"_platformLength\":{\"_values\":[1],\"_weights\":[1]}}";
 			var arena = Asset<TerrainProceduralParameters>("{\"_useSeed\":true,\"_seedValue\":7,\"_opponentDistance\":{\"_min\":10,\"_max\":10}}");
@@ -325,6 +336,64 @@ namespace JaltaTor.Tests
 		static UIGameManager UI => Singleton<UIGameManager>.Instance;
 
 		static void HitHead(PlayableInstance target, float damage) => target.Hit(target.HeadCollider.GetComponent<Collider2D>(), damage, target.transform.position, 0f);
+
+		[Fact]
+		public void Job7_SetupAndResetBuildTheLevelsArenaInItsRegionScene()
+		{
+			var terrain = BattleScene();
+			// The level: three enemies (the medium one of three terrains), one stack, a token that can buy "zed".
+			var level = MenuJobsTests.Level("{\"_enemyFrequency\":{\"_start\":3,\"_length\":1},\"_stackFrequency\":{\"_start\":1,\"_length\":1}}");
+			level.possibleTerrainParameters = new List<TerrainParameters> { MenuJobsTests.Arena(1), MenuJobsTests.Arena(2), MenuJobsTests.Arena(3) };
+			Set(level, "_enemiesParameters", Asset<DataEnnemiesConfiguration>("{\"_enemies\":[{\"enemy_id\":\"coon\"}]}"));
+			var pile = Prefab("Stack");
+			pile.AddComponent<StackConfig>().StackBounds = new Bounds(Vector3.up, new Vector3(1, 2, 1));
+			level.possibleStacks = new List<JaltaTor.Physics.StackParameters> { Set(Asset<JaltaTor.Physics.StackParameters>(), "_prefab", pile) };
+			var scenes = Asset<SceneCycleParameters>();
+			scenes.possibleScene = new List<SceneCycleTmp> { Asset<SceneCycleTmp>("{\"SceneId\":\"Jungle_01\"}") };
+			scenes.possibleScene[0].Sfx = Asset<SubRegionSfx>();
+			level.SceneTimeCycle = new List<SceneCycleParameter> { new SceneCycleParameter { numberOfBattle = 2, sceneCycleP = scenes } };
+			var region = Memory.GetCurrentRegion();
+			JsonUtility.FromJsonOverwrite("{\"specialCurrencies\":[\"jungle_currency\"],\"specialCurrencieDropChance\":1}", region);
+			region.levels.Add(new ConfiguredLevels { levelConfiguration = level });
+			JsonUtility.FromJsonOverwrite("{\"_characters\":[{\"_id\":\"tom\"},{\"_id\":\"zed\",\"costType\":1,\"quantity\":5,\"currencieId\":\"jungle_currency\"}]}", Memory.GetCharacterDatabase());
+			var token = Pickup<FlyingToken>("Token");
+			token.Token_VFX = token.goldEffect;
+			Memory.GetSpecialCurrencyDatabase().specialCurrencies[0].token = token.gameObject;
+			Set(Set(Memory.GetFlyingCoinsParameters(), "_prefab", Pickup<FlyingCoin>("Coin").gameObject), "_allowAimAndMiddleOnSameTrajectory", true);
+			var fish = Asset<FishConfiguration>("{\"_fishFrequency\":{\"_start\":1,\"_length\":1}}");
+			fish.Fishes.Add(Asset<FishData>());
+			Set(level, "_fishParameters", new List<FishConfiguration> { fish });
+			var fishPrefab = Prefab("Fish");
+			fishPrefab.AddComponent<Rigidbody2D>().gameObject.AddComponent<FishBehavior>();
+			Put("battle_generic", "FishPrefab", fishPrefab);
+			Put("vfx", "Sea_Vfx", Asset<ExplosionVfx>());
+			Put("powerups", "PowerUpDatabase", Asset<PowerUpDatabase>());
+
+			// The state the menu's Go button jumped to (job 6); the battle scene's flow: the setup, then the reset
+			// route, whose gate for that state is the intro (another state would take the portal).
+			Game.NavigateInternal(StateMachineState.BATTLE_STARTUP);
+			var reset = ScriptableObject.CreateInstance<FSMBattleReset>();
+			reset._flow = new FlowParameters();
+			reset._flow.AllGates.Add(new Gate { Id = StateMachineState.BATTLE_STARTUP, GateString = "Intro", IsDefault = true });
+			var flow = Flow("Setup>Reset, Reset>Intro, Reset>Portal:1", ("Setup", ScriptableObject.CreateInstance<FSMBattleSetup>()), ("Reset", reset),
+				("Intro", null), ("Portal", ScriptableObject.CreateInstance<StateMachinePortal>()));
+			Engine.RunSeconds(2f);
+			Assert.True(In(flow, "Intro"));
+			var state = Game.BattleState;
+			Assert.Same(level.possibleTerrainParameters[1], state.Terrain);
+			Assert.Equal((3, 1, "Jungle_01"), (state.SelectedRaccoons.Count, state.Stacks.Count, state.SceneName));
+			Assert.Equal(new[] { "jungle_currency" }, state.Tokens);
+			Assert.True(Game.RegionScene.Value.isLoaded);
+			// The arena has a spot for each; the fighters, the stack and the token stand on theirs.
+			Assert.Equal((3, 1, 2), (terrain.TerrainSpots.GetEnemySpotsNumber, terrain.TerrainSpots.GetTokenSpotsNumber, terrain.GetLastParametersSeed()));
+			Assert.Equal((1, 3), (Singleton<PlayerManager>.Instance.GetAll().Count, Singleton<EnemyManager>.Instance.GetAll().Count));
+			Assert.Equal((Vector3)terrain.TerrainSpots.GetEnemySpot(2), Singleton<EnemyManager>.Instance.GetAll()[2].transform.position);
+			Assert.Equal((Vector3)terrain.TerrainSpots.GetTokenSpot(0), Object.FindObjectOfType<FlyingToken>().transform.position);
+			Assert.True(terrain.TerrainSpots.GetEnemySpot(0).x > Singleton<PlayerManager>.Instance.GetOwner().transform.position.x);
+			// A fish leaping at its place in the sea, and coins along the shots at the enemies.
+			Assert.Equal(terrain.TerrainData.FishPositions[0].x, Object.FindObjectOfType<FishBehavior>().transform.position.x);
+			Assert.True(Object.FindObjectsOfType<FlyingCoin>().Length > 2);
+		}
 
 		[Fact]
 		public void Job9_SwipeAimsAndTheFireAnimationLaunchesTheProjectile()
@@ -555,6 +624,24 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
+		public void Job20_ABoxDroppedByAKilledEnemyIsStoredOnTheWin()
+		{
+			var (player, enemy) = NewBattle();
+			// Each kill may drop a rare box; the pick-up manager follows the enemies as FSMBattleSetup starts it.
+			Memory.GetCurrentRegion().rewardBoxDropChance = 1f;
+			JsonUtility.FromJsonOverwrite("{\"rewardBoxRarities\":[{\"rarityId\":1,\"canBeObetainedInBattle\":true,\"chanseOfDroppingInGame\":1}]}", Memory.GetRewardBoxDatabase());
+			Memory.GetRewardBoxDatabase().rewardBoxRarities[0].chestPrefab = Prefab("Chest");
+			Singleton<PickUpManager>.Instance.Init();
+			var flow = Flow("Check>Dance:Win, Dance>Win", S<FSMCheckGameStatePlayer>("Check"), S<FSMDancing>("Dance"), S<FSMWin>("Win"));
+			HitHead(enemy, 100f);
+			Engine.RunSeconds(1f);
+			// The box flew to the battle's collection, and the win stored it.
+			Assert.True(In(flow, "Win"));
+			Assert.Equal(new List<int> { 1 }, Game.RaccoonBoxGained);
+			Assert.Equal(1, Singleton<DataManager>.Instance.PlayerData.GetDelayedRewardBoxNumber());
+		}
+
+		[Fact]
 		public void Job17_DefeatWithoutAnAdGoesOnToTheNextBattle()
 		{
 			var (player, enemy) = NewBattle();
@@ -577,6 +664,33 @@ namespace JaltaTor.Tests
 			Assert.True(In(flow, "Reset"));
 			Assert.Null(Game.RegionScene);
 			Assert.True(player.IsDead);
+		}
+	
+		[Fact]
+		public void Job32_TheBattlesStartAndEndReachTheSdkWithItsTurnsAndHits()
+		{
+			var (player, enemy) = NewBattle();
+			var events = new List<string>();
+			Application.LogCallback logged = (message, stack, type) => { if (message.StartsWith("Event ")) events.Add(message); };
+			Application.logMessageReceived += logged;
+			// As FSMBattleReset ends it; then a tapped shot kills the enemy and the battle is won.
+			Singleton<AnalyticsBattleRecorderManager>.Instance.StartBattle();
+			Set(player.CharacterData, "_tapAbility", Asset<ExplodeTapAbilityData>("{\"_damageFactor\":2,\"_splashRadiusFactor\":2}"));
+			var flow = Flow("Flight>Check, Check>Dance:Win, Dance>Win", S<FSMPlayerProjectile>("Flight"), S<FSMCheckGameStatePlayer>("Check"),
+				S<FSMDancing>("Dance"), S<FSMWin>("Win"));
+			player.SetProjectileOrigin();
+			player.Fire(Mathf.Sqrt((enemy.HeadCollider.position.x - player.ProjectileOrigin.position.x) / 40f), 45f);
+			while (Shots.refProjectiles.Single().transform.position.x < enemy.transform.position.x - 0.5f)
+				Engine.Step();
+			Touch(TouchPhase.Began, new Vector2(0.5f, 0.5f));
+			Engine.RunSeconds(2f);
+			Application.logMessageReceived -= logged;
+			Assert.True(In(flow, "Win"));
+			// The editor plugin gets battle 1 of the save, then its one turn, whose tapped shot hit one enemy.
+			Assert.StartsWith("Event started battle tom jungle 0 1 ", events[0]);
+			string finish = events.Single(e => e.StartsWith("Event finish"));
+			Assert.StartsWith("Event finish battle tom jungle 1 1 win ", finish);
+			Assert.Contains("\"hits\":[1],\"taps\":[1]", finish);
 		}
 	
 		// The rules the jobs rest on.

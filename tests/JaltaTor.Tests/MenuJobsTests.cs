@@ -169,13 +169,10 @@ namespace JaltaTor.Tests
 		static void Link(AnimatorGraph graph, string from, string to, int id = 0) => graph.AddTransition(from, to, id == 0 ? new[] { AnimatorCondition.Trigger("Continue") }
 			: id < 0 ? new[] { AnimatorCondition.Trigger("Previous") } : new[] { AnimatorCondition.Trigger("Alternate"), AnimatorCondition.IntEquals("AlternateId", id) });
 
-		// The whole menu scene, past its tutorials (the boot data's tutorial has no steps): the region presets and
-		// character models, the menu camera, and the flow from the setup route to the region selection, its lock
-		// screen and the character carousel.
+		// The whole menu scene: the region presets and character models, the menu camera, and the flow from the
+		// setup route to the region selection, its lock screen and the character carousel.
 		static Animator MenuScene(params Type[] panels)
 		{
-			Player.SetMenuTutoCompletion(true);
-			Player.SetMenuUITutoCompletion(true);
 			foreach (var region in new[] { "jungle", "desert", "arctic" }) Put("region_" + region, region + "_RegionPreset", Prefab(typeof(BuildingCarousel)));
 			for (int i = 0; i < Memory.GetCharacterDatabase().GetCharactersCount; i++)
 			{
@@ -201,9 +198,7 @@ namespace JaltaTor.Tests
 			graph.AddState("SelectLevel", State<FSMMenuSelectLevel>(EMenuPanelID.UIRegionSwitch, EMenuPanelID.UIGOButtonPanel, EMenuPanelID.UICharacterSelected));
 			graph.AddState("RegionLock", State<FSMRegionLock>(EMenuPanelID.UIRegionSwitch, EMenuPanelID.UIRegionInfo));
 			graph.AddState("SelectPlayer", State<FSMMenuSelectPlayer>(EMenuPanelID.UICarousel, EMenuPanelID.UIEconomy));
-			graph.AddState("Battle", ScriptableObject.CreateInstance<FSMDebugDev>());
 			Link(graph, "Setup", "SelectLevel");
-			Link(graph, "SelectLevel", "Battle");
 			Link(graph, "SelectLevel", "SelectPlayer", 1);
 			Link(graph, "SelectLevel", "RegionLock", 11);
 			Link(graph, "RegionLock", "SelectLevel", -1);
@@ -218,14 +213,14 @@ namespace JaltaTor.Tests
 
 		static T Panel<T>(EMenuPanelID id) where T : UIPanel => (T)Singleton<UIMenuManager>.Instance.GetPanel(id);
 
-		static RandomizedLevelConfiguration Level(string json)
+		internal static RandomizedLevelConfiguration Level(string json)
 		{
 			var level = Asset<RandomizedLevelConfiguration>(json);
 			level.battleCompletion = BattleCompletionEvent.BATTLE_WIN;
 			return level;
 		}
 
-		static TerrainProceduralParameters Arena(int seed)
+		internal static TerrainProceduralParameters Arena(int seed)
 		{
 			var arena = Asset<TerrainProceduralParameters>(@"{""_useSeed"":true,""_seedValue"":" + seed + @",""_opponentDistance"":{""_min"":8,""_max"":14}}");
 			foreach (var side in new[] { "_archipelagoPlayers", "_archipelagoEnemies" }) Field(arena, side, Asset<ArchipelagoProceduralParameters>(Island));
@@ -261,6 +256,8 @@ namespace JaltaTor.Tests
 			Assert.Equal((true, false, 1), (Player.IsCharacterUnlocked("tom"), Player.IsCharacterUnlocked("ada"), Player.GetRemainingInstantRewardBox()));
 			Assert.NotNull(Singleton<CurrentCharacterMenu>.Instance.CurrentCharacterModel);
 			Assert.Equal("jungle", Singleton<BuildingCarouselManager>.Instance.currentRegionPreset.name);
+			// The boot data's menu tutorials are one step each, done when the menu is set up.
+			Assert.True(Player.IsMenuTutoDone() && Player.IsMenuUITutoDone());
 			NoErrors();
 		}
 
@@ -324,47 +321,15 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job06GoButtonLeavesTheRegionSelection()
+		public void Job06GoButtonLoadsTheBattleScene()
 		{
 			Start();
-			var flow = MenuScene();
+			MenuScene();
 			Panel<UIGoButtonPanel>(EMenuPanelID.UIGOButtonPanel).OnGoButton();
 			Engine.Run(2);
-			// The controller's state after the selection is not in the code: a gate that goes nowhere marks it.
-			Assert.True(In(flow, "Battle"));
-			NoErrors();
-		}
-
-		[Fact]
-		public void Job07BattleIsConfiguredFromTheLevelAndGetsItsArena()
-		{
-			Start();
-			var level = Level(@"{""_enemyFrequency"":{""_start"":3,""_length"":1},""_stackFrequency"":{""_start"":1,""_length"":1}}");
-			level.possibleTerrainParameters = new List<TerrainParameters> { Arena(1), Arena(2), Arena(3) };
-			Field(level, "_enemiesParameters", Asset<DataEnnemiesConfiguration>(@"{""_enemies"":[{""enemy_id"":""coon""}]}"));
-			var stack = ScriptableObject.CreateInstance<JaltaTor.Physics.StackParameters>();
-			var pile = Prefab(typeof(StackConfig));
-			pile.GetComponent<StackConfig>().StackBounds = new Bounds(Vector3.up, new Vector3(1, 2, 1));
-			Field(stack, "_prefab", pile);
-			level.possibleStacks = new List<JaltaTor.Physics.StackParameters> { stack };
-			var scenes = Asset<SceneCycleParameters>("{}");
-			scenes.possibleScene = new List<SceneCycleTmp> { Asset<SceneCycleTmp>(@"{""SceneId"":""Jungle_01""}") };
-			scenes.possibleScene[0].Sfx = ScriptableObject.CreateInstance<SubRegionSfx>();
-			level.SceneTimeCycle = new List<SceneCycleParameter> { new SceneCycleParameter { numberOfBattle = 2, sceneCycleP = scenes } };
-			Memory.GetCurrentRegion().levels.Add(new ConfiguredLevels { levelConfiguration = level });
-			Memory.GetCurrentRegion().specialCurrencieDropChance = 1;
-
-			Battle(false);
-			Progression.ChooseBattleConfiguration();
-			var state = Singleton<GameManager>.Instance.BattleState;
-			// Three enemies take the medium terrain; the token can still buy a character.
-			Assert.Equal((3, 1, "Jungle_01"), (state.SelectedRaccoons.Count, state.Stacks.Count, state.SceneName));
-			Assert.Same(level.possibleTerrainParameters[1], state.Terrain);
-			Assert.Equal(new[] { "jungle_currency" }, state.Tokens);
-			var ground = Ground();
-			ground.CreateTerrainProcedural((TerrainProceduralParameters)state.Terrain, 1, 3, 1, state.Stacks);
-			Assert.Equal((3, 1, 2), (ground.TerrainSpots.GetEnemySpotsNumber, ground.TerrainSpots.GetTokenSpotsNumber, ground.GetLastParametersSeed()));
-			Assert.True(ground.TerrainSpots.GetEnemySpot(0).x > ground.TerrainSpots.GetPlayerSpot(0).x);
+			// The battle's state maps to its scene in the boot data; the menu went with the single load.
+			Assert.Equal(("Battle", StateMachineState.BATTLE_STARTUP), (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, Singleton<GameManager>.Instance.state));
+			Assert.Null(UnityEngine.Object.FindObjectOfType<UIMenuManager>());
 			NoErrors();
 		}
 

@@ -317,7 +317,7 @@ namespace JaltaTor.FSM
                 return;
             }
 
-            OnContinue();
+            JumpInterScene(StateMachineState.BATTLE_STARTUP);
         }
 
         public void ChangeRegion(int currentRegion)
