@@ -147,6 +147,7 @@ namespace JaltaTor.Tests
 			Set(Set(data, "characterId", id), "characterPrefab", root);
 			Set(data, "_projectileParameters", Asset<ProjectileParameters>("{\"_shotPower\":20,\"_projectileSpeedMultiplier\":1,\"_damage\":40,\"_splashRadius\":1.5}"));
 			Set(data, "_characterSequenceData", Asset<CharacterSequenceData>());
+			Set(data, "characterMiniIcon", Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero, 1f));
 			var ball = Prefab("Ball");
 			ball.AddComponent<Rigidbody2D>();
 			ball.AddComponent<CircleCollider2D>().sharedMaterial = new PhysicsMaterial2D();
@@ -176,6 +177,14 @@ namespace JaltaTor.Tests
 			var aiming = Panel<UISwingAimingLine>(db, P.UISwingAimingLine);
 			Rect("Ghost", aiming.transform);
 			Rect("Mask", Add<Image>(aiming.transform, "Arrow").transform);
+			Panel<UIPanel>(db, P.UISplashThem);
+			var intro = Panel<UIIntro>(db, P.UIIntro);
+			foreach (var bar in new[] { intro.playersBars, intro.v, intro.ennemiesBars })
+				bar.SideGroup = Rect("Side", bar.transform).gameObject;
+			var portrait = Prefab("Portrait");
+			Set(Set(portrait.AddComponent<UIEnnemyIcon>(), "EnnemyBg", Add<Image>(portrait.transform, "Bg").gameObject), "CharacterAvatar", Add<Image>(portrait.transform, "Avatar").gameObject);
+			Set(Set(intro, "EnnemiesGroup", intro.transform), "playersGroup", intro.transform);
+			intro.ennemyPortraitPrefab = intro.playerPortraitPrefab = portrait;
 		}
 
 		// The battle scene with its terrain, and the assets of the battle bundles.
@@ -396,6 +405,31 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
+		public void Job8_IntrosPlayInTurnAndATouchSkipsTheEnemiesToTheTurn()
+		{
+			var (player, enemy) = NewBattle();
+			var flow = Flow("Players>Enemy, Enemy>Enemies, Enemies>Turn, Enemies>Turn:1", S<FSMPlayersIntro>("Players"), S<FSMEnemyIntro>("Enemy", P.UIIntro),
+				S<FSMEnemiesIntro>("Enemies"), S<FSMPlayerControl>("Turn"));
+			var splash = UI.GetPanel(P.UISplashThem);
+			// The splash over the player for a second, then the camera pans toward the enemy for 3.5 s.
+			Engine.RunSeconds(0.5f);
+			Assert.True(splash.gameObject.activeSelf);
+			Engine.RunSeconds(0.7f);
+			Assert.True(In(flow, "Enemy"));
+			Assert.True(UI.GetPanel(P.UIIntro).gameObject.activeSelf);
+			Engine.RunSeconds(3.8f);
+			Assert.False(splash.gameObject.activeSelf);
+			Assert.Equal(enemy.transform.position.x - 4f, Singleton<CameraManager>.Instance.customTranformFollow.position.x, 3);
+			// The enemies taunt in turn; a touch skips them and the turn starts.
+			Assert.True(In(flow, "Enemies"));
+			Engine.Run(3);
+			Touch(TouchPhase.Began, new Vector2(0.5f, 0.5f));
+			Engine.Step();
+			Assert.True(In(flow, "Turn"));
+			Assert.Equal(0, Singleton<EnemyManager>.Instance.NbRemainingAnimatedRaccoons);
+		}
+
+		[Fact]
 		public void Job9_SwipeAimsAndTheFireAnimationLaunchesTheProjectile()
 		{
 			var (player, enemy) = NewBattle();
@@ -446,6 +480,113 @@ namespace JaltaTor.Tests
 			// The ball went back to its pool, which ends the flight.
 			Assert.False(ball.gameObject.activeSelf);
 			Assert.True(In(flow, "Settle"));
+		}
+
+		// The physics engine's part, which the stand-in leaves out (it solves no contacts): its contact report,
+		// handed to each component of the object that declares the message, as the engine sends it.
+		static void Report(Component target, string message, object contact)
+		{
+			foreach (var c in target.GetComponents<MonoBehaviour>())
+				for (var t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+					if (t.GetMethod(message, Fields) is MethodInfo m) { m.Invoke(c, new[] { contact }); break; }
+		}
+
+		// The player's ball with this impact data, lobbed to come down just before the enemy, and the contact
+		// the solver reports to it there: the ground under it, met on its way down.
+		static (Projectile ball, Collision2D landing, Enemy enemy) Landing(ImpactData impact)
+		{
+			var (player, enemy) = NewBattle();
+			Set(Set(player.CharacterData, "_impactBehavior", impact), "_projectileSfx", Asset<ProjectileSfx>());
+			Vector3 spot = enemy.transform.position - Vector3.right * 0.8f;
+			player.SetProjectileOrigin();
+			TrajectoryComputer.solve_ballistic_arc(player.ProjectileOrigin.position, 20f, spot, 10f, out Vector3 low, out _);
+			player.Fire(1f, Mathf.Atan2(low.y, low.x) * Mathf.Rad2Deg);
+			Projectile ball = Shots.refProjectiles.Single();
+			while (ball.transform.position.x < spot.x)
+				Engine.Step();
+			var ground = Object.FindObjectsOfType<Collider2D>().First(c => c.gameObject.layer == LayerMask.NameToLayer("Ground"));
+			return (ball, new Collision2D(ground, ball.GetComponent<Collider2D>(), ball.transform.position - Vector3.up * 0.5f, Vector2.up, -ball.Rigidbody.velocity), enemy);
+		}
+
+		[Fact]
+		public void Job10_ABouncyBallBouncesOnTheGroundThenExplodes()
+		{
+			var (ball, landing, enemy) = Landing(Asset<BouncyImpactData>("{\"_bounceNumber\":1}"));
+			// Going on the way it came: a bounce, and it flies on.
+			Report(ball, "OnCollisionEnter2D", landing);
+			Assert.True(ball.Rigidbody.simulated);
+			Assert.Equal(100f, enemy.Health.CurrentHp);
+			// Its one bounce used, the next contact blows it up: 40 on the enemy's leg in reach.
+			Report(ball, "OnCollisionEnter2D", landing);
+			Assert.Equal(60f, enemy.Health.CurrentHp);
+			Engine.Run(2);
+			Assert.False(ball.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void Job10_AStickyBallSticksWhereItLandsAndExplodesWhenItsFuseIsOut()
+		{
+			var (ball, landing, enemy) = Landing(Asset<StickyImpactData>("{\"_timeToActivate\":1}"));
+			Report(ball, "OnCollisionEnter2D", landing);
+			// It rests on the contact point, out along the normal by its radius (0.5) and 0.01.
+			Assert.False(ball.Rigidbody.simulated);
+			Assert.Equal(landing.GetContact(0).point + Vector2.up * 0.51f, (Vector2)ball.transform.position);
+			Engine.RunSeconds(0.9f);
+			Assert.Equal(100f, enemy.Health.CurrentHp);
+			Engine.RunSeconds(0.2f);
+			Assert.Equal(60f, enemy.Health.CurrentHp);
+		}
+
+		[Fact]
+		public void Job10_AWheelBallIsSetOnTheGroundAndExplodesAtOnce()
+		{
+			var (ball, landing, enemy) = Landing(Asset<WheelImpactData>("{\"_distance\":2}"));
+			Vector3 at = ball.transform.position;
+			Report(ball, "OnCollisionEnter2D", landing);
+			// The terrain's path is the one point of ground under it, so the roll is over where it starts:
+			// one radius above the ground, it explodes, 40 on the enemy's leg in reach.
+			var terrain = Singleton<TerrainGround>.Instance.TerrainData;
+			Assert.Equal(new Vector2(at.x, terrain.GetHeightAtPosition(at) + 0.5f), (Vector2)ball.transform.position);
+			Assert.False(ball.Rigidbody.simulated);
+			Assert.Equal(60f, enemy.Health.CurrentHp);
+		}
+
+		[Fact]
+		public void Job10_AFighterDeepInTheSeaDrownsAndSwimsAway()
+		{
+			var (player, enemy) = NewBattle();
+			var sea = Object.FindObjectOfType<JaltaTor.Terrain.Ground.Sea>().GetComponent<Collider2D>();
+			int deaths = 0;
+			enemy.OnDeath += e => deaths++;
+			// Knocked off its island: 0.5 under the sea's level is not deep enough, 1.5 is.
+			enemy.transform.position = new Vector3(enemy.transform.position.x - 3f, sea.transform.position.y - 0.5f, 0f);
+			Report(enemy, "OnTriggerStay2D", sea);
+			Assert.False(enemy.IsDead);
+			enemy.transform.position -= Vector3.up;
+			Report(enemy, "OnTriggerStay2D", sea);
+			Assert.True(enemy.IsDead);
+			Assert.Equal((1, 100f), (deaths, Shots.CumulatedDamageMaxOnPlayableInstance));
+			Assert.True(enemy.IsActive);
+			// It sinks, comes up and swims off to the sea's edge, then it is out.
+			Engine.RunSeconds(20f);
+			Assert.False(enemy.IsActive);
+		}
+
+		[Fact]
+		public void Job10_OutOfTheFieldAFighterIsDestroyedAndABallGoesBackToItsPool()
+		{
+			var (player, enemy) = NewBattle();
+			var outOfField = Object.FindObjectOfType<DestructiveOutOfFieldTrigger>();
+			Report(outOfField, "OnTriggerEnter2D", enemy.BodyCollider.GetComponent<Collider2D>());
+			Assert.True(enemy.IsDead);
+			Assert.False(enemy.IsActive);
+			Assert.Equal(100f, Shots.CumulatedDamageMaxOnPlayableInstance);
+			player.SetProjectileOrigin();
+			player.Fire(1f, 45f);
+			Projectile ball = Shots.refProjectiles.Single();
+			Report(outOfField, "OnTriggerEnter2D", ball.GetComponent<Collider2D>());
+			Assert.False(ball.gameObject.activeSelf);
+			Assert.Empty(Shots.refProjectiles);
 		}
 
 		[Fact]
@@ -591,6 +732,28 @@ namespace JaltaTor.Tests
 			Assert.True(token == null);
 			Assert.Empty(Object.FindObjectsOfType<FlyingCoin>());
 			Assert.True(In(flow, "Settle"));
+		}
+
+		[Fact]
+		public void Job15_ACoinAndATokenArePickedUpOnceByTheBallEnteringTheirTriggers()
+		{
+			var (player, enemy) = NewBattle();
+			var coin = Singleton<ObjectSpawner>.Instance.Spawn(Pickup<FlyingCoin>("Coin").gameObject).GetComponent<FlyingCoin>();
+			var prefab = Pickup<FlyingToken>("Token");
+			prefab.Token_VFX = prefab.goldEffect;
+			var token = Singleton<ObjectSpawner>.Instance.Spawn(prefab.gameObject).GetComponent<FlyingToken>();
+			token.Init("jungle_currency");
+			player.SetProjectileOrigin();
+			player.Fire(1f, 45f);
+			var ball = Shots.refProjectiles.Single().GetComponent<Collider2D>();
+			foreach (FlyingCoin pickup in new FlyingCoin[] { coin, coin, token, token })
+				Report(pickup, "OnTriggerEnter2D", ball);
+			Assert.Equal(1, Game.CoinsGainInBattle);
+			Assert.Equal(new List<string> { "jungle_currency" }, Game.BattleState.CurrenciesGained);
+			Assert.False(coin.GetComponentInChildren<MeshRenderer>().enabled);
+			// The token flies off; the coin goes once its sparkles are over.
+			Engine.RunSeconds(5.5f);
+			Assert.True(coin == null && token == null);
 		}
 
 		[Fact]

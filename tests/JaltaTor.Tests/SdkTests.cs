@@ -121,6 +121,25 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
+		public void InterstitialAndBannerReachTheEditorPlugins()
+		{
+			var jalneria = Boot();
+			var logs = new System.Collections.Generic.List<string>();
+			Application.LogCallback logged = (message, stack, type) => logs.Add(message);
+			Application.logMessageReceived += logged;
+			jalneria.ShowInterstitial(JALNERIA.ScreenName.WinScreen, JALNERIA.ScreenName.GameBattle);
+			Application.logMessageReceived -= logged;
+			Assert.Contains(logs, l => l.Contains("show interstitials from screen WinScreen to screen GameBattle"));
+
+			var banner = UnityEngine.Object.FindObjectOfType<EditorBannerPlugin>();
+			jalneria.ShowBanner();
+			Assert.True(banner.Shown);
+			// The game hides it once it is ready.
+			Singleton<GameManager>.Instance.GameReady();
+			Assert.False(banner.Shown);
+		}
+
+		[Fact]
 		public void PurchaseIsRefusedUntilTheStoreIsReady()
 		{
 			var jalneria = Boot();

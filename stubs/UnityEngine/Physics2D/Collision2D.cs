@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine, written for this project: what a 2D collision reports. Contacts are
-// not solved here, so nothing produces these; the game's handlers only compile against them.
+// not solved here, so the engine makes none; a caller standing in for the solver (a test) reports one.
 namespace UnityEngine
 {
 	public struct ContactPoint2D
@@ -14,6 +14,15 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		internal ContactPoint2D[] contacts = new ContactPoint2D[0];
+
+		// One contact with the other party, as the solver would report it to otherCollider's object.
+		public Collision2D(Collider2D collider, Collider2D otherCollider, Vector2 point, Vector2 normal, Vector2 relativeVelocity)
+		{
+			this.collider = collider;
+			this.otherCollider = otherCollider;
+			this.relativeVelocity = relativeVelocity;
+			contacts = new[] { new ContactPoint2D { point = point, normal = normal, relativeVelocity = relativeVelocity, collider = collider, otherCollider = otherCollider } };
+		}
 
 		// The other party: its collider, body and object.
 		public Collider2D collider { get; internal set; }
