@@ -14,9 +14,7 @@ namespace Cinemachine
 
 	public abstract class CinemachineVirtualCameraBase : MonoBehaviour
 	{
-		public int Priority { get; set; } = 10;
 		public Transform Follow { get; set; }
-		public Transform LookAt { get; set; }
 	}
 
 	public class CinemachineVirtualCamera : CinemachineVirtualCameraBase

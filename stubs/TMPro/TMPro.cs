@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro, written for this project: texts keep their string, colour and font;
+// Stand-in for TextMesh Pro, written for this project: texts keep their string and colour;
 // the preferred width is worked out from the text's length at half an em per character.
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,13 +12,7 @@ namespace TMPro
 	public class TMP_Text : MaskableGraphic
 	{
 		public string text { get; set; } = "";
-		public TMP_FontAsset font { get; set; }
 		public float fontSize { get; set; } = 36f;
-		public float alpha
-		{
-			get => color.a;
-			set { Color c = color; c.a = value; color = c; }
-		}
 		public float preferredWidth => (text ?? "").Length * fontSize * 0.5f;
 	}
 

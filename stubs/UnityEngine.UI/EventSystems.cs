@@ -28,7 +28,6 @@ namespace UnityEngine.EventSystems
 			set { systems.Remove(value); systems.Insert(0, value); }
 		}
 		public bool pointerOverGameObject { get; set; }
-		public bool IsPointerOverGameObject() => pointerOverGameObject;
 		public bool IsPointerOverGameObject(int pointerId) => pointerOverGameObject;
 		void OnEnable() { if (!systems.Contains(this)) systems.Add(this); }
 		void OnDisable() => systems.Remove(this);
@@ -42,7 +41,6 @@ namespace UnityEngine.EventSystems
 	public struct RaycastResult
 	{
 		public GameObject gameObject;
-		public BaseRaycaster module;
 	}
 
 	public class BaseEventData
@@ -56,6 +54,5 @@ namespace UnityEngine.EventSystems
 		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
 	}
 }

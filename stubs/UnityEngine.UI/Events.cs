@@ -7,7 +7,6 @@ using System.Collections.Generic;
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
 
 	[Serializable]
 	public class UnityEvent
@@ -18,16 +17,5 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction call) => _listeners.Remove(call);
 		public void RemoveAllListeners() => _listeners.Clear();
 		public void Invoke() { foreach (UnityAction a in _listeners.ToArray()) a(); }
-	}
-
-	[Serializable]
-	public class UnityEvent<T0>
-	{
-		[NonSerialized] List<UnityAction<T0>> _list;
-		List<UnityAction<T0>> _listeners => _list ?? (_list = new List<UnityAction<T0>>());
-		public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
-		public void RemoveAllListeners() => _listeners.Clear();
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in _listeners.ToArray()) a(arg0); }
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine, written for this project: UnityEngine.Playables. A director's
 // time runs with the frame loop from Play until its asset's duration, then it stops; nothing is
 // animated by it.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Playables
@@ -27,8 +26,6 @@ namespace UnityEngine.Playables
 		public PlayableAsset playableAsset { get; set; }
 		public double time { get; set; }
 		public double duration => playableAsset != null ? playableAsset.duration : 0d;
-		public event Action<PlayableDirector> played;
-		public event Action<PlayableDirector> stopped;
 
 		public void SetGenericBinding(Object key, Object value) { if (key != null) _bindings[key] = value; }
 
@@ -36,14 +33,12 @@ namespace UnityEngine.Playables
 		{
 			if (!hooked) { hooked = true; Engine.Updated += Advance; Engine.Resetting += playing.Clear; }
 			if (!playing.Contains(this)) playing.Add(this);
-			played?.Invoke(this);
 		}
 
 		public void Stop()
 		{
 			playing.Remove(this);
 			time = 0d;
-			stopped?.Invoke(this);
 		}
 
 		static void Advance()

@@ -10,7 +10,6 @@ namespace UnityEngine.UI
 	{
 		Material _material;
 		public Color color { get; set; } = Color.white;
-		public bool raycastTarget { get; set; } = true;
 		// With no material of its own a graphic uses a blank default one.
 		public Material material { get => _material ?? (_material = new Material((Shader)null)); set => _material = value; }
 	}
@@ -21,9 +20,7 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		float _fillAmount = 1f;
 		public Sprite sprite { get; set; }
-		public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
 	}
 
 	public class Text : MaskableGraphic
@@ -51,23 +48,9 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		[System.Serializable] public class SliderEvent : UnityEvent<float> { }
 		float _value;
-		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-		public float minValue { get; set; }
-		public float maxValue { get; set; } = 1f;
-		// Kept within [minValue, maxValue]; listeners hear of each change.
-		public float value
-		{
-			get => _value;
-			set
-			{
-				float v = Mathf.Clamp(value, minValue, maxValue);
-				if (v == _value) return;
-				_value = v;
-				onValueChanged.Invoke(v);
-			}
-		}
+		// Kept within the default range [0, 1].
+		public float value { get => _value; set => _value = Mathf.Clamp01(value); }
 	}
 
 	public class CanvasScaler : UIBehaviour
@@ -76,7 +59,7 @@ namespace UnityEngine.UI
 		public float matchWidthOrHeight { get; set; }
 	}
 
-	// Hits the active raycast-target graphics under it whose rect (its size in pixels), centred where the
+	// Hits the active graphics under it whose rect (its size in pixels), centred where the
 	// main camera sees the graphic, holds the pointer; the last drawn (latest in the hierarchy) first.
 	public class GraphicRaycaster : BaseRaycaster
 	{
@@ -87,8 +70,8 @@ namespace UnityEngine.UI
 			{
 				Vector2 size = graphics[i].transform is RectTransform rect ? rect.sizeDelta : Vector2.zero;
 				Vector3 at = Camera.main != null ? Camera.main.WorldToScreenPoint(graphics[i].transform.position) : graphics[i].transform.position;
-				if (graphics[i].isActiveAndEnabled && graphics[i].raycastTarget && Mathf.Abs(eventData.position.x - at.x) <= size.x / 2 && Mathf.Abs(eventData.position.y - at.y) <= size.y / 2)
-					resultAppendList.Add(new RaycastResult { gameObject = graphics[i].gameObject, module = this });
+				if (graphics[i].isActiveAndEnabled && Mathf.Abs(eventData.position.x - at.x) <= size.x / 2 && Mathf.Abs(eventData.position.y - at.y) <= size.y / 2)
+					resultAppendList.Add(new RaycastResult { gameObject = graphics[i].gameObject });
 			}
 		}
 	}

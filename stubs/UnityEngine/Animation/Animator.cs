@@ -39,8 +39,6 @@ namespace UnityEngine
 		AnimatorGraph graph;
 		[NonSerialized] AnimatorGraph bound;
 
-		public float speed { get; set; } = 1f;
-
 		public Animator() { all.Add(this); }
 
 		public AnimatorGraph Graph
@@ -105,7 +103,6 @@ namespace UnityEngine
 		public float GetFloat(int id) => floats.TryGetValue(id, out var v) ? v : 0f;
 
 		// ---- layers
-		public int GetLayerIndex(string layerName) => layers.FindIndex(l => l.def.Name == layerName);
 		public void SetLayerWeight(int layerIndex, float weight) => weights[layerIndex] = weight;
 		public float GetLayerWeight(int layerIndex) =>
 			weights.TryGetValue(layerIndex, out var w) ? w : layerIndex == 0 ? 1f : layerIndex < layers.Count ? layers[layerIndex].def.DefaultWeight : 0f;
@@ -128,12 +125,12 @@ namespace UnityEngine
 		static AnimatorStateInfo Info(Layer layer)
 		{
 			var state = layer.current;
-			if (state == null) return new AnimatorStateInfo { length = 0f, speed = 1f };
+			if (state == null) return new AnimatorStateInfo { length = 0f };
 			string path = layer.def.Name + "." + state.Name;
 			return new AnimatorStateInfo
 			{
-				name = state.Name, fullPath = path, shortNameHash = StringToHash(state.Name), fullPathHash = StringToHash(path),
-				length = state.Length, speed = state.Speed, normalizedTime = state.Length > 0f ? layer.time / state.Length : 0f,
+				name = state.Name, fullPath = path,
+				length = state.Length, normalizedTime = state.Length > 0f ? layer.time / state.Length : 0f,
 			};
 		}
 
@@ -160,7 +157,7 @@ namespace UnityEngine
 			foreach (var animator in all.ToArray())
 			{
 				if (animator.destroyed || !animator.isEffectivelyEnabled) continue;
-				try { animator.Tick(Time.deltaTime * animator.speed); }
+				try { animator.Tick(Time.deltaTime); }
 				catch (Exception e) { Debug.LogException(e); }
 			}
 		}
@@ -184,7 +181,7 @@ namespace UnityEngine
 					if (start != null) Switch(i, start);
 					continue;
 				}
-				layer.time += dt * layer.current.Speed;
+				layer.time += dt;
 				var transition = layer.current.Transitions.Find(t => Holds(layer, t));
 				if (transition != null)
 				{
@@ -211,12 +208,8 @@ namespace UnityEngine
 				float value = ints.TryGetValue(id, out var n) ? n : GetFloat(id);
 				bool ok = c.Mode switch
 				{
-					AnimatorConditionMode.Trigger or AnimatorConditionMode.If => GetBool(id),
-					AnimatorConditionMode.IfNot => !GetBool(id),
-					AnimatorConditionMode.Equals => value == c.Threshold,
-					AnimatorConditionMode.NotEqual => value != c.Threshold,
-					AnimatorConditionMode.Greater => value > c.Threshold,
-					_ => value < c.Threshold,
+					AnimatorConditionMode.Trigger => GetBool(id),
+					_ => value == c.Threshold,
 				};
 				if (!ok) return false;
 			}

@@ -16,15 +16,7 @@ namespace UnityEngine
 	{
 		public List<AnimatorLayer> Layers { get; } = new List<AnimatorLayer> { new AnimatorLayer("Base Layer", 1f) };
 
-		public AnimatorLayer AddLayer(string name, float defaultWeight = 0f)
-		{
-			var layer = new AnimatorLayer(name, defaultWeight);
-			Layers.Add(layer);
-			return layer;
-		}
-
 		// Shortcuts to the base layer.
-		public string DefaultState { get => Layers[0].DefaultState; set => Layers[0].DefaultState = value; }
 		public AnimatorState AddState(string name, params StateMachineBehaviour[] behaviours) => Layers[0].AddState(name, behaviours);
 		public AnimatorTransition AddTransition(string from, string to, params AnimatorCondition[] conditions) => Layers[0].AddTransition(from, to, conditions);
 	}
@@ -64,7 +56,6 @@ namespace UnityEngine
 		public string Name { get; }
 		// Seconds of one play of the state (Unity gives an empty state one second).
 		public float Length { get; set; } = 1f;
-		public float Speed { get; set; } = 1f;
 		public List<StateMachineBehaviour> Behaviours { get; } = new List<StateMachineBehaviour>();
 		public List<AnimatorTransition> Transitions { get; } = new List<AnimatorTransition>();
 
@@ -81,7 +72,7 @@ namespace UnityEngine
 		public AnimatorTransition(AnimatorState to, AnimatorCondition[] conditions) { To = to; Conditions = conditions; }
 	}
 
-	public enum AnimatorConditionMode { Trigger, If, IfNot, Equals, NotEqual, Greater, Less }
+	public enum AnimatorConditionMode { Trigger, Equals }
 
 	public struct AnimatorCondition
 	{
@@ -93,11 +84,6 @@ namespace UnityEngine
 
 		// A trigger is reset when a transition that tests it is taken.
 		public static AnimatorCondition Trigger(string name) => new AnimatorCondition(AnimatorConditionMode.Trigger, name);
-		public static AnimatorCondition Bool(string name, bool value) => new AnimatorCondition(value ? AnimatorConditionMode.If : AnimatorConditionMode.IfNot, name);
 		public static AnimatorCondition IntEquals(string name, int value) => new AnimatorCondition(AnimatorConditionMode.Equals, name, value);
-		public static AnimatorCondition IntNotEqual(string name, int value) => new AnimatorCondition(AnimatorConditionMode.NotEqual, name, value);
-		// These compare the int parameter of that name when one was set, else the float one.
-		public static AnimatorCondition Greater(string name, float value) => new AnimatorCondition(AnimatorConditionMode.Greater, name, value);
-		public static AnimatorCondition Less(string name, float value) => new AnimatorCondition(AnimatorConditionMode.Less, name, value);
 	}
 }

@@ -6,11 +6,8 @@ namespace UnityEngine
 	{
 		internal string name, fullPath;
 
-		public int shortNameHash { get; internal set; }
-		public int fullPathHash { get; internal set; }
 		public float length { get; internal set; }
 		public float normalizedTime { get; internal set; }
-		public float speed { get; internal set; }
 
 		// True for the state's own name or its "Layer.State" path.
 		public bool IsName(string name) => name != null && (name == this.name || name == fullPath);

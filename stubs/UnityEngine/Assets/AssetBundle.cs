@@ -78,8 +78,6 @@ namespace UnityEngine
 
 		public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
 
-		public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
-
 		public Object LoadAsset(string name, Type type)
 		{
 			if (loaded.TryGetValue(name, out var asset) && asset != null) return Pick(asset, type);

@@ -17,8 +17,6 @@ namespace UnityEngine
 
 		[SerializeField] List<Entry> bundles = new List<Entry>();
 
-		public string[] GetAllAssetBundles() => bundles.ConvertAll(b => b.name).ToArray();
-
 		public string[] GetAllDependencies(string assetBundleName)
 		{
 			var found = new List<string>();

@@ -34,7 +34,6 @@ namespace UnityEngine
 		public bool CompareTag(string t) => _gameObject.CompareTag(t);
 
 		public T GetComponent<T>() => _gameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => _gameObject.GetComponent(type);
 		public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);

@@ -38,7 +38,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public bool activeSelf => selfActive;
 		public bool activeInHierarchy => selfActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public Scene scene => new Scene(transform.root.gameObject.sceneData);
 
 		public void SetActive(bool value)
 		{

@@ -20,10 +20,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(Coroutine routine) { if (routine != null && ReferenceEquals(routine.owner, this)) routine.done = true; }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (var co in Engine.coroutines) if (ReferenceEquals(co.owner, this) && co.routine == routine) co.done = true;
-		}
 		public void StopAllCoroutines()
 		{
 			foreach (var co in Engine.coroutines) if (ReferenceEquals(co.owner, this)) co.done = true;

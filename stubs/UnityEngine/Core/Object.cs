@@ -93,7 +93,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, (position, rotation));
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, true, (position, rotation));
-		public static Object Instantiate(Object original) => Clone(original, null, false, null);
 
 		static Object Clone(Object original, Transform parent, bool worldPositionStays, (Vector3, Quaternion)? pose)
 		{

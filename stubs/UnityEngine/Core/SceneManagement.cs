@@ -9,7 +9,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress => isDone ? 1f : 0f;
 	}
 }
 

@@ -63,7 +63,6 @@ namespace UnityEngine
 			if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q; else rotation = q * rotation;
 		}
 		public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
-		public void LookAt(Transform target) => LookAt(target.position);
 
 		public Transform parent { get => parentInternal; set => SetParent(value, true); }
 		public void SetParent(Transform p) => SetParent(p, true);

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+	public enum TouchPhase { Began = 0, Moved = 1, Ended = 3, Canceled = 4 }
 
 	public enum KeyCode { None = 0, Escape = 27 }
 
@@ -23,19 +23,18 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly Queue<Touch[]> frames = new Queue<Touch[]>();
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 
 		static Input()
 		{
 			Engine.LateUpdated += EndFrame;
-			Engine.Resetting += () => { frames.Clear(); held.Clear(); down.Clear(); up.Clear(); };
+			Engine.Resetting += () => { frames.Clear(); held.Clear(); down.Clear(); };
 		}
 
 		static void EndFrame()
 		{
 			if (frames.Count > 0) frames.Dequeue();
 			down.Clear();
-			up.Clear();
 		}
 
 		public static void QueueTouches(params Touch[] touches) => frames.Enqueue((Touch[])touches.Clone());
@@ -47,15 +46,12 @@ namespace UnityEngine
 
 		public static void ReleaseKey(KeyCode key)
 		{
-			if (held.Remove(key)) up.Add(key);
+			held.Remove(key);
 		}
 
 		public static Touch[] touches => frames.Count > 0 ? (Touch[])frames.Peek().Clone() : new Touch[0];
 		public static int touchCount => frames.Count > 0 ? frames.Peek().Length : 0;
-		public static Touch GetTouch(int index) => frames.Peek()[index];
 
-		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 	}
 }

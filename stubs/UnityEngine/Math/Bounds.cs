@@ -24,7 +24,6 @@ namespace UnityEngine
 
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
         public void Expand(float amount) => m_Extents += new Vector3(amount, amount, amount) * 0.5f;
-        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
         public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
 
         public void Encapsulate(Bounds b)

@@ -23,7 +23,6 @@ namespace UnityEngine
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Floor(float f) => (float)Math.Floor(f);
 
-        public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;

@@ -58,10 +58,6 @@ namespace UnityEngine
         public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
-        // Unity compares vectors approximately (squared distance below 1e-10).
-        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-
         public bool Equals(Vector3 o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z);
         public override bool Equals(object obj) => obj is Vector3 v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y, z);

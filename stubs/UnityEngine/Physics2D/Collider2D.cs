@@ -40,14 +40,12 @@ namespace UnityEngine
 	public class BoxCollider2D : Collider2D
 	{
 		public Vector2 size { get; set; } = Vector2.one;
-		public float edgeRadius { get; set; }
 
 		internal override List<Vector2> LocalPoints()
 		{
 			var h = size / 2f;
 			return new List<Vector2> { new Vector2(-h.x, -h.y), new Vector2(h.x, -h.y), new Vector2(h.x, h.y), new Vector2(-h.x, h.y) };
 		}
-		internal override float Margin => edgeRadius;
 	}
 
 	public class CircleCollider2D : Collider2D

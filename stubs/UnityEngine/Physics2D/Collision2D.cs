@@ -7,8 +7,6 @@ namespace UnityEngine
 		public Vector2 point { get; internal set; }
 		public Vector2 normal { get; internal set; }
 		public Vector2 relativeVelocity { get; internal set; }
-		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
 	}
 
 	public class Collision2D
@@ -19,21 +17,14 @@ namespace UnityEngine
 		public Collision2D(Collider2D collider, Collider2D otherCollider, Vector2 point, Vector2 normal, Vector2 relativeVelocity)
 		{
 			this.collider = collider;
-			this.otherCollider = otherCollider;
-			this.relativeVelocity = relativeVelocity;
-			contacts = new[] { new ContactPoint2D { point = point, normal = normal, relativeVelocity = relativeVelocity, collider = collider, otherCollider = otherCollider } };
+			contacts = new[] { new ContactPoint2D { point = point, normal = normal, relativeVelocity = relativeVelocity } };
 		}
 
 		// The other party: its collider, body and object.
 		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
-		public Rigidbody2D rigidbody => collider == null ? null : collider.attachedRigidbody;
 		public GameObject gameObject => collider == null ? null : collider.gameObject;
-		public Transform transform => collider == null ? null : collider.transform;
-		public Vector2 relativeVelocity { get; internal set; }
 		// False when an effector (e.g. a one-way platform) let the bodies pass.
 		public bool enabled { get; internal set; } = true;
-		public int contactCount => contacts.Length;
 		public ContactPoint2D GetContact(int index) => contacts[index];
 	}
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 	public class Effector2D : Behaviour
 	{
 		public bool useColliderMask { get; set; } = true;
-		public int colliderMask { get; set; } = -1;
 	}
 
 	public class PlatformEffector2D : Effector2D
@@ -22,7 +21,5 @@ namespace UnityEngine
 
 	public class PhysicsMaterial2D : Object
 	{
-		public float friction { get; set; } = 0.4f;
-		public float bounciness { get; set; }
 	}
 }

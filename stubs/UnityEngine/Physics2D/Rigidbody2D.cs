@@ -10,7 +10,7 @@ namespace UnityEngine
 	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
 
 	[Flags]
-	public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
+	public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
 
 	public enum ForceMode2D { Force = 0, Impulse = 1 }
 
@@ -18,10 +18,10 @@ namespace UnityEngine
 
 	public class Rigidbody2D : Component
 	{
-		const float LinearSleepTolerance = 0.01f, AngularSleepTolerance = 2f, TimeToSleep = 0.5f;
+		const float LinearSleepTolerance = 0.01f, TimeToSleep = 0.5f;
 
 		Vector2 m_Velocity, m_Force;
-		float m_AngularVelocity, sleepTime;
+		float sleepTime;
 		bool sleeping;
 
 		public Rigidbody2D() { Physics2D.bodies.Add(this); }
@@ -29,7 +29,6 @@ namespace UnityEngine
 		public float mass { get; set; } = 1f;
 		public float gravityScale { get; set; } = 1f;
 		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
 		public bool simulated { get; set; } = true;
 		public RigidbodyType2D bodyType { get; set; }
 		public RigidbodyConstraints2D constraints { get; set; }
@@ -53,23 +52,10 @@ namespace UnityEngine
 			set { if (bodyType == RigidbodyType2D.Static) return; m_Velocity = value; if (value.sqrMagnitude > 0f) WakeUp(); }
 		}
 
-		public float angularVelocity
-		{
-			get => m_AngularVelocity;
-			set { if (bodyType == RigidbodyType2D.Static) return; m_AngularVelocity = value; if (value != 0f) WakeUp(); }
-		}
-
 		public Vector2 position
 		{
 			get => transform.position;
 			set => transform.position = new Vector3(value.x, value.y, transform.position.z);
-		}
-
-		// Degrees about z.
-		public float rotation
-		{
-			get => transform.eulerAngles.z;
-			set { var e = transform.eulerAngles; transform.rotation = Quaternion.Euler(e.x, e.y, value); }
 		}
 
 		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
@@ -87,7 +73,6 @@ namespace UnityEngine
 		{
 			sleeping = true;
 			m_Velocity = m_Force = Vector2.zero;
-			m_AngularVelocity = 0f;
 		}
 
 		internal void Step(float dt)
@@ -101,16 +86,13 @@ namespace UnityEngine
 			{
 				m_Velocity += (Physics2D.gravity * gravityScale + m_Force / mass) * dt;
 				m_Velocity *= 1f / (1f + dt * drag);
-				m_AngularVelocity *= 1f / (1f + dt * angularDrag);
 			}
 			m_Force = Vector2.zero;
 			if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) m_Velocity.x = 0f;
 			if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) m_Velocity.y = 0f;
-			if (freezeRotation) m_AngularVelocity = 0f;
 			position += m_Velocity * dt;
-			if (m_AngularVelocity != 0f) rotation += m_AngularVelocity * dt;
 
-			if (m_Velocity.sqrMagnitude < LinearSleepTolerance * LinearSleepTolerance && Math.Abs(m_AngularVelocity) < AngularSleepTolerance)
+			if (m_Velocity.sqrMagnitude < LinearSleepTolerance * LinearSleepTolerance)
 			{
 				sleepTime += dt;
 				if (sleepTime >= TimeToSleep) Sleep();

@@ -23,8 +23,4 @@ namespace UnityEngine
 		public void UnPause() { _playing |= _paused; _paused = false; }
 		public void PlayOneShot(AudioClip clip) { }
 	}
-
-	public class AudioListener : Behaviour
-	{
-	}
 }

@@ -2,8 +2,8 @@
 // world points to the screen (orthographic or perspective); nothing is drawn.
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum TransparencySortMode { Default, Perspective, Orthographic, CustomAxis }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Nothing = 4 }
+	public enum TransparencySortMode { Default, Orthographic = 2 }
 
 	public class Camera : Behaviour
 	{

@@ -16,8 +16,4 @@ namespace UnityEngine
 		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
 	}
-
-	public class CanvasRenderer : Component
-	{
-	}
 }

@@ -24,7 +24,6 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		public Mesh sharedMesh { get; set; }
-		public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
+		public Mesh mesh { get; set; }
 	}
 }

@@ -1,14 +1,12 @@
-// Stand-in for the Unity engine, written for this project: a particle system keeps whether it
-// plays and its main module's duration; nothing is simulated.
+// Stand-in for the Unity engine, written for this project: a particle system keeps its main module's
+// duration; nothing is simulated.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
 	{
 		float _duration = 5f;
-		public bool isPlaying { get; private set; }
 		public MainModule main => new MainModule(this);
-		public void Play() { foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) p.isPlaying = true; }
-		public void Stop() { foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) p.isPlaying = false; }
+		public void Play() { }
 
 		public struct MainModule
 		{
