@@ -505,7 +505,7 @@ namespace JaltaTor.Tests
 			while (ball.transform.position.x < spot.x)
 				Engine.Step();
 			var ground = Object.FindObjectsOfType<Collider2D>().First(c => c.gameObject.layer == LayerMask.NameToLayer("Ground"));
-			return (ball, new Collision2D(ground, ball.GetComponent<Collider2D>(), ball.transform.position - Vector3.up * 0.5f, Vector2.up, -ball.Rigidbody.velocity), enemy);
+			return (ball, new Collision2D(ground, ball.transform.position - Vector3.up * 0.5f, Vector2.up, -ball.Rigidbody.velocity), enemy);
 		}
 
 		[Fact]

@@ -13,14 +13,14 @@ namespace UnityEngine
 	{
 		internal ContactPoint2D[] contacts = new ContactPoint2D[0];
 
-		// One contact with the other party, as the solver would report it to otherCollider's object.
-		public Collision2D(Collider2D collider, Collider2D otherCollider, Vector2 point, Vector2 normal, Vector2 relativeVelocity)
+		// One contact with the other party, as the solver would report it to the receiving object.
+		public Collision2D(Collider2D collider, Vector2 point, Vector2 normal, Vector2 relativeVelocity)
 		{
 			this.collider = collider;
 			contacts = new[] { new ContactPoint2D { point = point, normal = normal, relativeVelocity = relativeVelocity } };
 		}
 
-		// The other party: its collider, body and object.
+		// The other party: its collider and object.
 		public Collider2D collider { get; internal set; }
 		public GameObject gameObject => collider == null ? null : collider.gameObject;
 		// False when an effector (e.g. a one-way platform) let the bodies pass.
