@@ -1,6 +1,7 @@
 // The objects Unity would load from the game's scenes. Scenes are not part of the code, so the start
 // makes what the boot needs: in the first scene the sound manager with its audio sources and the one
-// flow object, an Animator whose graph starts at the boot route; in JungleIntro the intro sequence.
+// flow object, an Animator whose graph starts at the boot route, made again when the first scene
+// (Startup) is loaded again; in JungleIntro the intro sequence.
 using JaltaTor;
 using JaltaTor.FSM;
 using UnityEngine;
@@ -15,7 +16,11 @@ namespace Start
 		{
 			SceneManager.sceneLoaded -= OnSceneLoaded;
 			SceneManager.sceneLoaded += OnSceneLoaded;
+			MakeFirstScene();
+		}
 
+		static void MakeFirstScene()
+		{
 			var sound = new GameObject("SoundManager").AddComponent<SoundManager>();
 			var go = sound.gameObject;
 			sound.musicAudioSource = go.AddComponent<AudioSource>();
@@ -45,6 +50,7 @@ namespace Start
 		static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
 		{
 			System.Console.WriteLine("[start] scene loaded: " + scene.name);
+			if (scene.name == "Startup") MakeFirstScene();
 			if (scene.name == "JungleIntro")
 			{
 				var intro = new GameObject("IntroSequence");

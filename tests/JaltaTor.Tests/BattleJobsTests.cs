@@ -802,6 +802,11 @@ namespace JaltaTor.Tests
 			Assert.True(In(flow, "Win"));
 			Assert.Equal(new List<int> { 1 }, Game.RaccoonBoxGained);
 			Assert.Equal(1, Singleton<DataManager>.Instance.PlayerData.GetDelayedRewardBoxNumber());
+			// The win screen's builder button leaves for the menu scene's builder (the scene's route read the databases).
+			Game.DefineDatabase();
+			((UIBattleWin)UI.GetPanel(P.UIBattleWin)).OnOpenCages();
+			Engine.Run(3);
+			Assert.Equal(("Menu", StateMachineState.MENU_BUILDER), (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, Game.state));
 		}
 
 		[Fact]

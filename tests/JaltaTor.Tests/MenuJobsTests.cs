@@ -203,6 +203,9 @@ namespace JaltaTor.Tests
 			Link(graph, "SelectLevel", "RegionLock", 11);
 			Link(graph, "RegionLock", "SelectLevel", -1);
 			Link(graph, "SelectPlayer", "SelectLevel", -1);
+			graph.AddState("Boxes", State<FSMOpenCage>(EMenuPanelID.UIRewardBox));
+			Link(graph, "SelectLevel", "Boxes", 6);
+			Link(graph, "Boxes", "SelectLevel", -1);
 			var flow = new GameObject("Flow").AddComponent<Animator>();
 			flow.Graph = graph;
 			Engine.RunSeconds(1);
@@ -346,20 +349,38 @@ namespace JaltaTor.Tests
 			Assert.Equal(3, Player.GetBattlesWinInCurrentRegion());
 		}
 
+		// The box screen, from the menu's box button.
+		static UIRewardBox Boxes(Animator flow)
+		{
+			Prefab(typeof(UIRewardBoxBtn)).GetComponent<UIRewardBoxBtn>().OnOpenBoxes();
+			Engine.Run(2);
+			Assert.True(In(flow, "Boxes"));
+			return Panel<UIRewardBox>(EMenuPanelID.UIRewardBox);
+		}
+
 		[Fact]
-		public void Job19FreeBoxesCatchUpAndOneOpensForItsCoins()
+		public void Job19FreeBoxOpensForItsCoinsAndTheNextOneCountsDown()
 		{
 			Start();
-			Panels(typeof(UIRewardBox), typeof(UIOpenRewarBox));
-			Player.NextInstantRewardBoxDate = DateTime.Now.AddHours(-13);
-			Progression.UpdateInstantRewardBox();
-			// Due 13 h ago every 6 h: three boxes, the next one in 5 h.
-			Assert.Equal(3, Player.GetRemainingInstantRewardBox());
-			Assert.InRange((Player.NextInstantRewardBoxDate - DateTime.Now).TotalHours, 4.99, 5);
-			Panel<UIRewardBox>(EMenuPanelID.UIRewardBox).OnInstantRewardBoxButtonClicked();
-			Assert.Equal((2, 40), (Player.GetRemainingInstantRewardBox(), Player.GetCoins()));
+			Player.NextInstantRewardBoxDate = DateTime.Now.AddHours(-1);
+			var flow = MenuScene(typeof(UIRewardBox), typeof(UIOpenRewarBox));
+			var panel = Boxes(flow);
+			panel.OnInstantRewardBoxButtonClicked();
+			Assert.Equal((0, 40), (Player.GetRemainingInstantRewardBox(), Player.GetCoins()));
+			var open = Panel<UIOpenRewarBox>(EMenuPanelID.UIOpenRewardBox);
+			Assert.True(open.gameObject.activeSelf);
+			// The back button waits for the box to open; meanwhile the next free box counts down.
+			panel.Close();
+			Engine.Run(2);
+			Player.NextInstantRewardBoxDate = DateTime.Now.AddMinutes(90.5);
+			Engine.Run(2);
+			Assert.StartsWith("Free box in 1:30:", panel.instantRewardBoxTimer.text);
+			Assert.True(In(flow, "Boxes"));
 			Engine.RunSeconds(8);
-			Assert.False(Panel<UIOpenRewarBox>(EMenuPanelID.UIOpenRewardBox).gameObject.activeSelf);
+			Assert.False(open.gameObject.activeSelf);
+			panel.Close();
+			Engine.Run(2);
+			Assert.True(In(flow, "SelectLevel"));
 			NoErrors();
 		}
 
@@ -367,21 +388,30 @@ namespace JaltaTor.Tests
 		public void Job20BattleBoxIsTimedThenOpensForItsKeys()
 		{
 			Start();
-			Panels(typeof(UIRewardBox), typeof(UIOpenRewarBox));
-			var panel = Panel<UIRewardBox>(EMenuPanelID.UIRewardBox);
 			// FSMWin stores the boxes the battle gave; only two fit.
 			foreach (var rarity in new[] { ERarityId.Rare, ERarityId.Basic, ERarityId.Rare }) Progression.AddDelayedRewardBox(rarity);
 			Assert.Equal(2, Player.GetDelayedRewardBoxNumber());
+			var flow = MenuScene(typeof(UIRewardBox), typeof(UIOpenRewarBox));
+			var panel = Boxes(flow);
 			panel.OnDelayedRewardBoxButtonClicked();
 			Assert.Equal(0, Player.DelayedRewrdBoxOpeningIndex);
 			Assert.InRange(Progression.GetDelayedRewardBoxRemingTime().TotalMinutes, 59.9, 60);
+			Player.GetDelayedRewardBox(0).oppenTimeDate = DateTime.Now.AddMinutes(30.5);
+			Engine.Run(2);
+			Assert.StartsWith("Opens in 0:30:", panel.delayedRewardBoxButtonTimer.text);
 			// While it runs a click wants a video, which the editor has none of.
 			panel.OnDelayedRewardBoxButtonClicked();
 			Assert.Equal(2, Player.GetDelayedRewardBoxNumber());
 			Player.GetDelayedRewardBox(0).oppenTimeDate = DateTime.Now.AddSeconds(-1);
+			Engine.Run(2);
+			Assert.True(panel.delayedRewardBoxButtonOpenGroup.activeSelf);
 			panel.OnDelayedRewardBoxButtonClicked();
 			Assert.Equal((7, 1, -1), (Player.GetKeys(), Player.GetDelayedRewardBoxNumber(), Player.DelayedRewrdBoxOpeningIndex));
+			Assert.True(Panel<UIOpenRewarBox>(EMenuPanelID.UIOpenRewardBox).gameObject.activeSelf);
 			Engine.RunSeconds(8);
+			panel.Close();
+			Engine.Run(2);
+			Assert.True(In(flow, "SelectLevel"));
 			NoErrors();
 		}
 

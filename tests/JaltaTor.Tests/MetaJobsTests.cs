@@ -263,11 +263,23 @@ namespace JaltaTor.Tests
 			Boot();
 			ShopItems(Item("coins_for_keys", ItemType.Coin, CurrencyType.Key, 10, 500), Item("keys_iap", ItemType.Key, CurrencyType.iAP, 0, 50));
 			UIMenuManager menu = Menu((EMenuPanelID.UIShop, NewShop()), (EMenuPanelID.UIConfirmPurchase, Wired<UIConfirmPurchase>()),
-				(EMenuPanelID.UIPopupCoinAndKey, Wired<UIPopupCoinAndKey>()), (EMenuPanelID.UIEconomy, Wired<UIEconomy>()));
+				(EMenuPanelID.UIPopupCoinAndKey, Wired<UIPopupCoinAndKey>()), (EMenuPanelID.UIEconomy, Wired<UIEconomy>()), (EMenuPanelID.UIRegionSwitch, Wired<UIRegionSwitch>()));
+			MenuWorld();
 			Progression.ModifyKeysNumber(12);
+			var graph = new AnimatorGraph();
+			graph.AddState("Menu", State<FSMMenuSelectLevel>());
+			graph.AddState("Shop", State<FSMShop>(EMenuPanelID.UIShop, EMenuPanelID.UIEconomy));
+			graph.AddTransition("Menu", "Shop", AnimatorCondition.Trigger("Alternate"), AnimatorCondition.IntEquals("AlternateId", 4));
+			graph.AddTransition("Shop", "Menu", AnimatorCondition.Trigger("Previous"), AnimatorCondition.IntEquals("PreviousId", 2));
+			var flow = Wired<Animator>("Flow");
+			flow.Graph = graph;
+			Engine.Run(2);
 
-			var shop = (UIShop)menu.ShowPanel(EMenuPanelID.UIShop);
-			Engine.Step();
+			Wired<UIShopBtn>().OnShopButton();
+			Engine.Run(2);
+			Assert.True(flow.GetCurrentAnimatorStateInfo(0).IsName("Shop"));
+			var shop = (UIShop)menu.GetPanel(EMenuPanelID.UIShop);
+			Assert.True(shop.gameObject.activeSelf);
 			shop.UpperLevel.GetComponentInChildren<ShopHalfSizePanel>().OnPurchaseRequest();
 			Engine.RunSeconds(shop.FadeTime + 0.1f);
 			var confirm = (UIConfirmPurchase)menu.GetPanel(EMenuPanelID.UIConfirmPurchase);
@@ -277,6 +289,10 @@ namespace JaltaTor.Tests
 			Assert.Equal(2, Player.GetKeys());
 			Engine.RunSeconds(3f);
 			Assert.False(confirm.gameObject.activeSelf);
+			shop.Close();
+			Engine.RunSeconds(1f);
+			Assert.True(flow.GetCurrentAnimatorStateInfo(0).IsName("Menu"));
+			Assert.False(shop.gameObject.activeSelf);
 			Assert.Empty(Exceptions);
 
 			// The store stand-in never pays: the in-app item gives nothing.
@@ -368,6 +384,22 @@ namespace JaltaTor.Tests
 			Assert.Equal(10, Player.GetCurrency("desert_currency"));
 			Assert.Equal(0, Player.GetCurrency("jungle_currency"));
 			Assert.Equal(10000, Reload().GetCoins());
+		}
+
+		[Fact]
+		public void DebugEntryThatRestartsBootsAgainToTheMenu()
+		{
+			DebugMenu debug = BootFromTheStart();
+			var scenes = new List<string>();
+			Action<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> loaded = (scene, mode) => scenes.Add(scene.name);
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += loaded;
+			debug._OnDebugButtonClicked("Complete tutorial");
+			Engine.RunSeconds(2f);
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= loaded;
+			Assert.Equal(new[] { "Startup", "JungleIntro", "Menu" }, scenes);
+			Assert.Equal(StateMachineState.MENU_MAINMENU, Singleton<GameManager>.Instance.state);
+			Assert.True(Player.IsMenuTutoDone() && Player.IsBattleTutoDone());
+			Assert.Empty(Exceptions);
 		}
 
 		[Fact]
