@@ -364,6 +364,8 @@ namespace JaltaTor.Tests
 			Start();
 			Player.NextInstantRewardBoxDate = DateTime.Now.AddHours(-1);
 			var flow = MenuScene(typeof(UIRewardBox), typeof(UIOpenRewarBox));
+			// Due an hour ago every 6 h: the next one in 5 h.
+			Assert.InRange((Player.NextInstantRewardBoxDate - DateTime.Now).TotalHours, 4.99, 5);
 			var panel = Boxes(flow);
 			panel.OnInstantRewardBoxButtonClicked();
 			Assert.Equal((0, 40), (Player.GetRemainingInstantRewardBox(), Player.GetCoins()));
