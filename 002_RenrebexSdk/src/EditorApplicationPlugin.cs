@@ -5,10 +5,22 @@ namespace Renrebex.Sdk
 {
 	/// <summary>
 	/// The editor stand-in for the device's native layer: the initial tasks complete on the first
-	/// frame, the settings screen closes at once, reminders are kept and events go to the log.
+	/// frame, the settings screen closes at once with the flags it keeps, the configuration the
+	/// device received is kept, reminders are kept and events go to the log.
 	/// </summary>
 	public class EditorApplicationPlugin : ApplicationPlugin
 	{
+		/// <summary>
+		/// The music and sound flags the device's settings screen keeps; both start on.
+		/// </summary>
+		public bool MusicEnabled = true;
+		public bool SfxEnabled = true;
+
+		/// <summary>
+		/// The remote configuration the device received; "{}" while it holds none.
+		/// </summary>
+		public string ExternalConfiguration = "{}";
+
 		/// <summary>
 		/// The reminders last handed to SetReminders.
 		/// </summary>
@@ -42,12 +54,12 @@ namespace Renrebex.Sdk
 
 		public override bool GetMusicEnabled()
 		{
-			return true;
+			return MusicEnabled;
 		}
 
 		public override bool GetSfxEnabled()
 		{
-			return true;
+			return SfxEnabled;
 		}
 
 		public override bool GetHighQualityModeEnabled()
@@ -98,12 +110,9 @@ namespace Renrebex.Sdk
 		{
 		}
 
-		/// <summary>
-		/// No remote configuration ever becomes available in the editor.
-		/// </summary>
 		public override string GetExternalConfiguration()
 		{
-			return "{}";
+			return ExternalConfiguration;
 		}
 
 		public override string GetCdnConfiguration()

@@ -33,6 +33,11 @@ namespace Renrebex.Sdk
 	public class EditorVideoPlugin : VideoPlugin
 	{
 		/// <summary>
+		/// The screens of the last interstitial asked for, "from to"; the editor shows none.
+		/// </summary>
+		public string Interstitial { get; private set; }
+
+		/// <summary>
 		/// The editor never reports a loaded rewarded video, so reward flows cannot be started
 		/// there.
 		/// </summary>
@@ -47,6 +52,7 @@ namespace Renrebex.Sdk
 
 		public override void ShowInterstitial(string transitionFrom = "*", string transitionTo = "*")
 		{
+			Interstitial = transitionFrom + " " + transitionTo;
 		}
 
 		public override void ShowVideoGallery ()

@@ -17,13 +17,18 @@ namespace JaltaTor.Tests
 
 		readonly List<string> scenes = new List<string>();
 		readonly List<string> errors = new List<string>();
+		readonly List<string> splash = new List<string>();
 
 		void Boot(string dataFolder)
 		{
 			Application.streamingAssetsPath = dataFolder;
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "jaltator-boot-" + Guid.NewGuid().ToString("N"));
 			Action<Scene, LoadSceneMode> loaded = (scene, mode) => scenes.Add(scene.name);
-			Application.LogCallback logged = (message, stack, type) => { if (type == LogType.Error) errors.Add(message); };
+			Application.LogCallback logged = (message, stack, type) =>
+			{
+				if (type == LogType.Error) errors.Add(message);
+				if (message.StartsWith("EditorSplashScreenPlugin")) splash.Add(message);
+			};
 			SceneManager.sceneLoaded += loaded;
 			Application.logMessageReceived += logged;
 			Scenes.OpenFirstScene();
@@ -40,6 +45,9 @@ namespace JaltaTor.Tests
 
 			// FSMMenuIntro loaded JungleIntro, whose IntroSequence went on to MENU_MAINMENU.
 			Assert.Equal(new[] { "JungleIntro", "Menu" }, scenes);
+			// The splash went from 5 to 50 while the data loaded, then was hidden.
+			Assert.Equal("EditorSplashScreenPlugin SetProgress, progress=5", splash[0]);
+			Assert.Equal(new[] { "EditorSplashScreenPlugin SetProgress, progress=50", "EditorSplashScreenPlugin Hide" }, splash.GetRange(splash.Count - 2, 2));
 			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "save", "jaltator.data")));
 			// The persistent managers outlived both single scene loads.
 			Assert.True(Singleton<GameManager>.IsInstantiated && Singleton<DataManager>.IsInstantiated && Singleton<JALNERIA>.IsInstantiated);

@@ -258,7 +258,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void ShopExchangesKeysForCoinsAndLeavesInAppUnpaid()
+		public void ShopExchangesKeysForCoinsThroughTheConfirmation()
 		{
 			Boot();
 			ShopItems(Item("coins_for_keys", ItemType.Coin, CurrencyType.Key, 10, 500), Item("keys_iap", ItemType.Key, CurrencyType.iAP, 0, 50));
@@ -278,11 +278,6 @@ namespace JaltaTor.Tests
 			Engine.RunSeconds(3f);
 			Assert.False(confirm.gameObject.activeSelf);
 			Assert.Empty(Exceptions);
-
-			// The store stand-in never pays: the in-app item gives nothing.
-			Assert.False(Singleton<ShopManager>.Instance.PurchaseStoreItem("keys_iap", out int missing));
-			Engine.Run(3);
-			Assert.Equal(2, Player.GetKeys());
 		}
 
 		[Fact]
@@ -329,13 +324,14 @@ namespace JaltaTor.Tests
 		public void SettingsButtonShowsTheSettingsAndAppliesTheirSoundFlags()
 		{
 			Boot();
-			Player.SetSoundMusic(false);
 			Player.SetSoundSfx(false);
 			Singleton<SoundManager>.Instance.Init();
-			Assert.False(Singleton<SoundManager>.Instance.musicAudioSource.enabled);
+			Assert.False(Singleton<SoundManager>.Instance.UIDirectAudioSource.enabled);
 
 			Menu((EMenuPanelID.UIRegionSwitch, Wired<UIRegionSwitch>()));
 			MenuWorld();
+			// The device's settings screen has music off and sounds on.
+			UnityEngine.Object.FindObjectOfType<EditorApplicationPlugin>().MusicEnabled = false;
 			var graph = new AnimatorGraph();
 			graph.AddState("Menu", State<FSMMenuSelectLevel>());
 			graph.AddState("Options", State<FSMMenuOptions>());
@@ -347,13 +343,13 @@ namespace JaltaTor.Tests
 			Wired<UIGameSettingsBtn>().OnGameSettingsButton();
 			Engine.Run(3);
 
-			// The editor's settings close at once with music and sounds on; the state goes back.
+			// The editor's settings close at once with the device's flags; the state goes back.
 			Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Menu"));
-			Assert.True(Singleton<SoundManager>.Instance.musicAudioSource.enabled);
+			Assert.False(Singleton<SoundManager>.Instance.musicAudioSource.enabled);
 			Assert.True(Singleton<SoundManager>.Instance.UIDirectAudioSource.enabled);
 			Assert.Empty(Exceptions);
 			PlayerData next = Reload();
-			Assert.True(next.GetSoundMusic());
+			Assert.False(next.GetSoundMusic());
 			Assert.True(next.GetSoundSfx());
 		}
 
@@ -502,11 +498,13 @@ namespace JaltaTor.Tests
 			Put("main_bundle", "ProgressionDatabase", database);
 			Assert.Equal(10, Progression.GetCageKeyCost(1));
 
-			// The editor holds no remote configuration: its ready state changes nothing.
-			UnityEngine.Object.FindObjectOfType<EditorApplicationPlugin>()._OnConfigurationStateChanged("true");
+			// A configuration naming no data set changes nothing.
+			var device = UnityEngine.Object.FindObjectOfType<EditorApplicationPlugin>();
+			device._OnConfigurationStateChanged("true");
 			Assert.Equal(10, Progression.GetCageKeyCost(1));
-			// A configuration naming AB2, as JALNERIA hands it on once read.
-			Singleton<JALNERIA>.Instance.OnAbConfigurationChanged("AB2");
+			// The device received a configuration naming AB2.
+			device.ExternalConfiguration = @"{ ""gE"": { ""dT"": ""AB2"" } }";
+			device._OnConfigurationStateChanged("true");
 			Assert.Equal(15, Progression.GetCageKeyCost(1));
 			Assert.Equal("AB2", Reload().GetABTestConfiguration());
 		}

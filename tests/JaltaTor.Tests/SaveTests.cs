@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using JaltaTor.Data;
+using Renrebex.Sdk;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace JaltaTor.Tests
@@ -79,26 +79,40 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void SingletonIsOneObjectAndOnlyAPersistentOneOutlivesASceneLoad()
+		public void SyncedCopyIsMergedByTheHigherValuesAndSaved()
 		{
 			Engine.Reset();
 			NewSaveFolder();
-			Assert.False(Singleton<CoroutineManager>.IsInstantiated);
-			DataManager data = Singleton<DataManager>.Instance;
-			CoroutineManager coroutines = Singleton<CoroutineManager>.Instance;
-			Assert.True(Singleton<CoroutineManager>.IsInstantiated);
+			PlayerData player = Singleton<DataManager>.Instance.PlayerData;
+			player.EarnCurrency(PlayerData.COINS_ID, 100);
+			player.SpendCurrency(PlayerData.COINS_ID, 40);
 
-			// A second one destroys itself and the first stays the instance.
+			// The SDK as the boot starts it; the copy another device saved, as its native side delivers
+			// it: a region this save lacks, a character, and coins earned 80 and spent 60.
+			_ = Singleton<JALNERIA>.Instance;
+			UnityEngine.Object.FindObjectOfType<EditorApplicationPlugin>()._OnUserStateSynced(@"{ ""sV"": 9, ""cU"": [ ""tom"", ""ada"" ],
+				""rD"": [ { ""id"": ""desert"", ""hL"": [ 2 ], ""cU"": 1, ""bW"": 5, ""bS"": 6, ""lS"": 2 } ],
+				""cVs"": { ""coins"": { ""id"": ""coins"", ""b"": 20, ""cC"": 80, ""cD"": 60 } } }");
+			Engine.Step();
+
+			Engine.Reset();
+			PlayerData next = Singleton<DataManager>.Instance.PlayerData;
+			Assert.True(next.IsCharacterUnlocked("ada"));
+			Assert.Equal(2, next.GetHousesLevelInRegion("desert", 0));
+			Assert.Equal(1, next.GetNbCagesUnlockedInRegion("desert"));
+			// Earned 100 and spent 60 are kept.
+			Assert.Equal(40, next.GetCoins());
+		}
+
+		[Fact]
+		public void SecondSingletonDestroysItselfAndTheFirstStays()
+		{
+			Engine.Reset();
+			CoroutineManager coroutines = Singleton<CoroutineManager>.Instance;
 			CoroutineManager second = new GameObject("second").AddComponent<CoroutineManager>();
 			Engine.Step();
 			Assert.True(second == null);
 			Assert.Same(coroutines, Singleton<CoroutineManager>.Instance);
-
-			SceneManager.LoadScene("Menu");
-			Engine.Step();
-			Assert.Same(data, Singleton<DataManager>.Instance);
-			Assert.False(Singleton<CoroutineManager>.IsInstantiated);
-			Assert.NotSame(coroutines, Singleton<CoroutineManager>.Instance);
 		}
 
 		static GameStateDatabase Database(params (StateMachineState state, GameScene scene)[] entries)

@@ -121,15 +121,30 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
+		public void AdIsAllowedUpToItsCountUntilItsTimerIsOver()
+		{
+			Boot();
+			var limited = new AdsLimitation { rewardVideoType = ERewardVideoType.FreeChest, availableAds = 2, timeToRefresh = 5 };
+			Singleton<DataManager>.Instance.MemoryData.GetProgressionDatabase().progressionDatas[0].adsLimitations.Add(limited);
+			var progression = Singleton<ProgressionSystem>.Instance;
+
+			Assert.True(progression.CanShowAd(ERewardVideoType.FreeChest));
+			progression.AddRewardVideoWached(ERewardVideoType.FreeChest);
+			Assert.True(progression.CanShowAd(ERewardVideoType.FreeChest));
+			progression.AddRewardVideoWached(ERewardVideoType.FreeChest);
+			Assert.False(progression.CanShowAd(ERewardVideoType.FreeChest));
+
+			// Once the timer is over the count starts again.
+			Save.RewardVideoWachedToday[ERewardVideoType.FreeChest].dateToRefresh = DateTime.Now.AddMinutes(-1);
+			Assert.True(progression.CanShowAd(ERewardVideoType.FreeChest));
+		}
+
+		[Fact]
 		public void InterstitialAndBannerReachTheEditorPlugins()
 		{
 			var jalneria = Boot();
-			var logs = new System.Collections.Generic.List<string>();
-			Application.LogCallback logged = (message, stack, type) => logs.Add(message);
-			Application.logMessageReceived += logged;
 			jalneria.ShowInterstitial(JALNERIA.ScreenName.WinScreen, JALNERIA.ScreenName.GameBattle);
-			Application.logMessageReceived -= logged;
-			Assert.Contains(logs, l => l.Contains("show interstitials from screen WinScreen to screen GameBattle"));
+			Assert.Equal("WinScreen GameBattle", UnityEngine.Object.FindObjectOfType<EditorVideoPlugin>().Interstitial);
 
 			var banner = UnityEngine.Object.FindObjectOfType<EditorBannerPlugin>();
 			jalneria.ShowBanner();

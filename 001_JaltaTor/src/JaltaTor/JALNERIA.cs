@@ -423,6 +423,7 @@ namespace JaltaTor
         
         public void SubscribeToPushNotification()
         {
+            _o7Interface.Application.SubscribeToPushNotification();
         }
 
         private void UserStateChanged()

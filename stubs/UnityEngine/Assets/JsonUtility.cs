@@ -6,12 +6,15 @@
 // they are when reading), except while an asset bundle loads an asset: then a UnityEngine.Object field,
 // or list/array element, written as { "asset": "Name" } is read through the bundle's resolver (see
 // AssetBundle.cs). A null string, list or nested class is written as empty/default, as Unity does.
+// A nested class read from JSON is made with its parameterless constructor, or with no constructor run
+// when it has none (as Unity makes them).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Json;
 
@@ -168,11 +171,14 @@ namespace UnityEngine
 					result = json.TryGetProperty("asset", out var name) && name.ValueKind == JsonValueKind.String ? resolver(name.GetString(), type) : null;
 					return true;
 				case JsonValueKind.Object when !type.IsPrimitive && type != typeof(string) && ElementType(type) == null:
-					result = ReadObject(json, current ?? Activator.CreateInstance(type, true), depth + 1);
+					result = ReadObject(json, current ?? New(type), depth + 1);
 					return true;
 			}
 			return false;
 		}
+
+		static object New(Type t) => t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+			? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 
 		static object Default(Type t) => t == typeof(string) ? "" : t.IsValueType ? Activator.CreateInstance(t) : null;
 	}
