@@ -258,7 +258,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void ShopExchangesKeysForCoinsThroughTheConfirmation()
+		public void ShopOpensFromItsButtonExchangesKeysForCoinsAndClosesBackToTheMenu()
 		{
 			Boot();
 			ShopItems(Item("coins_for_keys", ItemType.Coin, CurrencyType.Key, 10, 500), Item("keys_iap", ItemType.Key, CurrencyType.iAP, 0, 50));
