@@ -23,8 +23,14 @@ public class UniqueDamagePowerUpController : APowerUpController
 
     public override bool UsePowerUp()
     {
-        // Always returns false, so this power-up never reports a successful use.
-        return false;
+        target = EnemyManager.Instance.GetCurrent();
+        powerUpTimelineInstance = Instantiate(powerUpTimeline);
+        powerUpTimelineInstance.SetCharacters(PlayerManager.Instance.GetOwner(), target);
+        powerUpTimelineInstance.OnSequenceEnded += DoDamage;
+        powerUpTimelineInstance.Play();
+
+        ProjectileManager.Instance.shotType = ShotType.DamagePower;
+        return true;
     }
     
     /// <summary>

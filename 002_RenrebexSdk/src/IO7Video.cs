@@ -33,12 +33,14 @@ namespace Renrebex.Sdk
 	public class EditorVideoPlugin : VideoPlugin
 	{
 		/// <summary>
-		/// The editor never reports a loaded rewarded video, so reward flows cannot be started
-		/// there.
+		/// The editor has no rewarded video of its own: it reports one loaded only once a caller (a
+		/// test) sets RewardedVideoLoaded, so reward flows cannot otherwise be started there.
 		/// </summary>
+		public bool RewardedVideoLoaded;
+
 		public override bool IsRewardedVideoLoaded()
 		{
-			return false;
+			return RewardedVideoLoaded;
 		}
 
 		public override void ShowRewardedVideo(string screen_name)

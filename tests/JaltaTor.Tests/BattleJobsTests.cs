@@ -12,6 +12,7 @@ using JaltaTor.Terrain.Coins;
 using JaltaTor.Terrain.Ground;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -279,6 +280,7 @@ namespace JaltaTor.Tests
 			Singleton<PlayerManager>.Instance.SpawnPlayers(1);
 			Singleton<AimingManager>.Instance.Init();
 			cameras.ResetPlayers();
+			cameras.ResetCameraConfiner(terrain.CameraConfiner);
 			UI.ResetPanels();
 			Singleton<PlayerManager>.Instance.ResetPlayers();
 			Singleton<EnemyManager>.Instance.ResetEnemies();
@@ -652,20 +654,62 @@ namespace JaltaTor.Tests
 			Assert.NotNull(Singleton<InputManager>.Instance.OnTouchBegin);
 		}
 
+		// The power-up data with this one power-up, whose controller lives on a prefab, in the player's stock; the
+		// battle's reset puts it on the button.
+		static PowerUpButton PowerUp(PowerUpDatabase.EPowerUpName name, APowerUpController controller)
+		{
+			var entry = typeof(PowerUpDatabase).GetNestedType("PowerUp", BindingFlags.NonPublic);
+			var entries = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(entry));
+			entries.Add(Activator.CreateInstance(entry, name, null, controller));
+			Put("powerups", "PowerUpDatabase", Set(Asset<PowerUpDatabase>(), "powerUps", entries));
+			Singleton<DataManager>.Instance.PlayerData.SetPowerUpInventory(new List<int> { (int)name });
+			Singleton<PowerUpManager>.Instance.DefineDatabase(Memory.GetPowerUpDatabase());
+			Singleton<PowerUpManager>.Instance.Reset();
+			var button = ((UIPowerUppanel)UI.GetPanel(P.UIPowerupPanel)).powerUpButtons;
+			Assert.Equal(name, button.powerUpToLauch);
+			return button;
+		}
+
+		[Fact]
+		public void Job14_TheRocketPlaysItsTimelineThenHitsTheEnemyForItsDamage()
+		{
+			var (player, enemy) = NewBattle();
+			// The rocket the menu grants: its controller, and the timeline (2 s) it plays with its groups and cameras.
+			var timeline = Prefab("RocketTimeline");
+			(timeline.AddComponent<PlayableDirector>().playableAsset = ScriptableObject.CreateInstance<PlayableAsset>()).duration = 2d;
+			var rocket = Prefab("Rocket").AddComponent<UniqueDamagePowerUpController>();
+			rocket.powerUpTimeline = timeline.AddComponent<PowerUpTimeline>();
+			rocket.powerUpTimeline.beginGroup = Prefab("Begin", timeline.transform);
+			rocket.powerUpTimeline.endGroup = Prefab("End", timeline.transform);
+			rocket.powerUpTimeline.beginCamera = Add<CinemachineVirtualCamera>(timeline.transform);
+			rocket.powerUpTimeline.endCamera = Add<CinemachineVirtualCamera>(timeline.transform);
+			var button = PowerUp(PowerUpDatabase.EPowerUpName.RocketPowerUp, rocket);
+
+			var flow = Flow("Control>PowerUp:0, PowerUp>Sequence, Sequence>Hub, Hub>Hit:1", S<FSMPlayerControl>("Control"), S<FSMPowerup>("PowerUp"),
+				S<FSMPowerUpSequence>("Sequence"), S<FSMReactionHub>("Hub"), S<FSMHitRaccoonReaction>("Hit"));
+			Engine.Run(3);
+			button.OnButtonClick();
+			Engine.Step();
+			((UIPowerup)UI.GetPanel(P.UIPowerupFireButton)).LaunchButton();
+			Engine.Run(3);
+			// The button is used up and the camera frames the enemy while the timeline plays.
+			Assert.True(In(flow, "Sequence"));
+			Assert.False(button.gameObject.activeSelf);
+			Assert.Same(enemy.HeadCollider, Singleton<CameraManager>.Instance.GetCam(ECameraId.Raccoon).Follow);
+			Assert.Equal(100f, enemy.Health.CurrentHp);
+			// At its end the rocket's 50 damage hit the enemy's head; the turn is a damage power with the enemy's hit reaction.
+			Engine.RunSeconds(2f);
+			Assert.Equal(50f, enemy.Health.CurrentHp);
+			Assert.True(enemy.CharacterState.mAnimator.GetBool("HeadHit"));
+			Assert.Equal(ShotType.DamagePower, Shots.shotType);
+			Assert.True(In(flow, "Hit"));
+		}
+
 		[Fact]
 		public void Job14_HealIsChosenOnlyWhenThePlayerIsHurtAndLaunched()
 		{
 			var (player, enemy) = NewBattle();
-			// The power-up data: the heal, whose controller lives on a prefab.
-			var entry = typeof(PowerUpDatabase).GetNestedType("PowerUp", BindingFlags.NonPublic);
-			var entries = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(entry));
-			entries.Add(Activator.CreateInstance(entry, PowerUpDatabase.EPowerUpName.HealPowerUp, null, Prefab("Heal").AddComponent<HealPowerUpController>()));
-			Put("powerups", "PowerUpDatabase", Set(Asset<PowerUpDatabase>(), "powerUps", entries));
-			Singleton<DataManager>.Instance.PlayerData.SetPowerUpInventory(new List<int> { (int)PowerUpDatabase.EPowerUpName.HealPowerUp });
-			Singleton<PowerUpManager>.Instance.DefineDatabase(Memory.GetPowerUpDatabase());
-			Singleton<PowerUpManager>.Instance.Reset();
-			var button = ((UIPowerUppanel)UI.GetPanel(P.UIPowerupPanel)).powerUpButtons;
-			Assert.Equal(PowerUpDatabase.EPowerUpName.HealPowerUp, button.powerUpToLauch);
+			var button = PowerUp(PowerUpDatabase.EPowerUpName.HealPowerUp, Prefab("Heal").AddComponent<HealPowerUpController>());
 
 			var flow = Flow("Control>PowerUp:0, PowerUp>Control:P, PowerUp>Reaction", S<FSMPlayerControl>("Control"), S<FSMPowerup>("PowerUp"), ("Reaction", null));
 			Engine.Run(3);
@@ -828,6 +872,29 @@ namespace JaltaTor.Tests
 			Assert.Null(Game.RegionScene);
 			Assert.True(player.IsDead);
 		}
+
+		[Fact]
+		public void Job17_ACompletedVideoRevivesThePlayerAndGoesBackToTheTurn()
+		{
+			var (player, enemy) = NewBattle();
+			var flow = Flow("Check>Defeat:Lose, Defeat>Revive:1, Revive>Turn", S<FSMCheckGameStatePlayer>("Check"),
+				S<FSMDefeat>("Defeat", P.UIBattleLose), S<FSMWatchAndAd>("Revive"), ("Turn", null));
+			// The revive places the coins again (with one trajectory type, both parts must be allowed on it), and a
+			// video to offer, as the device would have one loaded.
+			Set(Set(Memory.GetFlyingCoinsParameters(), "_prefab", Pickup<FlyingCoin>("Coin").gameObject), "_allowAimAndMiddleOnSameTrajectory", true);
+			var video = Object.FindObjectOfType<Renrebex.Sdk.EditorVideoPlugin>();
+			video.RewardedVideoLoaded = true;
+			HitHead(player, 100f);
+			Engine.RunSeconds(1f);
+			var lose = (UIBattleLose)UI.GetPanel(P.UIBattleLose);
+			Assert.True(lose.FreeButton.activeSelf);
+			lose.OnContinue();
+			// The device reports the video watched to its end.
+			video._OnRewardedVideoClosed("video:true");
+			Engine.Run(3);
+			Assert.True(In(flow, "Turn"));
+			Assert.Equal(70f, player.Health.CurrentHp);
+		}
 	
 		[Fact]
 		public void Job32_TheBattlesStartAndEndReachTheSdkWithItsTurnsAndHits()
@@ -868,6 +935,7 @@ namespace JaltaTor.Tests
 				(99f, 99f, false, ShotType.WeakShot, 33), (100f, 100f, false, ShotType.GoodShot, 51), (150f, 150f, false, ShotType.ExceptionalShot, 100),
 				(200f, 60f, false, ShotType.ExceptionalShot, 40) })
 			{
+				Shots.shotType = ShotType.DamagePower; // as the power-up of a turn before leaves it
 				Shots.Clear();
 				Shots.CumulatedDamageOnPlayableInstance = damage;
 				Shots.CumulatedDamageMaxOnPlayableInstance = paid;

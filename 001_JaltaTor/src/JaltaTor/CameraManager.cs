@@ -41,7 +41,6 @@ namespace JaltaTor
         CameraParallax _cameras;
         public CameraParallax Cameras => _cameras;
 
-        [NonSerialized]
         public Transform customTranformFollow;
 
         public Transform customTranformFollow2;

@@ -24,7 +24,8 @@ namespace JaltaTor
         public int numberOfRaccoonDead = 0;
 
         /// <summary>
-        /// coinDrop and shotType are not reset here; DefineShotType overwrites both.
+        /// coinDrop is not reset here; DefineShotType overwrites it. shotType goes back to None, so
+        /// only a power-up used this turn has set it when DefineShotType runs.
         /// </summary>
         public void Clear()
         {
@@ -37,6 +38,7 @@ namespace JaltaTor
             CumulatedDamageOnPlayableInstance = 0;
             CumulatedDamageMaxOnPlayableInstance = 0;
             numberOfRaccoonDead = 0;
+            shotType = ShotType.None;
         }
 
         public void DefineShotType()
@@ -71,9 +73,11 @@ namespace JaltaTor
             }
             else
             {
-                // A shot that does no damage still drops one coin; having potential targets turns
-                // a miss into a close miss.
+                // A shot that does no damage still drops one coin; a power-up keeps the shot type
+                // it set, otherwise having potential targets turns a miss into a close miss.
                 coinDrop = 1;
+                if (shotType == ShotType.SuportPower || shotType == ShotType.DamagePower)
+                    return;
                 if (potentialTargets.Count > 0)
                     shotType = ShotType.CloseMiss;
                 else
