@@ -261,7 +261,7 @@ namespace JaltaTor.Tests
 		public void ShopOpensFromItsButtonExchangesKeysForCoinsAndClosesBackToTheMenu()
 		{
 			Boot();
-			ShopItems(Item("coins_for_keys", ItemType.Coin, CurrencyType.Key, 10, 500), Item("keys_iap", ItemType.Key, CurrencyType.iAP, 0, 50));
+			ShopItems(Item("coins_for_keys", ItemType.Coin, CurrencyType.Key, 10, 500));
 			UIMenuManager menu = Menu((EMenuPanelID.UIShop, NewShop()), (EMenuPanelID.UIConfirmPurchase, Wired<UIConfirmPurchase>()),
 				(EMenuPanelID.UIPopupCoinAndKey, Wired<UIPopupCoinAndKey>()), (EMenuPanelID.UIEconomy, Wired<UIEconomy>()), (EMenuPanelID.UIRegionSwitch, Wired<UIRegionSwitch>()));
 			MenuWorld();
