@@ -55,7 +55,7 @@ public class CameraParallax : MonoBehaviour
 
         // Offsets the far camera's depth from the main camera by the orthographic size divided by
         // tan of half the far field of view, plus 40, so both views line up.
-        float cameraFrustumHeigth =  mainCamera.orthographicSize / Mathf.Tan(farCamera.fieldOfView * Mathf.Rad2Deg / 2);
+        float cameraFrustumHeigth =  mainCamera.orthographicSize / Mathf.Tan(farCamera.fieldOfView * Mathf.Deg2Rad / 2);
         farCamera.transform.position = new Vector3(mainCamera.transform.position.x, mainCamera.transform.position.y, mainCamera.transform.position.z - cameraFrustumHeigth + 40);
     }
 }
