@@ -22,7 +22,7 @@ namespace JaltaTor
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ID.GetHashCode();
         }
 
         public bool Equals(AssetID other)
