@@ -13,6 +13,7 @@ namespace JaltaTor.FSM
 		private const string PREVIOUSANGLE = "Angle";
 		public const string NUMBEROFSHOOT = "NumberOfShoot";
 		private List<ActionBrain> actions = new List<ActionBrain>();
+		private int actionIndex;
 		private const float DEFAULT_RACCOON_STRENGTH = 1f;
 		private Enemy playableInstance;
 		private DataEnemy data;
@@ -91,11 +92,16 @@ namespace JaltaTor.FSM
 				if(actions.Count == 0) {
 					actions = new List<ActionBrain>(data.actions);
 				}
-				// Wraps the counter so the script loops once every action has been used.
+				// Wraps the counter at the script's length, as AITap reads it.
 				if(_anim.GetInteger(NUMBEROFSHOOT) >= actions.Count) {
 					_anim.SetInteger(NUMBEROFSHOOT, 0);
 				}
-				switch (actions[_anim.GetInteger(NUMBEROFSHOOT)].Hit) {
+				// The script keeps its own position, so an OnlyOnce removal does not skip the next
+				// action nor change the counter AITap reads.
+				if(actionIndex >= actions.Count) {
+					actionIndex = 0;
+				}
+				switch (actions[actionIndex].Hit) {
 				case HITZONE.BODY:
 					//To prevent from animation starting shooting before the spawn initialisation
 					if(Singleton<PlayerManager>.Instance.GetOwner().BodyCollider == null) {
@@ -109,15 +115,17 @@ namespace JaltaTor.FSM
 					break;
 				case HITZONE.MISSED:
 					Vector3 missedTarget = (Vector3)Singleton<TerrainGround>.Instance.TerrainSpots.GetPlayerSpot(0);
-					missedTarget.y += actions[_anim.GetInteger(NUMBEROFSHOOT)].yOffsetInCaseOfAMissed;
-					missedTarget.x += actions[_anim.GetInteger(NUMBEROFSHOOT)].xOffsetInCaseOfAMissed;
+					missedTarget.y += actions[actionIndex].yOffsetInCaseOfAMissed;
+					missedTarget.x += actions[actionIndex].xOffsetInCaseOfAMissed;
 					target = missedTarget;
 					break;
 				}
 				// OnlyOnce actions are removed after use, but the last remaining action is always
 				// kept so the list never goes empty.
-				if(actions[_anim.GetInteger(NUMBEROFSHOOT)].OnlyOnce && actions.Count > 1) {
-					actions.RemoveAt(_anim.GetInteger(NUMBEROFSHOOT));
+				if(actions[actionIndex].OnlyOnce && actions.Count > 1) {
+					actions.RemoveAt(actionIndex);
+				} else {
+					actionIndex++;
 				}
 
 				//if the function can't find two viable solution for the given force and target, 
