@@ -155,11 +155,10 @@ namespace JaltaTor.FSM
             repairSequence.InsertCallback(startTime,
                 () =>
                 {
-                    // Restores world position and rotation from values read as local, so the two
-                    // match only when the model's parent has no transform offset.
-                    Singleton<CurrentCharacterMenu>.Instance.CurrentCharacterModel.transform.position =
+                    // Restores local position and rotation from the local values read at the start.
+                    Singleton<CurrentCharacterMenu>.Instance.CurrentCharacterModel.transform.localPosition =
                         originalCharacterPos;
-                    Singleton<CurrentCharacterMenu>.Instance.CurrentCharacterModel.transform.rotation =
+                    Singleton<CurrentCharacterMenu>.Instance.CurrentCharacterModel.transform.localRotation =
                         originalCharacterRot;
                     Singleton<CurrentCharacterMenu>.Instance.CurrentCharacterModel.transform.localScale =
                         originalCharacterScale;
