@@ -68,6 +68,8 @@ namespace JaltaTor.FSM
 				Singleton<UIGameManager>.Instance.HidePanel(EGamePanelID.UITapInfo);
 			}
 
+			Singleton<ProjectileManager>.Instance.OnTapRequested -= this.OnProjectileInZone;
+
 			if (tap != null)
 				Object.Destroy(tap);
 		}
