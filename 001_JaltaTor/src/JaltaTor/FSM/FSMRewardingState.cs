@@ -30,6 +30,7 @@ namespace JaltaTor.FSM
                 this._uiShootAccuracy = (UIShootAccuracy)Singleton<UIGameManager>.Instance.GetPanel(EGamePanelID.UIShootAccuracy);
             // A fresh sequence is made on every entry, and the steps below append to it.
             _uiShootAccuracy.CreateSequence();
+            playSequence = false;
 
             if (Singleton<ProjectileManager>.Instance.coinDrop > 0)
             { 
