@@ -20,6 +20,7 @@ namespace JaltaTor.Physics
         /// </summary>
         protected List<Collider2D> _touchedColliderList = new List<Collider2D>();
         protected bool _blown = false;
+        protected bool _exploded = false;
         public PhysicObject settings;
         protected LayerMask _layerMask;
         protected float _life;
@@ -42,7 +43,7 @@ namespace JaltaTor.Physics
                                                    | LayerMask.GetMask("PhysicsObject");
 
 
-                // Reads the shared settings; Explode later writes canExplode on that same object.
+                // Reads the shared settings; Explode keeps its own per-instance flag.
                 _life = settings.life;
                 _damage = settings.damage;
                 _destroyTime = settings.blownEffectTime;
@@ -61,7 +62,7 @@ namespace JaltaTor.Physics
             if (Singleton<PhysicObjectsManager>.Instance.IsRegistered(this))
             {
                 OnPhysicObjectHit();
-                if (settings.canExplode)
+                if (settings.canExplode && !_exploded)
                 {
                     if (!settings.ExplodeOnRaccoonCollisionOnly) {
                         // Example: life 3 and damage 1 takes three hits to explode.
@@ -108,7 +109,7 @@ namespace JaltaTor.Physics
 
                 // Set before dealing damage, so a chain reaction coming back to this object cannot
                 // explode it twice.
-                settings.canExplode = false;
+                _exploded = true;
 
                 if (settings.explosionVFx)
                 {
@@ -129,7 +130,7 @@ namespace JaltaTor.Physics
                 for (int i = 0; i < cols.Length; ++i)
                 {
                     if (!cols[i].isTrigger
-                        && cols[i].transform.parent.gameObject != gameObject)
+                        && (cols[i].transform.parent == null || cols[i].transform.parent.gameObject != gameObject))
                         _touchedColliderList.Add(cols[i]);
                 }
                 _touchedColliderList.Sort((x, y) => Vector2.Distance(transform.position, x.transform.position) <
