@@ -511,9 +511,9 @@ namespace JaltaTor.Physics {
       float y = 0f;
       float shiftSize = 0;
 
-      // The sprite is looked up on the given object itself; for a box root this is null and the
-      // new object spawns at x 0.
-      var boxSize = box.transform.GetComponent<SpriteRenderer>();
+      // A box, barrel or mine root has its sprite on its model child, so it uses the model's
+      // sprite; any other object is looked up itself.
+      var boxSize = box.GetComponent<PhysicObjectBehaviour>() != null ? box.transform.GetComponentInChildren<SpriteRenderer>() : box.transform.GetComponent<SpriteRenderer>();
       var objectSize = baseObject.objectPrefab.GetComponent<SpriteRenderer>();
 
       if (boxSize != null) {
@@ -613,9 +613,10 @@ namespace JaltaTor.Physics {
 
 				int dope = UnityEngine.Random.Range(0, 2) * 2 - 1;
 				var pos = (Vector2)neighbour.transform.position;
-				// The neighbour must carry a SpriteRenderer; dispersion is in pixels and is
-				// converted to world units by its pixelsPerUnit.
-				var size = neighbour.GetComponent<SpriteRenderer>().sprite;
+				// Dispersion is in pixels and is converted to world units by the neighbour's
+				// pixelsPerUnit, or the new object's when the neighbour has no SpriteRenderer.
+				var neighbourRenderer = neighbour.GetComponent<SpriteRenderer>();
+				var size = neighbourRenderer != null ? neighbourRenderer.sprite : newbonus.objectPrefab.GetComponent<SpriteRenderer>().sprite;
 				// FLOORDISPERTION 400 at 100 pixels per unit scatters objects up to 4 units either
 				// side.
 				float _x = pos.x + dope * (UnityEngine.Random.Range(0, dispertion) / size.pixelsPerUnit);
