@@ -98,7 +98,7 @@ namespace JaltaTor
             if (_health.CurrentHp <= 0)
             {
                 // Unsubscribing makes OnDeath, the dead counter and the thumbnail callback fire
-                // once; ResetPlayableInstance does not subscribe again.
+                // once; ResetPlayableInstance and the revive subscribe again.
                 _health.OnHealthChanged -= CheckForDeathEvent;
                 OnDeath?.Invoke(this);
                 if (ui_lifebars)
@@ -176,6 +176,8 @@ namespace JaltaTor
             IsActive = true;
             HandleBySequence = false;
             _health.CurrentHp = _health.MaxHp;
+            _health.OnHealthChanged -= CheckForDeathEvent;
+            _health.OnHealthChanged += CheckForDeathEvent;
             physicBehaviour.RestPhysique();
             mCharacterState.ResetCharacterState();
         }
@@ -269,7 +271,7 @@ namespace JaltaTor
             {
                 // Shots leave one every ProjectileRate seconds, including a wait after the last
                 // one; a ProjectileNumber of 0 fires nothing.
-                normalizedDirection = new Vector2(Mathf.Cos((shootAngle + i * CharacterData.DataWeapon.ShootAngleShift) * Mathf.Deg2Rad), Mathf.Sin(shootAngle * Mathf.Deg2Rad));
+                normalizedDirection = new Vector2(Mathf.Cos((shootAngle + i * CharacterData.DataWeapon.ShootAngleShift) * Mathf.Deg2Rad), Mathf.Sin((shootAngle + i * CharacterData.DataWeapon.ShootAngleShift) * Mathf.Deg2Rad));
 
                 FireProjectile(inputStrength, normalizedDirection);
 

@@ -40,6 +40,8 @@ namespace JaltaTor.FSM
                 player.HandleBySequence = false;
                 // Each revived player gets 70 HP added on top of what it has, not set to 70.
                 player.Health.CurrentHp += 70;
+                player.Health.OnHealthChanged -= player.CheckForDeathEvent;
+                player.Health.OnHealthChanged += player.CheckForDeathEvent;
 
                 player.transform.rotation = Quaternion.identity;
                 player.ResetLayer();
