@@ -43,7 +43,7 @@ namespace JaltaTor
         /// </summary>
         public void ReactToAHit()
         {
-            bool allAlreadyReady = false;
+            bool allAlreadyReady = true;
 
             nbRemainingAnimatedPlayers = 0;
             foreach (var player in GetAllAlive())
@@ -51,11 +51,12 @@ namespace JaltaTor
                 if (!Singleton<ProjectileManager>.Instance.hitTarget.Contains(player))
                 {
                     nbRemainingAnimatedPlayers++;
+                    allAlreadyReady = false;
                     player.OnTaunt();
                 }
             }
 
-            if (!allAlreadyReady)
+            if (allAlreadyReady)
             {
                 AllAnimatedPlayersReady?.Invoke();
             }
