@@ -92,7 +92,10 @@ namespace DG.Tweening
 				if (newLoop) { reached = -1; return; }
 				float d = t * distances[points.Length - 1] + 1e-4f;
 				while (tween.active && reached + 1 < points.Length && distances[reached + 1] <= d)
-					tween.onWaypointChange?.Invoke(++reached);
+				{
+					reached++;
+					tween.onWaypointChange?.Invoke(reached);
+				}
 			};
 			return tween;
 		}

@@ -540,16 +540,18 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job10_AWheelBallIsSetOnTheGroundAndExplodesAtOnce()
+		public void Job10_AWheelBallRollsOnTheGroundThenExplodes()
 		{
 			var (ball, landing, enemy) = Landing(Asset<WheelImpactData>("{\"_distance\":2}"));
 			Vector3 at = ball.transform.position;
 			Report(ball, "OnCollisionEnter2D", landing);
 			// The terrain's path is the one point of ground under it, so the roll is over where it starts:
-			// one radius above the ground, it explodes, 40 on the enemy's leg in reach.
+			// one radius above the ground. It explodes when its roll tween has run, 40 on the enemy's leg in reach.
 			var terrain = Singleton<TerrainGround>.Instance.TerrainData;
 			Assert.Equal(new Vector2(at.x, terrain.GetHeightAtPosition(at) + 0.5f), (Vector2)ball.transform.position);
 			Assert.False(ball.Rigidbody.simulated);
+			Assert.Equal(100f, enemy.Health.CurrentHp);
+			Engine.Step();
 			Assert.Equal(60f, enemy.Health.CurrentHp);
 		}
 

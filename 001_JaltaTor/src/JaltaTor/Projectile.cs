@@ -411,10 +411,8 @@ namespace JaltaTor
                     Physics2D.OverlapCircleAll(collision.GetContact(0).point,SplashRadius * 0.25f, _layerMask);
                 else
                     Physics2D.OverlapCircleAll(transform.position,SplashRadius * 0.25f, _layerMask);
-                // The loop kills the tween and breaks on its first pass, so the ball explodes
-                // right after the roll is set up.
-                _tweenWheel.Kill();
-                break;
+                // The loop waits one fixed step per pass until the roll tween has finished.
+                yield return new WaitForFixedUpdate();
             }
             Explode(SplashRadius);
             _coroutine = null;
@@ -564,10 +562,11 @@ namespace JaltaTor
         {
             Singleton<SoundManager>.Instance.sfxQueuedAudioSource.Stop();
             _trajRecordData?.Impact(transform.position);
-            // With no radius only the hit collider is damaged, so this path needs a collision.
+            // With no radius only the hit collider, if there is one, is damaged.
             if (radius <= 0.0f)
             {
-                DoDamage(collision.collider, radius);
+                if (collision != null)
+                    DoDamage(collision.collider, radius);
                 StartCoroutine(ReturnToPool(VisualImpact(0.0f, collision)));
             }
             else
