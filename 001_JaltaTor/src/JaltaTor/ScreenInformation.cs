@@ -229,7 +229,7 @@ namespace JaltaTor
 
             // Width and height subtract both borders, so they do not depend on the swap; with no
             // obstructions the result is the whole screen.
-            return new RectInt((int)(sim ? borders.z : borders.x), (int)(sim ? borders.w : borders.y), (int)(screen.x - borders.x - borders.z), (int)(screen.y - borders.y - borders.w));
+            return new RectInt((int)(sim ? borders.z : borders.x), (int)(sim ? borders.y : borders.w), (int)(screen.x - borders.x - borders.z), (int)(screen.y - borders.y - borders.w));
         }
 
         private ScreenOrientation GetScreenOrientation()
