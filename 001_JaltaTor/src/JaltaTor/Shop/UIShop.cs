@@ -80,6 +80,7 @@ namespace JaltaTor.Shop
 			{
 				Singleton<CoroutineManager>.Instance.StopCoroutine(_AnimationCoinKey);
 				Singleton<UIMenuManager>.Instance.GetPanel(EMenuPanelID.UIPopupCoinAndKey).Hide();
+				_AnimationCoinKey = null;
 			}
 			_stopClock = true;
 		}
