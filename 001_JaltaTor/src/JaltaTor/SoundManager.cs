@@ -65,21 +65,24 @@ namespace JaltaTor
         {
             set
             {
-                if (_settingMusicOn != value)
+                bool changed = _settingMusicOn != value;
+                if (changed)
                 {
                     DataManager.Instance.PlayerData.SetSoundMusic(value);
                 }
                 _settingMusicOn = value;
 
-                // Turning on records whether music and ambience were playing. Turning off restarts
-                // the ones recorded as playing before the sources are disabled below.
-                if (value)
+                // Turning off records whether music and ambience were playing. Turning on re-enables
+                // the sources and restarts the ones recorded as playing. An unchanged value does neither.
+                if (changed && !value)
                 {
                     _wasaudio1playing = musicAudioSource.isPlaying;
                     _wasaudio2playing = ambLoopDirectAudioSource.isPlaying;
                 }
-                else
+                else if (changed)
                 {
+                    musicAudioSource.enabled = true;
+                    ambLoopDirectAudioSource.enabled = true;
                     if (_wasaudio1playing)
                     {
                         musicAudioSource.Play();
@@ -153,9 +156,8 @@ namespace JaltaTor
 
             if (musicCoroutine != null)
             {
-                // The coroutine is started on CoroutineManager but stopped here on this object, so
-                // the stop may not reach it.
-                StopCoroutine(musicCoroutine);
+                // The coroutine is started on CoroutineManager, so it is stopped there too.
+                CoroutineManager.Instance.StopCoroutine(musicCoroutine);
             }
 
             // Volume is reset to 1 before the fade, so the fade always runs from full to 0 over
@@ -187,7 +189,7 @@ namespace JaltaTor
 
             if (musicCoroutine != null)
             {
-                StopCoroutine(musicCoroutine);
+                CoroutineManager.Instance.StopCoroutine(musicCoroutine);
             }
 
             musicAudioSource.volume = 1;
