@@ -112,12 +112,13 @@ namespace JaltaTor.Terrain.Coins
         private void PlaceProceduralCoins()
         {
             int flyingTrajectoryTypesCount = Enum.GetNames(typeof(FlyingTrajectory)).Length;
-            // Without the flag, the aim helper and middle part use different trajectory types.
+            // Without the flag, the aim helper and middle part use different trajectory types
+            // when more than one type exists.
             if (!_parameters.AllowAimAndMiddleOnSameTrajectory)
             {
                 FlyingTrajectory aimHelperType = (FlyingTrajectory) UnityEngine.Random.Range(0, flyingTrajectoryTypesCount);
                 FlyingTrajectory middlePartType = aimHelperType;
-                while (middlePartType == aimHelperType)
+                while (middlePartType == aimHelperType && flyingTrajectoryTypesCount > 1)
                 {
                     middlePartType = (FlyingTrajectory) UnityEngine.Random.Range(0, flyingTrajectoryTypesCount);
                 }
