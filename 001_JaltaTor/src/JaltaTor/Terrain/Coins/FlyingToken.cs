@@ -30,7 +30,7 @@ namespace JaltaTor.Terrain.Coins
             _Id = id;
             //Instantiate and start playing token vfx
             particule = Singleton<ObjectSpawner>.Instance.Spawn(Token_VFX, transform);
-            particule.transform.position = Vector3.forward * 5; //move forward
+            particule.transform.position = transform.position + Vector3.forward * 5; //move forward
             ps = particule.GetComponent<ParticleSystem>();
             ps.Play();
             anim = GetComponentInChildren<Animator>();
