@@ -246,10 +246,10 @@ namespace JaltaTor.Terrain.Ground
                 float platformX;
                 if (parameters is ArchipelagoProceduralParameters)
                 {
-                    // The centre is drawn within the islands' half-width, widened by the allowed
+                    // The centre is drawn within the islands' width, widened by the allowed
                     // cliff overhang on each side. Subtracting half the width then turns it into
                     // the left corner.
-                    platformX = UnityEngine.Random.Range(-platformMaxCliffDistance + platformWidth[i] / 2f, islandsSizeX / 2f + platformMaxCliffDistance - platformWidth[i] / 2f) - platformWidth[i] / 2f; //The /2f is due to local position, the local position is the left corner of the platform.
+                    platformX = UnityEngine.Random.Range(-platformMaxCliffDistance + platformWidth[i] / 2f, islandsSizeX + platformMaxCliffDistance - platformWidth[i] / 2f) - platformWidth[i] / 2f; //The /2f is due to local position, the local position is the left corner of the platform.
                 }
                 else if (parameters is ArchipelagoHandmadeParameters archipelagoHandmadeParameters)
                 {
