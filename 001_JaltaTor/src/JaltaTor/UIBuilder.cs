@@ -88,9 +88,8 @@ namespace JaltaTor
                 MenuUITutoStep step = Singleton<TutoManager>.Instance.CurrentMenuUIStep();
                 if (step.FocusOnHouseProgression)
                 {
-                    // The focus canvas goes on row 0 only when there are at least two rows; with a
-                    // single house no focus canvas is added for this step.
-                    if (housesProgression.Count > 1)
+                    // The focus canvas goes on row 0 whenever there is at least one row.
+                    if (housesProgression.Count > 0)
                     {
                         // An override-sorting Canvas with its own GraphicRaycaster lifts this
                         // button above the tutorial overlay and keeps it clickable while the rest
@@ -261,10 +260,10 @@ namespace JaltaTor
         {
             if(a_completed)
             {
-                // The row is refreshed before PlayerData records the upgrade, unlike the coin path
+                // PlayerData records the upgrade before the row is refreshed, as in the coin path
                 // where ProgressionSystem upgrades first.
-                housesProgression[a_houseIndex].UpdateProgression();
                 Singleton<DataManager>.Instance.PlayerData.UpgradeHouseInRegion(Singleton<DataManager>.Instance.PlayerData.GetRegionSelected(), a_houseIndex);
+                housesProgression[a_houseIndex].UpdateProgression();
                 DataRegion regSel = Singleton<DataManager>.Instance.MemoryData.GetCurrentRegion();
                 int hstIndex = Singleton<ProgressionSystem>.Instance.GetCompletedHouseUpgrade(a_houseIndex);
                 // Id is zero-based on the level reached: house 1 at its second upgrade gives
