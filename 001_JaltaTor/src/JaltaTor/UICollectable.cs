@@ -126,6 +126,10 @@ namespace JaltaTor
                 return;
 
             raccoonBox.SetActive(true);
+            if (goBox != null)
+            {
+                Destroy(goBox);
+            }
             // The value is cast straight to ERarityId to pick the chest prefab.
             goBox = Object.Instantiate(DataManager.Instance.MemoryData.GetRewardBoxDatabase().GetRewardBoxRarity((ERarityId)i).chestPrefab, raccoonBox.transform.GetChild(0));
 
