@@ -215,6 +215,7 @@ namespace JaltaTor
         public void Clean()
         {
             dicoPanel.Clear();
+            panelsToHide.Clear();
             for (int i = 0; i < defaultLayout.transform.childCount; i++)
             {
                 Destroy(defaultLayout.transform.GetChild(i).gameObject);
