@@ -51,6 +51,10 @@ namespace JaltaTor
                 mySequence.Kill();
                 mySequence = null;
             }
+            if (_goBox != null)
+            {
+                HideBoxReward();
+            }
             totalTime = 0;
 
             mySequence = DOTween.Sequence();
@@ -117,6 +121,10 @@ namespace JaltaTor
             {
                 mySequence.Kill();
                 mySequence = null;
+            }
+            if (_goBox != null)
+            {
+                HideBoxReward();
             }
             totalTime = 0;
 
