@@ -46,6 +46,7 @@ namespace JaltaTor
 
         public override void Hide()
         {
+            InputManager.Instance.OnTouchBegin -= OnTapPressed;
             CameraManager.Instance.CameraFadeEffect.BackToNormal();
             base.Hide();
 
