@@ -407,6 +407,17 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
+		public void Job7_CoinsArePlacedWhenTheAimHelperAndMiddlePartMayNotShareATrajectory()
+		{
+			NewBattle();
+			// The flag left off, as the data comes: with one trajectory type the middle part has no other to take,
+			// so it takes the same one rather than draw forever (the call runs on a thread of its own, given 5 s).
+			Set(Memory.GetFlyingCoinsParameters(), "_prefab", Pickup<FlyingCoin>("Coin").gameObject);
+			Assert.True(System.Threading.Tasks.Task.Run(() => Singleton<FlyingCoinsGenerator>.Instance.PlaceCoins()).Wait(5000));
+			Assert.True(Object.FindObjectsOfType<FlyingCoin>().Length > 2);
+		}
+
+		[Fact]
 		public void Job8_IntrosPlayInTurnAndATouchSkipsTheEnemiesToTheTurn()
 		{
 			var (player, enemy) = NewBattle();
@@ -460,6 +471,21 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
+		public void Job9_AVolleySendsEachBallOnItsShiftedAngle()
+		{
+			var (player, enemy) = NewBattle();
+			// A weapon of two balls, each 20 degrees above the one before, the next a frame later (rate 0).
+			JsonUtility.FromJsonOverwrite("{\"_projectileNumber\":2,\"_shootAngleShift\":20}", player.CharacterData.DataWeapon);
+			player.SetProjectileOrigin();
+			player.Fire(1f, 45f);
+			Engine.Step();
+			// Fired at 45 degrees, the second leaves at 65 with the weapon's power 20.
+			Vector2 second = Shots.refProjectiles[1].Rigidbody.velocity;
+			Assert.Equal(65f, Mathf.Atan2(second.y, second.x) * Mathf.Rad2Deg, 0);
+			Assert.Equal(20f, second.magnitude, 0);
+		}
+
+		[Fact]
 		public void Job10_TapExplodesTheProjectileOverTheEnemyAndKillsIt()
 		{
 			var (player, enemy) = NewBattle();
@@ -480,6 +506,26 @@ namespace JaltaTor.Tests
 			Assert.True(enemy.IsDead);
 			Assert.Equal(1, Shots.numberOfRaccoonDead);
 			// The ball went back to its pool, which ends the flight.
+			Assert.False(ball.gameObject.activeSelf);
+			Assert.True(In(flow, "Settle"));
+		}
+
+		[Fact]
+		public void Job10_ATapWithNoSplashOverTheEnemyHurtsNoOneAndTheBallGoesBackToItsPool()
+		{
+			var (player, enemy) = NewBattle();
+			Set(player.CharacterData, "_tapAbility", Asset<ExplodeTapAbilityData>("{\"_splashRadiusFactor\":0}"));
+			var flow = Flow("Flight>Settle", S<FSMPlayerProjectile>("Flight"), ("Settle", null));
+			player.SetProjectileOrigin();
+			player.Fire(Mathf.Sqrt((enemy.HeadCollider.position.x - player.ProjectileOrigin.position.x) / 40f), 45f);
+			Projectile ball = Shots.refProjectiles.Single();
+			while (ball.transform.position.x < enemy.transform.position.x - 0.5f)
+				Engine.Step();
+			// The tap over the enemy's head: a splash of 1.5 x 0 reaches no one and nothing was hit.
+			Touch(TouchPhase.Began, new Vector2(0.5f, 0.5f));
+			Engine.Run(3);
+			Assert.Equal(100f, enemy.Health.CurrentHp);
+			// It still went back to its pool, which ends the flight.
 			Assert.False(ball.gameObject.activeSelf);
 			Assert.True(In(flow, "Settle"));
 		}
@@ -597,7 +643,7 @@ namespace JaltaTor.Tests
 		public void Job11_ShotIsRatedAndItsCoinsCountForTheBattleAsTheRatingPlays()
 		{
 			var (player, enemy) = NewBattle();
-			var flow = Flow("Physics>Hub, Hub>Hit:1, Hit>Reward, Reward>Check, Check>Turn", S<FSMPlayerPhysics>("Physics"), S<FSMReactionHub>("Hub"),
+			var flow = Flow("Physics>Hub, Hub>Hit:1, Hit>Reward, Reward>Check, Check>Turn, Turn>Reward", S<FSMPlayerPhysics>("Physics"), S<FSMReactionHub>("Hub"),
 				S<FSMHitRaccoonReaction>("Hit"), S<FSMRewardingState>("Reward"), S<FSMCheckGameStatePlayer>("Check"), ("Turn", null));
 			// The shot: 40 damage on the head (x1.5), 60 of the enemy's 100 hp, knocks it back until it settles.
 			HitHead(enemy, 40f);
@@ -609,7 +655,15 @@ namespace JaltaTor.Tests
 			Engine.RunSeconds(2f);
 			// 60 damage / 3 (coin adjustment), x1.5 for a good shot.
 			Assert.Equal(30, Game.CoinsGainInBattle);
-			Assert.True(((UIShootAccuracy)UI.GetPanel(P.UIShootAccuracy)).IsSequenceEnded());
+			var rating = (UIShootAccuracy)UI.GetPanel(P.UIShootAccuracy);
+			Assert.True(rating.IsSequenceEnded());
+			// A later pass with no coins dropped and no kill to count: nothing to show, the sequence is dropped.
+			Shots.coinDrop = 0;
+			flow.SetTrigger("Continue");
+			Engine.Run(3);
+			Assert.True(In(flow, "Turn"));
+			Assert.False(rating.gameObject.activeSelf);
+			Assert.Null(rating.mySequence);
 		}
 
 		[Fact]
@@ -628,6 +682,41 @@ namespace JaltaTor.Tests
 			while (ball.transform.position.x > player.HeadCollider.position.x)
 				Engine.Step();
 			Assert.InRange(ball.transform.position.y - player.HeadCollider.position.y, -0.4f, 0.4f);
+		}
+
+		[Fact]
+		public void Job12_AfterAScriptedShotUsedOnceTheScriptGoesOnWithTheNextShot()
+		{
+			// The script: the body (2) once, then the head (1), then a miss (0).
+			var (player, enemy) = NewBattle(Asset<PredefinedDataBrain>("{\"actions\":[{\"Hit\":2,\"OnlyOnce\":true},{\"Hit\":1},{\"Hit\":0}]}"));
+			for (int shot = 0; shot < 2; shot++)
+			{
+				enemy.StartAI();
+				Engine.RunSeconds(1f);
+			}
+			// The second shot is on the low arc to the head, and the count AITap reads has both shots.
+			TrajectoryComputer.solve_ballistic_arc(enemy.ProjectileOrigin.position, 20f, player.HeadCollider.position, 10f, out Vector3 low, out _);
+			Assert.Equal(Mathf.Atan2(low.y, low.x) * Mathf.Rad2Deg, enemy.Behavior.GetFloat("Angle"), 3);
+			Assert.Equal(2, enemy.Behavior.GetInteger(AIShoot.NUMBEROFSHOOT));
+		}
+
+		[Fact]
+		public void Job11_AHeroNotHitTauntsAndItsReactionWaitsForTheTauntsEnd()
+		{
+			var (player, enemy) = NewBattle();
+			// The hero's model taunts for 1 s; its states report themselves to the character, as the game's controller does.
+			var look = Graph(("Idle", "Taunt", "Taunt"));
+			look.AddTransition("Taunt", "Idle").ExitTime = 1f;
+			foreach (var (name, state) in new[] { ("Idle", ECharacterState.Idle), ("Taunt", ECharacterState.Taunt) })
+				look.Layers[0].Find(name).Behaviours.Add(Set(ScriptableObject.CreateInstance<SynchronizeCharacterState>(), "relatedCharacterState", state));
+			player.CharacterState.mAnimator.Graph = look;
+			var flow = Flow("React>Next", S<FSMHitPlayersReaction>("React"), ("Next", null));
+			// The shot hit the enemy, not the hero.
+			HitHead(enemy, 40f);
+			Engine.RunSeconds(0.5f);
+			Assert.True(In(flow, "React"));
+			Engine.RunSeconds(1f);
+			Assert.True(In(flow, "Next"));
 		}
 
 		[Fact]
@@ -886,8 +975,7 @@ namespace JaltaTor.Tests
 			var (player, enemy) = NewBattle();
 			var flow = Flow("Check>Defeat:Lose, Defeat>Revive:1, Revive>Turn", S<FSMCheckGameStatePlayer>("Check"),
 				S<FSMDefeat>("Defeat", P.UIBattleLose), S<FSMWatchAndAd>("Revive"), ("Turn", null));
-			// The revive places the coins again (with one trajectory type, both parts must be allowed on it), and a
-			// video to offer, as the device would have one loaded.
+			// The revive places the coins again, and a video to offer, as the device would have one loaded.
 			Set(Set(Memory.GetFlyingCoinsParameters(), "_prefab", Pickup<FlyingCoin>("Coin").gameObject), "_allowAimAndMiddleOnSameTrajectory", true);
 			var video = Object.FindObjectOfType<Renrebex.Sdk.EditorVideoPlugin>();
 			video.RewardedVideoLoaded = true;
@@ -901,6 +989,11 @@ namespace JaltaTor.Tests
 			Engine.Run(3);
 			Assert.True(In(flow, "Turn"));
 			Assert.Equal(70f, player.Health.CurrentHp);
+			// Back in the fight it can die again: a head hit of 100 (x1.5) on its 70 hp is a death reported anew.
+			int deaths = 0;
+			player.OnDeath += p => deaths++;
+			HitHead(player, 100f);
+			Assert.Equal(1, deaths);
 		}
 	
 		[Fact]

@@ -427,6 +427,14 @@ namespace JaltaTor.Tests
 			MenuWorld();
 			Progression.ModifyCoinsNumber(250);
 			Progression.ModifyKeysNumber(20);
+			// The tutorial is at a step that focuses the house rows, until a build.
+			var focus = Asset<MenuUITutoStep>("{ \"FocusOnHouseProgression\": true }");
+			(focus._animatorController, focus._flow) = (new RuntimeAnimatorController(), new MenuPanelParameters { AllGates = { new MenuPanel() } });
+			var tuto = Asset<TutoData>(@"{ ""BattleSteps"": [ {} ], ""BattleUISteps"": [ {} ], ""MenuSteps"": [ {} ], ""MenuUISteps"": [ { ""CompletionEvent"": 16 } ] }");
+			tuto.MenuUISteps[0].mtsUI = focus;
+			Put("tutorial", "Tutorial", tuto);
+			Singleton<TutoManager>.Instance.Init();
+			Singleton<TutoManager>.Instance.ResetTuto();
 			var graph = new AnimatorGraph();
 			graph.AddState("Collection", State<FSMCollection>(EMenuPanelID.UIBuilder));
 			graph.AddState("House", State<FSMHouseUpgrading>());
@@ -442,8 +450,12 @@ namespace JaltaTor.Tests
 			Engine.RunSeconds(1f);
 
 			var builder = (UIBuilder)menu.GetPanel(EMenuPanelID.UIBuilder);
-			builder.progressionContainer.GetComponentInChildren<BuilderHouseButton>().unlockButton.onClick.Invoke();
+			// The jungle's one house row has its unlock button lifted above the tutorial's overlay.
+			BuilderHouseButton row = builder.progressionContainer.GetComponentInChildren<BuilderHouseButton>();
+			Assert.True(row.unlockButton.GetComponent<Canvas>()?.overrideSorting);
+			row.unlockButton.onClick.Invoke();
 			Assert.Equal(150, Player.GetCoins());
+			Assert.True(Player.IsMenuUITutoDone());
 			Engine.Run(2);
 			Assert.True(flow.GetCurrentAnimatorStateInfo(0).IsName("House"));
 			Engine.RunSeconds(5f);
@@ -455,12 +467,22 @@ namespace JaltaTor.Tests
 			Engine.RunSeconds(6f);
 			Assert.True(flow.GetCurrentAnimatorStateInfo(0).IsName("Collection"));
 
+			// A video watched to its end pays the house's last upgrade: its row shows the house done.
+			var video = UnityEngine.Object.FindObjectOfType<EditorVideoPlugin>();
+			video.RewardedVideoLoaded = true;
+			row = builder.progressionContainer.GetComponentInChildren<BuilderHouseButton>();
+			builder.OnAdHouseUpgradePressed(0);
+			video._OnRewardedVideoClosed("video:true");
+			Assert.True(row.checkMark.activeSelf);
+			Engine.RunSeconds(5f);
+			Assert.True(flow.GetCurrentAnimatorStateInfo(0).IsName("Collection"));
+
 			builder.Close();
 			Engine.Run(2);
 			Assert.True(flow.GetCurrentAnimatorStateInfo(0).IsName("Menu"));
 			Assert.Empty(Exceptions);
 			PlayerData next = Reload();
-			Assert.Equal(1, next.GetHousesLevelInRegion("jungle", 0));
+			Assert.Equal(2, next.GetHousesLevelInRegion("jungle", 0));
 			Assert.Equal(1, next.GetNbCagesUnlockedInRegion("jungle"));
 			Assert.Equal(150, next.GetCoins());
 		}
@@ -596,16 +618,23 @@ namespace JaltaTor.Tests
 			Boot();
 			ShopData free = Item("free", ItemType.Other, CurrencyType.FreeOffer, 0, 0);
 			free.Offer = Item("offer", ItemType.Coin, CurrencyType.FreeOffer, 0, 40);
-			free.HoursBeforeNextOffer = 24f;
 			ShopItems(free);
 			UIMenuManager menu = Menu((EMenuPanelID.UIShop, NewShop()), (EMenuPanelID.UIPopupCoinAndKey, Wired<UIPopupCoinAndKey>()), (EMenuPanelID.UIEconomy, Wired<UIEconomy>()));
 			var shop = (UIShop)menu.ShowPanel(EMenuPanelID.UIShop);
 			Assert.True(shop.UIShopFreeOfferPanel.gameObject.activeSelf);
 
+			// With no hours to wait, an offer whose coins were cut short by closing the shop is there
+			// again on the next open.
+			shop.GetFreeOffer();
+			menu.HidePanel(EMenuPanelID.UIShop);
+			Engine.RunSeconds(1f);
+			menu.ShowPanel(EMenuPanelID.UIShop);
+			free.HoursBeforeNextOffer = 24f;
+
 			// A second tap while the coins fly buys nothing more.
 			shop.GetFreeOffer();
 			shop.GetFreeOffer();
-			Assert.Equal(40, Player.GetCoins());
+			Assert.Equal(80, Player.GetCoins());
 			Engine.RunSeconds(2f);
 			Assert.False(shop.UIShopFreeOfferPanel.gameObject.activeSelf);
 			Assert.True(shop.UIShopDailyOfferPanel.gameObject.activeSelf);
