@@ -46,16 +46,16 @@ namespace Start
 			return 0;
 		}
 
-		// 001_JaltaTor/StreamingAssets in the current folder or above it, else beside the program.
+		// JaltaTor/StreamingAssets in the current folder or above it, else beside the program.
 		static string FindData()
 		{
 			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 				for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
 				{
-					string path = Path.Combine(dir.FullName, "001_JaltaTor", "StreamingAssets");
+					string path = Path.Combine(dir.FullName, "JaltaTor", "StreamingAssets");
 					if (Directory.Exists(path)) return path;
 				}
-			return Path.Combine(Directory.GetCurrentDirectory(), "001_JaltaTor", "StreamingAssets");
+			return Path.Combine(Directory.GetCurrentDirectory(), "JaltaTor", "StreamingAssets");
 		}
 	}
 }

@@ -193,7 +193,7 @@ namespace JaltaTor.Tests
 		{
 			Engine.Reset();
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "jaltator-battle-" + Guid.NewGuid().ToString("N"));
-			Application.streamingAssetsPath = Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "001_JaltaTor", "StreamingAssets");
+			Application.streamingAssetsPath = Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "JaltaTor", "StreamingAssets");
 			prefabs = new GameObject("Prefabs").transform;
 			prefabs.gameObject.SetActive(false);
 

@@ -9,11 +9,11 @@ using Xunit;
 
 namespace JaltaTor.Tests
 {
-	// The boot (job 1) from the first scene the start opens, over the data files in 001_JaltaTor/StreamingAssets.
+	// The boot (job 1) from the first scene the start opens, over the data files in JaltaTor/StreamingAssets.
 	public class BootTests
 	{
 		static string ThisFile([CallerFilePath] string path = null) => path;
-		static readonly string GameData = Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "001_JaltaTor", "StreamingAssets");
+		static readonly string GameData = Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "JaltaTor", "StreamingAssets");
 
 		readonly List<string> scenes = new List<string>();
 		readonly List<string> errors = new List<string>();

@@ -66,7 +66,7 @@ namespace JaltaTor.Tests
 		public void LocalizationSwitchesLanguage()
 		{
 			Engine.Reset();
-			Application.streamingAssetsPath = Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "001_JaltaTor", "StreamingAssets");
+			Application.streamingAssetsPath = Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "JaltaTor", "StreamingAssets");
 
 			var go = new GameObject("Title");
 			go.AddComponent<TextMeshProUGUI>();

@@ -13,7 +13,7 @@ using Xunit;
 namespace JaltaTor.Tests
 {
 	// Menu jobs (2-7), the box and level jobs (18-21) and the progression rules, over the boot data of
-	// 001_JaltaTor/StreamingAssets; what those files cannot hold (object references) is made as the editor would.
+	// JaltaTor/StreamingAssets; what those files cannot hold (object references) is made as the editor would.
 	public class MenuJobsTests : IDisposable
 	{
 		static string ThisFile([CallerFilePath] string path = null) => path;
@@ -67,7 +67,7 @@ namespace JaltaTor.Tests
 		{
 			Engine.Reset();
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "jaltator-menu-" + Guid.NewGuid().ToString("N"));
-			Application.streamingAssetsPath = Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "001_JaltaTor", "StreamingAssets");
+			Application.streamingAssetsPath = Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "JaltaTor", "StreamingAssets");
 			Memory.Initialisation(null);
 			Memory.GetProgressionDatabase().progressionDatas = new List<ProgressionData> { Asset<ProgressionData>(@"{""overallCoinCostMultiplier"":1.5,""adsLimitations"":[]}") };
 			JsonUtility.FromJsonOverwrite(Characters, Memory.GetCharacterDatabase());

@@ -38,7 +38,7 @@ namespace JaltaTor.Tests
 			Engine.Reset();
 			Exceptions.Clear();
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "jaltator-meta-" + Guid.NewGuid().ToString("N"));
-			Application.streamingAssetsPath = Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "001_JaltaTor", "StreamingAssets");
+			Application.streamingAssetsPath = Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "JaltaTor", "StreamingAssets");
 		}
 
 		// What the boot sets up before the menu: save folder, data, the sound manager with its sources.

@@ -21,7 +21,7 @@ namespace JaltaTor.Tests
 		{
 			Engine.Reset();
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "jaltator-sdk-" + Guid.NewGuid().ToString("N"));
-			Application.streamingAssetsPath = Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "001_JaltaTor", "StreamingAssets");
+			Application.streamingAssetsPath = Path.Combine(Path.GetDirectoryName(ThisFile()), "..", "..", "JaltaTor", "StreamingAssets");
 			var sound = new GameObject("SoundManager").AddComponent<SoundManager>();
 			foreach (var field in typeof(SoundManager).GetFields().Where(f => f.FieldType == typeof(AudioSource)))
 			{
