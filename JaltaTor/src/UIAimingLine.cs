@@ -19,10 +19,10 @@ public class UIAimingLine : UIPanel
     /// <summary>
     /// Sets the Z rotation in degrees of the two indicators, one value for each.
     /// </summary>
-    public void ChangeSize(float truc,float truc2)
+    public void SetIndicatorAngles(float indicatorAngle,float indicator2Angle)
     {
-        Indicator.localEulerAngles = new Vector3(0, 0, truc);
-        Indicator2.localEulerAngles = new Vector3(0, 0, truc2);
+        Indicator.localEulerAngles = new Vector3(0, 0, indicatorAngle);
+        Indicator2.localEulerAngles = new Vector3(0, 0, indicator2Angle);
     }
 
     public void ShowCursor()

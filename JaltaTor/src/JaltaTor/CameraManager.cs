@@ -89,13 +89,13 @@ namespace JaltaTor
             // The return value is discarded; the offset below does the framing through
             // CinemachineCameraOffset.
             GetCam(ECameraId.Tom).GetCinemachineComponent<CinemachineFramingTransposer>();
-            GetCam(ECameraId.Tom).GetComponent<CinemachineCameraOffset>().m_Offset = CalculTest(_battleCamParam.Tom.OSize.x,
+            GetCam(ECameraId.Tom).GetComponent<CinemachineCameraOffset>().m_Offset = CalculateOffset(_battleCamParam.Tom.OSize.x,
                 _battleCamParam.Tom.ScreenX, _battleCamParam.Tom.ScreenY);
 
 
             GetCam(ECameraId.Raccoon).m_Lens.OrthographicSize = _battleCamParam.Raccoon.OSize.x;
             GetCam(ECameraId.Raccoon).GetCinemachineComponent<CinemachineFramingTransposer>();
-            GetCam(ECameraId.Raccoon).GetComponent<CinemachineCameraOffset>().m_Offset = CalculTest(_battleCamParam.Raccoon.OSize.x,
+            GetCam(ECameraId.Raccoon).GetComponent<CinemachineCameraOffset>().m_Offset = CalculateOffset(_battleCamParam.Raccoon.OSize.x,
                 _battleCamParam.Raccoon.ScreenX, _battleCamParam.Raccoon.ScreenY);
 
             // The aiming zoom range is taken from Tom's OSize: x is the closest zoom and y the
@@ -104,12 +104,12 @@ namespace JaltaTor
             maxOrthoAim = _battleCamParam.Tom.OSize.y;
             GetCam(ECameraId.TomAiming).m_Lens.OrthographicSize = minOrthoAim;
             GetCam(ECameraId.TomAiming).GetCinemachineComponent<CinemachineFramingTransposer>();
-            GetCam(ECameraId.TomAiming).GetComponent<CinemachineCameraOffset>().m_Offset = CalculTest(minOrthoAim,
+            GetCam(ECameraId.TomAiming).GetComponent<CinemachineCameraOffset>().m_Offset = CalculateOffset(minOrthoAim,
                 _battleCamParam.Tom.ScreenX, _battleCamParam.Tom.ScreenY);
 
             GetCam(ECameraId.RaccoonAiming).m_Lens.OrthographicSize = _battleCamParam.Raccoon.OSize.x;
             GetCam(ECameraId.RaccoonAiming).GetCinemachineComponent<CinemachineFramingTransposer>();
-            GetCam(ECameraId.RaccoonAiming).GetComponent<CinemachineCameraOffset>().m_Offset = CalculTest(_battleCamParam.Raccoon.OSize.x,
+            GetCam(ECameraId.RaccoonAiming).GetComponent<CinemachineCameraOffset>().m_Offset = CalculateOffset(_battleCamParam.Raccoon.OSize.x,
                 _battleCamParam.Raccoon.ScreenX, _battleCamParam.Raccoon.ScreenY);
 
             var framingComponentTomTeam = GetCam(ECameraId.TomTeam).GetCinemachineComponent<CinemachineFramingTransposer>();
@@ -117,26 +117,26 @@ namespace JaltaTor
             // OSize.y, while the offset is computed at the minimum size only.
             framingComponentTomTeam.m_MinimumOrthoSize = _battleCamParam.TomTeam.OSize.x;
             framingComponentTomTeam.m_MaximumOrthoSize = _battleCamParam.TomTeam.OSize.y;
-            GetCam(ECameraId.TomTeam).GetComponent<CinemachineCameraOffset>().m_Offset =CalculTest(_battleCamParam.TomTeam.OSize.x,
+            GetCam(ECameraId.TomTeam).GetComponent<CinemachineCameraOffset>().m_Offset =CalculateOffset(_battleCamParam.TomTeam.OSize.x,
                 _battleCamParam.TomTeam.ScreenX, _battleCamParam.TomTeam.ScreenY);
 
             var framingComponentRacTeam = GetCam(ECameraId.RaccoonTeam).GetCinemachineComponent<CinemachineFramingTransposer>();
             framingComponentRacTeam.m_MinimumOrthoSize = _battleCamParam.RaccoonTeam.OSize.x;
             framingComponentRacTeam.m_MaximumOrthoSize = _battleCamParam.RaccoonTeam.OSize.y;
-            GetCam(ECameraId.RaccoonTeam).GetComponent<CinemachineCameraOffset>().m_Offset = CalculTest(_battleCamParam.RaccoonTeam.OSize.x,
+            GetCam(ECameraId.RaccoonTeam).GetComponent<CinemachineCameraOffset>().m_Offset = CalculateOffset(_battleCamParam.RaccoonTeam.OSize.x,
                 _battleCamParam.RaccoonTeam.ScreenX, _battleCamParam.RaccoonTeam.ScreenY);
 
 
             var framingComponentTomProj = GetCam(ECameraId.TomProjectile).GetCinemachineComponent<CinemachineFramingTransposer>();
             framingComponentTomProj.m_MinimumOrthoSize = _battleCamParam.TomProjectile.OSize.x;
             framingComponentTomProj.m_MaximumOrthoSize = _battleCamParam.TomProjectile.OSize.y;
-            GetCam(ECameraId.TomProjectile).GetComponent<CinemachineCameraOffset>().m_Offset = CalculTest(_battleCamParam.TomProjectile.OSize.x,
+            GetCam(ECameraId.TomProjectile).GetComponent<CinemachineCameraOffset>().m_Offset = CalculateOffset(_battleCamParam.TomProjectile.OSize.x,
                 _battleCamParam.TomProjectile.ScreenX, _battleCamParam.TomProjectile.ScreenY);
 
             var framingComponentRaccProj = GetCam(ECameraId.RaccoonProjectile).GetCinemachineComponent<CinemachineFramingTransposer>();
             framingComponentRaccProj.m_MinimumOrthoSize = _battleCamParam.RaccoonProjectile.OSize.x;
             framingComponentRaccProj.m_MaximumOrthoSize = _battleCamParam.RaccoonProjectile.OSize.y;
-            GetCam(ECameraId.RaccoonProjectile).GetComponent<CinemachineCameraOffset>().m_Offset = CalculTest(_battleCamParam.RaccoonProjectile.OSize.x,
+            GetCam(ECameraId.RaccoonProjectile).GetComponent<CinemachineCameraOffset>().m_Offset = CalculateOffset(_battleCamParam.RaccoonProjectile.OSize.x,
                 _battleCamParam.RaccoonProjectile.ScreenX, _battleCamParam.RaccoonProjectile.ScreenY);
 
 
@@ -287,7 +287,7 @@ namespace JaltaTor
             {
                 GetCam(camId).GetCinemachineComponent<CinemachineFramingTransposer>();
                 GetCam(camId).GetComponent<CinemachineCameraOffset>().m_Offset =
-                    CalculTest(OrthoSize, screenX, screenY);
+                    CalculateOffset(OrthoSize, screenX, screenY);
             }
         }
 
@@ -296,7 +296,7 @@ namespace JaltaTor
         /// orthographic camera. Example: ortho 5 on 16:9, screenX 0.35, screenY 0.6 gives x =
         /// 0.15*2*1.778*5 ≈ 2.67, y = 0.1*5*2 = 1.
         /// </summary>
-        public Vector3 CalculTest(float Ortho, float screenX, float screenY)
+        public Vector3 CalculateOffset(float Ortho, float screenX, float screenY)
         {
             return new Vector3((0.5f - screenX) * 2f * Screen.width / Screen.height * Ortho,
                 (screenY - 0.5f) * Ortho * 2, 0);

@@ -103,13 +103,13 @@ namespace JaltaTor
 			// that taunts adds one to the pending-animation count.
 			var missing = false;
 			nbRemainingAnimatedRaccoons = 0;
-			foreach (var oto in GetAllAlive())
+			foreach (var enemy in GetAllAlive())
 			{
-					if (!Singleton<ProjectileManager>.Instance.hitTarget.Contains(oto))
+					if (!Singleton<ProjectileManager>.Instance.hitTarget.Contains(enemy))
 					{
 						missing = true;
 						nbRemainingAnimatedRaccoons++;
-						oto.OnTaunt();
+						enemy.OnTaunt();
 					}
 			}
 				
@@ -170,15 +170,15 @@ namespace JaltaTor
 		public void ReactToAMiss()
 		{
 			nbRemainingAnimatedRaccoons = 0;
-			foreach (var oto in GetAllAlive())
+			foreach (var enemy in GetAllAlive())
 			{
-				if (!oto.IsAliveAndActive)
+				if (!enemy.IsAliveAndActive)
 				{
 					continue;
 				}
 
 				nbRemainingAnimatedRaccoons++;
-				oto.OnMiss(true);
+				enemy.OnMiss(true);
 			}
 		}
 
@@ -239,9 +239,9 @@ namespace JaltaTor
 
 		public void ResetAllTriggers()
 		{
-			foreach (var otter in GetAllAlive())
+			foreach (var enemy in GetAllAlive())
 			{
-				otter.CharacterState.ResetAllTriggers();
+				enemy.CharacterState.ResetAllTriggers();
 			}
 		}
 
@@ -264,10 +264,10 @@ namespace JaltaTor
 		{
 			for (int i = 0; i < this.enemies.Count; i++)
 			{
-				var otter = this.enemies[i];
-				otter.ResetPlayableInstance();
+				var enemy = this.enemies[i];
+				enemy.ResetPlayableInstance();
 				// The spot index follows registration order.
-				otter.transform.position = Singleton<TerrainGround>.Instance.TerrainSpots.GetEnemySpot(i);
+				enemy.transform.position = Singleton<TerrainGround>.Instance.TerrainSpots.GetEnemySpot(i);
 			}
 		}
 

@@ -617,21 +617,21 @@ namespace JaltaTor
 
             // The first waypoint is 8 units out in the swim direction; the second sits
             // pathDistance from the start x, and both are at y -0.35 and z -4.
-            Vector3 temp = transform.position;
-            temp.x += 8 * sign;
-            temp.y = -0.35f;
-            temp.z = -4;
-            pathPosition.Add(temp);
+            Vector3 firstWaypoint = transform.position;
+            firstWaypoint.x += 8 * sign;
+            firstWaypoint.y = -0.35f;
+            firstWaypoint.z = -4;
+            pathPosition.Add(firstWaypoint);
 
-            Vector3 temp1 = transform.position;
-            temp1.x += pathDistance;
-            temp1.y = -0.35f;
-            temp1.z = -4;
-            pathPosition.Add(temp1);
+            Vector3 lastWaypoint = transform.position;
+            lastWaypoint.x += pathDistance;
+            lastWaypoint.y = -0.35f;
+            lastWaypoint.z = -4;
+            pathPosition.Add(lastWaypoint);
 
             // The duration uses the straight distance to the last waypoint, not the path length.
             // 20 units at RunSpeed 4 take 5 s.
-            return transform.DOPath(pathPosition.ToArray(), Vector2.Distance(transform.position, temp1) / RunSpeed, PathType.Linear, PathMode.Full3D, 10)
+            return transform.DOPath(pathPosition.ToArray(), Vector2.Distance(transform.position, lastWaypoint) / RunSpeed, PathType.Linear, PathMode.Full3D, 10)
                 .SetEase(Ease.Linear)
                 .OnWaypointChange((i) =>
                 {

@@ -189,7 +189,7 @@ namespace JaltaTor
             var screenOrientation = _screenOrientation.ToString().ToLower();
             // True when the notch report describes the other orientation, in which case the left
             // and bottom borders are taken from the opposite sides.
-            var sim   = !infoOrientation.Equals(screenOrientation);
+            var orientationSwapped   = !infoOrientation.Equals(screenOrientation);
 
             //NOTE: 
             //x - left border
@@ -229,7 +229,7 @@ namespace JaltaTor
 
             // Width and height subtract both borders, so they do not depend on the swap; with no
             // obstructions the result is the whole screen.
-            return new RectInt((int)(sim ? borders.z : borders.x), (int)(sim ? borders.y : borders.w), (int)(screen.x - borders.x - borders.z), (int)(screen.y - borders.y - borders.w));
+            return new RectInt((int)(orientationSwapped ? borders.z : borders.x), (int)(orientationSwapped ? borders.y : borders.w), (int)(screen.x - borders.x - borders.z), (int)(screen.y - borders.y - borders.w));
         }
 
         private ScreenOrientation GetScreenOrientation()

@@ -195,9 +195,9 @@ namespace JaltaTor
                         {
                             var regionId = region.Id;
                             var regionData = Singleton<DataManager>.Instance.MemoryData.GetRegion(regionId);
-                            foreach (var currr in regionData.specialCurrencies)
+                            foreach (var currencyId in regionData.specialCurrencies)
                             {
-                                if (currr.Equals(data.currencieId))
+                                if (currencyId.Equals(data.currencieId))
                                 {
                                     regionName = Localization.Instance.GetTranslationText(regionData.NameLocalisationKey);
                                     break;

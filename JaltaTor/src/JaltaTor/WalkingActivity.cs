@@ -74,22 +74,22 @@ namespace JaltaTor
         }
 
 
-        bool debug_b;
+        bool turningStarted;
         public void LookAtNextPath(int i)
         {
             // Turning starts only after waypoint 0 has been reached. When the last waypoint is
             // reached the flag is cleared and it is set again at the next loop's start.
             if(i==0)
-                debug_b = true;
+                turningStarted = true;
 
-            if (!debug_b)
+            if (!turningStarted)
                 return;
 
 
             int next = i + 1;
             if (next >= pathVector3.Length)
             {
-                debug_b = false;
+                turningStarted = false;
                 // The last point duplicates the first, so after it the actor turns towards
                 // waypoint 1.
                 next = 1;

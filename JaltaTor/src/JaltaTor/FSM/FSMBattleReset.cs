@@ -203,11 +203,11 @@ namespace JaltaTor.FSM
 
                 GameObject tokenPrefab = specialCurrenciesDatabase.GetSpecialCurrency(tokens[i]).token;
                 GameObject go = Singleton<ObjectSpawner>.Instance.Spawn(tokenPrefab, null);
-                FlyingToken sc = go.GetComponent<FlyingToken>();
-                if (sc != null)
+                FlyingToken flyingToken = go.GetComponent<FlyingToken>();
+                if (flyingToken != null)
                 {
-                    sc.Init(tokens[i]);
-                    FlyingCoinsGenerator.Instance.RegisterToken(sc);
+                    flyingToken.Init(tokens[i]);
+                    FlyingCoinsGenerator.Instance.RegisterToken(flyingToken);
                 }
 
                 go.transform.position = Singleton<TerrainGround>.Instance.TerrainSpots.GetTokenSpot(i);

@@ -325,10 +325,10 @@ namespace JaltaTor.Physics {
           if (neighbourModel != null) {
             switch (shift) {
               case nextBox.TOP:
-                // dope is -1 or +1, picking a random side. Stability 80 shifts the box up to 0.2
+                // side is -1 or +1, picking a random side. Stability 80 shifts the box up to 0.2
                 // units from its neighbour; stability 100 or more gives no offset.
-                int dope = UnityEngine.Random.Range(0, 2) * 2 - 1;
-                x = neighbour.transform.position.x + UnityEngine.Random.Range(0f, 1 - Stability / 100) * dope;
+                int side = UnityEngine.Random.Range(0, 2) * 2 - 1;
+                x = neighbour.transform.position.x + UnityEngine.Random.Range(0f, 1 - Stability / 100) * side;
                 y = 0;//spawn at start position
                 break;
               case nextBox.LEFT:
@@ -535,15 +535,15 @@ namespace JaltaTor.Physics {
     }
 
     GameObject AddBarrel(GameObject box, nextBox shift = nextBox.LEFT) {
-      var bareto = _settings.GetABarrel();
-      if (bareto == null) {
+      var barrelSettings = _settings.GetABarrel();
+      if (barrelSettings == null) {
         return null;
       }
 
       var newBarel = new GameObject("Barrel");
       var barelBehaviour = newBarel.AddComponent<Barrel>();
       barelBehaviour.settings = new PhysicObject();
-      barelBehaviour.settings = bareto;
+      barelBehaviour.settings = barrelSettings;
 
 			// Barrels are parented to the stack root, not the row, so they are positioned
 			// independently of row offsets.
@@ -551,7 +551,7 @@ namespace JaltaTor.Physics {
 			newBarel.transform.localPosition = GetPositionForNewObject(box, shift, barelBehaviour.settings);
 			newBarel.transform.localRotation = Quaternion.identity;
 
-			var model = GameObject.Instantiate<GameObject>(bareto.objectPrefab);
+			var model = GameObject.Instantiate<GameObject>(barrelSettings.objectPrefab);
       model.transform.parent = newBarel.transform;
       model.transform.localPosition = Vector2.zero;
       model.transform.localRotation = Quaternion.identity;
@@ -561,21 +561,21 @@ namespace JaltaTor.Physics {
     }
 
     GameObject AddMine(GameObject box, nextBox shift = nextBox.LEFT) {
-      var mineto = _settings.GetAMine();
-      if (mineto == null) {
+      var mineSettings = _settings.GetAMine();
+      if (mineSettings == null) {
         return null;
       }
 
       var newMine = new GameObject("Mine");
       var mineBehaviour = newMine.AddComponent<Mine>();
       mineBehaviour.settings = new PhysicObject();
-      mineBehaviour.settings = mineto;
+      mineBehaviour.settings = mineSettings;
 
 			newMine.transform.parent = _root.transform;
 			newMine.transform.localPosition = GetPositionForNewObject(box, shift, mineBehaviour.settings);
 			newMine.transform.localRotation = Quaternion.identity;
 
-			var model = GameObject.Instantiate<GameObject>(mineto.objectPrefab);
+			var model = GameObject.Instantiate<GameObject>(mineSettings.objectPrefab);
       model.transform.parent = newMine.transform;
       model.transform.localPosition = Vector2.zero;
       model.transform.localRotation = Quaternion.identity;
@@ -611,7 +611,7 @@ namespace JaltaTor.Physics {
           return null;
         }
 
-				int dope = UnityEngine.Random.Range(0, 2) * 2 - 1;
+				int side = UnityEngine.Random.Range(0, 2) * 2 - 1;
 				var pos = (Vector2)neighbour.transform.position;
 				// Dispersion is in pixels and is converted to world units by the neighbour's
 				// pixelsPerUnit, or the new object's when the neighbour has no SpriteRenderer.
@@ -619,7 +619,7 @@ namespace JaltaTor.Physics {
 				var size = neighbourRenderer != null ? neighbourRenderer.sprite : newbonus.objectPrefab.GetComponent<SpriteRenderer>().sprite;
 				// FLOORDISPERTION 400 at 100 pixels per unit scatters objects up to 4 units either
 				// side.
-				float _x = pos.x + dope * (UnityEngine.Random.Range(0, dispertion) / size.pixelsPerUnit);
+				float _x = pos.x + side * (UnityEngine.Random.Range(0, dispertion) / size.pixelsPerUnit);
         float _y = pos.y;
       
 				var bonus = new GameObject(objectName);
@@ -637,10 +637,10 @@ namespace JaltaTor.Physics {
         //randomize scale of bonus
         float scale = UnityEngine.Random.Range(1f, _objectScale);
         bonus.transform.localScale = new Vector2(scale, scale);
-        dope = UnityEngine.Random.Range(0, 2) * 2 - 1;
+        side = UnityEngine.Random.Range(0, 2) * 2 - 1;
 				// This overwrites the random scale with a plain flip of -1 or +1 on x, so the
 				// scale value above has no effect.
-				bonus.transform.localScale = new Vector2(dope * 1, 1);
+				bonus.transform.localScale = new Vector2(side * 1, 1);
 
         var mesh = GameObject.Instantiate<GameObject>(newbonus.objectPrefab);
         mesh.layer = layer;

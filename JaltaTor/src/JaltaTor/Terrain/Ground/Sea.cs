@@ -77,7 +77,7 @@ namespace JaltaTor.Terrain.Ground
                 yield break;
             }
             Singleton<SoundManager>.Instance.PlaySfxLimited(Singleton<SoundManager>.Instance.GameplaySfx.getRandomSeaSplashSfx());
-            float[] lessOptimizedYoloBrainAllocation = new float[maxIndex - minIndex];
+            float[] previousOffsets = new float[maxIndex - minIndex];
             float currentTime = 0f;
             // Each frame removes the offset this splash added last frame before adding the new
             // one, so overlapping splashes stack and the surface returns to its rest shape at the
@@ -106,8 +106,8 @@ namespace JaltaTor.Terrain.Ground
                         waveValue *= negativeMultiplier;
                     }
                     float impactOffset = waveValue * waveHeight * durationTime * (1 - InExpo(impact));
-                    newVertices[i] = new Vector2(newVertices[i].x, newVertices[i].y + impactOffset - lessOptimizedYoloBrainAllocation[i - minIndex]);
-                    lessOptimizedYoloBrainAllocation[i - minIndex] = impactOffset;
+                    newVertices[i] = new Vector2(newVertices[i].x, newVertices[i].y + impactOffset - previousOffsets[i - minIndex]);
+                    previousOffsets[i - minIndex] = impactOffset;
                 }
 
                 currentTime += Time.deltaTime;
@@ -116,7 +116,7 @@ namespace JaltaTor.Terrain.Ground
             // Removes the last frame's offset so this splash leaves no lasting change.
             for (int i = minIndex; i < maxIndex; i++)
             {
-                newVertices[i] = new Vector2(newVertices[i].x, newVertices[i].y - lessOptimizedYoloBrainAllocation[i - minIndex]);
+                newVertices[i] = new Vector2(newVertices[i].x, newVertices[i].y - previousOffsets[i - minIndex]);
             }
         }
 
