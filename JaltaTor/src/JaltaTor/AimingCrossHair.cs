@@ -38,7 +38,6 @@ namespace JaltaTor
                     _previousexplo.SetActive(false);
                 }
                 _previouslineLineRnd.enabled = true;
-                _previouslineLineRnd.enabled = true;
                 // positionCount is set even for a single point, but positions are only written
                 // when there are at least two.
                 _previouslineLineRnd.positionCount = _data.Positions.Count;

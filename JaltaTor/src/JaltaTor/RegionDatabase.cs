@@ -60,8 +60,7 @@ namespace JaltaTor
 
         public int GetRegionIndex(string regionName)
         {
-            var currentRegionIndex = regions.FindIndex(e => regionName == e.Id);
-            return currentRegionIndex;
+            return regions.FindIndex(e => regionName == e.Id);
         }
         
         public string GetPreviousRegionName(string regionName)

@@ -61,7 +61,7 @@ public class SwingAimingParameters : AimingParameters
     {
         MatchUIObjectToWorldPosition(_player.ControllerOrigin, ghostline.transform as RectTransform);
         // The ghost line is reset to the reference size.
-        ghostline.GetComponent<RectTransform>().sizeDelta = Vector2.Scale(_refSize, Vector2.one);
+        ghostline.GetComponent<RectTransform>().sizeDelta = _refSize;
         ghostline.transform.rotation = arrow.transform.rotation;
 
         for (int i = 0; i < ghostline.transform.childCount; i++)

@@ -304,7 +304,7 @@ namespace JaltaTor
             {
                 Singleton<SoundManager>.Instance.PlayUISound(Singleton<SoundManager>.Instance.UISfx.UIUseCoinsFail);
                 _buttonBuy.GetComponent<ButtonBehavior>().Valid = false;
-                (Singleton<UIMenuManager>.Instance.ShowAsPopup(EMenuPanelID.UINotEnoughMoney, true) as UINotEnoughMoney).MissingCoins((int)data.Quantity - Singleton<DataManager>.Instance.PlayerData.GetCoins(), true);
+                (Singleton<UIMenuManager>.Instance.ShowAsPopup(EMenuPanelID.UINotEnoughMoney, true) as UINotEnoughMoney).MissingCoins(data.Quantity - Singleton<DataManager>.Instance.PlayerData.GetCoins(), true);
             }
         }
         

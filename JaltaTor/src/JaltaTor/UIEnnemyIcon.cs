@@ -56,7 +56,7 @@ namespace JaltaTor
             // positive.
             DefautlColor = base.transform.GetChild(0).GetComponent<Image>().color;
 
-            if ((bool)EnnemyBgInside)
+            if (EnnemyBgInside)
             {
                 DefautlColor2 = EnnemyBgInside.GetComponent<Image>().color;
             }
@@ -81,7 +81,7 @@ namespace JaltaTor
 
             DefautlColor = base.transform.GetChild(0).GetComponent<Image>().color;
 
-            if ((bool)EnnemyBgInside)
+            if (EnnemyBgInside)
             {
                 DefautlColor2 = EnnemyBgInside.GetComponent<Image>().color;
             }
@@ -99,7 +99,7 @@ namespace JaltaTor
         {
             // The badge is touched only when both references are assigned. At a count of 1 it is
             // hidden and its text is left as it was.
-            if ((bool)EnnemyCount && (bool)EnnemyCount2)
+            if (EnnemyCount && EnnemyCount2)
             {
                 if (ennemyCount > 1)
                 {
@@ -119,11 +119,11 @@ namespace JaltaTor
                 EnnemyBg.GetComponent<Image>().color = DefautlColor;
                 CharacterAvatar.GetComponent<Image>().color = Color.white;
 
-                if ((bool)EnnemyBgInside)
+                if (EnnemyBgInside)
                 {
                     EnnemyBgInside.GetComponent<Image>().color = DefautlColor2;
                 }
-                if ((bool)OverEnemyAvatar)
+                if (OverEnemyAvatar)
                 {
                     OverEnemyAvatar.GetComponent<Image>().color = Color.white;
                 }
@@ -133,11 +133,11 @@ namespace JaltaTor
                 EnnemyBg.GetComponent<Image>().color = EnnemyBgColor;
                 CharacterAvatar.GetComponent<Image>().color = EnnemyBgColor;
 
-                if ((bool)EnnemyBgInside)
+                if (EnnemyBgInside)
                 {
                     EnnemyBgInside.GetComponent<Image>().color = EnnemyBgColor;
                 }
-                if ((bool)OverEnemyAvatar)
+                if (OverEnemyAvatar)
                 {
                     OverEnemyAvatar.GetComponent<Image>().color = EnnemyBgColor;
                 }

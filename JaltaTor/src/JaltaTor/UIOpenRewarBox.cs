@@ -178,8 +178,7 @@ namespace JaltaTor
 
             if (boxReward.coinGained > 0)
             {
-                Vector3 pos = Vector2.zero;
-                pos = uiEconomy.coinPos;
+                Vector3 pos = uiEconomy.coinPos;
 
                 mySequence.InsertCallback(_totalTime, () =>
                 {
@@ -258,8 +257,7 @@ namespace JaltaTor
 
             if (boxReward.keyGained > 0)
             {
-                Vector3 pos = Vector2.zero;
-                pos = uiEconomy.keyPos;
+                Vector3 pos = uiEconomy.keyPos;
 
                 mySequence.InsertCallback(_totalTime, () =>
                 {

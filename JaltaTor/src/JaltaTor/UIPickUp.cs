@@ -95,7 +95,7 @@ namespace JaltaTor
             if(previousProgression + numberOfRaccoonDeath< totalProgressionOnQuest)
             {
                 
-                dailyQuestSlider.DOValue((float)(previousProgression + numberOfRaccoonDeath) / totalProgressionOnQuest,0.3f).Play();
+                dailyQuestSlider.DOValue((previousProgression + numberOfRaccoonDeath) / totalProgressionOnQuest,0.3f).Play();
                 dailyQuestText.text = "" + (previousProgression + numberOfRaccoonDeath) + "/" + totalProgressionOnQuest;
                 Singleton<GameManager>.Instance.IncRaccoonKilled(numberOfRaccoonDeath);
             }

@@ -70,7 +70,7 @@ namespace JaltaTor
 			{
 				// Deltas are divided by screen height so the threshold stays the same across
 				// resolutions.
-				sumDirX += (float)(_lastPosition[i] - _lastPosition[i - 1]) / Screen.height;
+				sumDirX += (_lastPosition[i] - _lastPosition[i - 1]) / Screen.height;
 			}
 			// Always divided by 5 whatever the sample count, so short drags give smaller averages;
 			// e.g. two samples 40 px apart on a 1000 px screen give 0.008.

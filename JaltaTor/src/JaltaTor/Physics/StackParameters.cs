@@ -354,9 +354,7 @@ namespace JaltaTor.Physics {
       box.transform.localPosition = new Vector2(x, y);
 
       var boxBehaviour = box.AddComponent<Box>();
-      boxBehaviour.settings = new PhysicObject();
-      // The fresh PhysicObject is overwritten at once; the box keeps the settings returned by
-      // GetABox.
+      // The box keeps the settings returned by GetABox.
       boxBehaviour.settings = newBox;
 
 			var prefab = GameObject.Instantiate<GameObject>(newBox.objectPrefab);
@@ -449,7 +447,6 @@ namespace JaltaTor.Physics {
 			root.transform.localScale = go.transform.localScale;
 
 			var newPhysicObject = root.AddComponent<T>();
-			newPhysicObject.settings = new PhysicObject();
 			// The replacement takes fresh settings looked up by type and index, not the old
 			// object's instance.
 			newPhysicObject.settings = _settings.GetPhysicObjectDetails(pob.settings.objectType, pob.settings.objectIndex);
@@ -542,7 +539,6 @@ namespace JaltaTor.Physics {
 
       var newBarel = new GameObject("Barrel");
       var barelBehaviour = newBarel.AddComponent<Barrel>();
-      barelBehaviour.settings = new PhysicObject();
       barelBehaviour.settings = barrelSettings;
 
 			// Barrels are parented to the stack root, not the row, so they are positioned
@@ -568,7 +564,6 @@ namespace JaltaTor.Physics {
 
       var newMine = new GameObject("Mine");
       var mineBehaviour = newMine.AddComponent<Mine>();
-      mineBehaviour.settings = new PhysicObject();
       mineBehaviour.settings = mineSettings;
 
 			newMine.transform.parent = _root.transform;
@@ -640,7 +635,7 @@ namespace JaltaTor.Physics {
         side = UnityEngine.Random.Range(0, 2) * 2 - 1;
 				// This overwrites the random scale with a plain flip of -1 or +1 on x, so the
 				// scale value above has no effect.
-				bonus.transform.localScale = new Vector2(side * 1, 1);
+				bonus.transform.localScale = new Vector2(side, 1);
 
         var mesh = GameObject.Instantiate<GameObject>(newbonus.objectPrefab);
         mesh.layer = layer;
@@ -650,13 +645,11 @@ namespace JaltaTor.Physics {
 
         if (type == PhysicalObjectType.TRASHBAG) {
           var tb = bonus.AddComponent<FlyingObject>();
-          tb.settings = new PhysicObject();
           tb.settings = newbonus;
 
         }
         else if (type == PhysicalObjectType.DIRT) {
           var ob = bonus.AddComponent<Dirt>();
-          ob.settings = new PhysicObject();
           ob.settings = newbonus;
         }
 
