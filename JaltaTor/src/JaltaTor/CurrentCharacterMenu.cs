@@ -29,7 +29,7 @@ namespace JaltaTor
             float height       = cam.orthographicSize;
             float width         = Screen.width / (float)Screen.height * height;
             Vector3 position    = new Vector3(0, transform.position.y, transform.position.z)
-                + Vector3.right * (width * -0.55f + Singleton<BuildingCarouselManager>.Instance._currentRegionIndex * 50)
+                + Vector3.right * (width * -0.55f + Singleton<BuildingCarouselManager>.Instance._currentRegionIndex * BuildingCarouselManager.regionOffset)
                 + transform.up * (height * -0.93f)
                 + transform.forward * 25;
             
