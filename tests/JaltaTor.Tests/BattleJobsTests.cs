@@ -21,9 +21,10 @@ using Object = UnityEngine.Object;
 
 namespace JaltaTor.Tests
 {
-	// The battle jobs (9-17 of JOBS.md) through the game's flow states. The battle scene, prefabs and data are
-	// not part of the code: each test builds them with the game's components and fields set as they would be;
-	// the game generates the arena and spawns the fighters from the data as FSMBattleReset does.
+	// The battle (aim, fire, impacts, rating, enemy turn, power-ups, pickups, win, defeat) through the game's
+	// flow states. The battle scene, prefabs and data are not part of the code: each test builds them with the
+	// game's components and fields set as they would be; the game generates the arena and spawns the fighters
+	// from the data as FSMBattleReset does.
 	public class BattleJobsTests
 	{
 		static string ThisFile([CallerFilePath] string path = null) => path;
@@ -349,7 +350,7 @@ namespace JaltaTor.Tests
 		static void HitHead(PlayableInstance target, float damage) => target.Hit(target.HeadCollider.GetComponent<Collider2D>(), damage, target.transform.position, 0f);
 
 		[Fact]
-		public void Job7_SetupAndResetBuildTheLevelsArenaInItsRegionScene()
+		public void SetupAndResetBuildTheLevelsArenaInItsRegionScene()
 		{
 			var terrain = BattleScene();
 			// The level: three enemies (the medium one of three terrains), one stack, a token that can buy "zed".
@@ -380,7 +381,7 @@ namespace JaltaTor.Tests
 			Put("vfx", "Sea_Vfx", Asset<ExplosionVfx>());
 			Put("powerups", "PowerUpDatabase", Asset<PowerUpDatabase>());
 
-			// The state the menu's Go button jumped to (job 6); the battle scene's flow: the setup, then the reset
+			// The state the menu's Go button jumped to; the battle scene's flow: the setup, then the reset
 			// route, whose gate for that state is the intro (another state would take the portal).
 			Game.NavigateInternal(StateMachineState.BATTLE_STARTUP);
 			var reset = ScriptableObject.CreateInstance<FSMBattleReset>();
@@ -407,7 +408,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job7_CoinsArePlacedWhenTheAimHelperAndMiddlePartMayNotShareATrajectory()
+		public void CoinsArePlacedWhenTheAimHelperAndMiddlePartMayNotShareATrajectory()
 		{
 			NewBattle();
 			// The flag left off, as the data comes: with one trajectory type the middle part has no other to take,
@@ -418,7 +419,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job8_IntrosPlayInTurnAndATouchSkipsTheEnemiesToTheTurn()
+		public void IntrosPlayInTurnAndATouchSkipsTheEnemiesToTheTurn()
 		{
 			var (player, enemy) = NewBattle();
 			var flow = Flow("Players>Enemy, Enemy>Enemies, Enemies>Turn, Enemies>Turn:1", S<FSMPlayersIntro>("Players"), S<FSMEnemyIntro>("Enemy", P.UIIntro),
@@ -443,7 +444,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job9_SwipeAimsAndTheFireAnimationLaunchesTheProjectile()
+		public void SwipeAimsAndTheFireAnimationLaunchesTheProjectile()
 		{
 			var (player, enemy) = NewBattle();
 			var flow = Flow("Control>Aiming, Aiming>Pending, Pending>Flight", S<FSMPlayerControl>("Control"), S<FSMPlayerAiming>("Aiming"),
@@ -471,7 +472,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job9_AVolleySendsEachBallOnItsShiftedAngle()
+		public void AVolleySendsEachBallOnItsShiftedAngle()
 		{
 			var (player, enemy) = NewBattle();
 			// A weapon of two balls, each 20 degrees above the one before, the next a frame later (rate 0).
@@ -486,7 +487,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job10_TapExplodesTheProjectileOverTheEnemyAndKillsIt()
+		public void TapExplodesTheProjectileOverTheEnemyAndKillsIt()
 		{
 			var (player, enemy) = NewBattle();
 			Set(player.CharacterData, "_tapAbility", Asset<ExplodeTapAbilityData>("{\"_damageFactor\":2,\"_splashRadiusFactor\":2}"));
@@ -511,7 +512,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job10_ATapWithNoSplashOverTheEnemyHurtsNoOneAndTheBallGoesBackToItsPool()
+		public void ATapWithNoSplashOverTheEnemyHurtsNoOneAndTheBallGoesBackToItsPool()
 		{
 			var (player, enemy) = NewBattle();
 			Set(player.CharacterData, "_tapAbility", Asset<ExplodeTapAbilityData>("{\"_splashRadiusFactor\":0}"));
@@ -557,7 +558,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job10_ABouncyBallBouncesOnTheGroundThenExplodes()
+		public void ABouncyBallBouncesOnTheGroundThenExplodes()
 		{
 			var (ball, landing, enemy) = Landing(Asset<BouncyImpactData>("{\"_bounceNumber\":1}"));
 			// Going on the way it came: a bounce, and it flies on.
@@ -572,7 +573,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job10_AStickyBallSticksWhereItLandsAndExplodesWhenItsFuseIsOut()
+		public void AStickyBallSticksWhereItLandsAndExplodesWhenItsFuseIsOut()
 		{
 			var (ball, landing, enemy) = Landing(Asset<StickyImpactData>("{\"_timeToActivate\":1}"));
 			Report(ball, "OnCollisionEnter2D", landing);
@@ -586,7 +587,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job10_AWheelBallRollsOnTheGroundThenExplodes()
+		public void AWheelBallRollsOnTheGroundThenExplodes()
 		{
 			var (ball, landing, enemy) = Landing(Asset<WheelImpactData>("{\"_distance\":2}"));
 			Vector3 at = ball.transform.position;
@@ -602,7 +603,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job10_AFighterDeepInTheSeaDrownsAndSwimsAway()
+		public void AFighterDeepInTheSeaDrownsAndSwimsAway()
 		{
 			var (player, enemy) = NewBattle();
 			var sea = Object.FindObjectOfType<JaltaTor.Terrain.Ground.Sea>().GetComponent<Collider2D>();
@@ -623,7 +624,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job10_OutOfTheFieldAFighterIsDestroyedAndABallGoesBackToItsPool()
+		public void OutOfTheFieldAFighterIsDestroyedAndABallGoesBackToItsPool()
 		{
 			var (player, enemy) = NewBattle();
 			var outOfField = Object.FindObjectOfType<DestructiveOutOfFieldTrigger>();
@@ -640,7 +641,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job11_ShotIsRatedAndItsCoinsCountForTheBattleAsTheRatingPlays()
+		public void ShotIsRatedAndItsCoinsCountForTheBattleAsTheRatingPlays()
 		{
 			var (player, enemy) = NewBattle();
 			var flow = Flow("Physics>Hub, Hub>Hit:1, Hit>Reward, Reward>Check, Check>Turn, Turn>Reward", S<FSMPlayerPhysics>("Physics"), S<FSMReactionHub>("Hub"),
@@ -667,7 +668,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job12_EnemyAimsAtThePlayersHeadAndShoots()
+		public void EnemyAimsAtThePlayersHeadAndShoots()
 		{
 			var (player, enemy) = NewBattle(Asset<PredefinedDataBrain>("{\"actions\":[{\"Hit\":1}]}"));
 			var flow = Flow("Control>Flight, Flight>Next", S<FSMEnemyControl>("Control"), S<FSMEnemyProjectile>("Flight"), ("Next", null));
@@ -685,7 +686,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job12_AfterAScriptedShotUsedOnceTheScriptGoesOnWithTheNextShot()
+		public void AfterAScriptedShotUsedOnceTheScriptGoesOnWithTheNextShot()
 		{
 			// The script: the body (2) once, then the head (1), then a miss (0).
 			var (player, enemy) = NewBattle(Asset<PredefinedDataBrain>("{\"actions\":[{\"Hit\":2,\"OnlyOnce\":true},{\"Hit\":1},{\"Hit\":0}]}"));
@@ -701,7 +702,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job11_AHeroNotHitTauntsAndItsReactionWaitsForTheTauntsEnd()
+		public void AHeroNotHitTauntsAndItsReactionWaitsForTheTauntsEnd()
 		{
 			var (player, enemy) = NewBattle();
 			// The hero's model taunts for 1 s; its states report themselves to the character, as the game's controller does.
@@ -720,7 +721,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job13_SwipeOnTheThumbnailLooksAtTheEnemiesAndBack()
+		public void SwipeOnTheThumbnailLooksAtTheEnemiesAndBack()
 		{
 			NewBattle();
 			var flow = Flow("Control>Look:1, Look>Control:P", S<FSMPlayerControl>("Control", P.UIThumbnail),
@@ -762,7 +763,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job14_TheRocketPlaysItsTimelineThenHitsTheEnemyForItsDamage()
+		public void TheRocketPlaysItsTimelineThenHitsTheEnemyForItsDamage()
 		{
 			var (player, enemy) = NewBattle();
 			// The rocket the menu grants: its controller, and the timeline (2 s) it plays with its groups and cameras.
@@ -797,7 +798,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job14_HealIsChosenOnlyWhenThePlayerIsHurtAndLaunched()
+		public void HealIsChosenOnlyWhenThePlayerIsHurtAndLaunched()
 		{
 			var (player, enemy) = NewBattle();
 			var button = PowerUp(PowerUpDatabase.EPowerUpName.HealPowerUp, Prefab("Heal").AddComponent<HealPowerUpController>());
@@ -833,7 +834,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job15_AnExplosionPicksUpTheCoinsAndTheTokenInReach()
+		public void AnExplosionPicksUpTheCoinsAndTheTokenInReach()
 		{
 			var (player, enemy) = NewBattle();
 			Set(player.CharacterData, "_tapAbility", Asset<ExplodeTapAbilityData>("{\"_splashRadiusFactor\":2}"));
@@ -870,7 +871,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job15_ACoinAndATokenArePickedUpOnceByTheBallEnteringTheirTriggers()
+		public void ACoinAndATokenArePickedUpOnceByTheBallEnteringTheirTriggers()
 		{
 			var (player, enemy) = NewBattle();
 			var coin = Singleton<ObjectSpawner>.Instance.Spawn(Pickup<FlyingCoin>("Coin").gameObject).GetComponent<FlyingCoin>();
@@ -892,7 +893,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job16_WinPaysTheBattleRewardsAndSavesThem()
+		public void WinPaysTheBattleRewardsAndSavesThem()
 		{
 			var (player, enemy) = NewBattle();
 			var flow = Flow("Check>Dance:Win, Dance>Win, Win>Reset", S<FSMCheckGameStatePlayer>("Check"), S<FSMDancing>("Dance"), S<FSMWin>("Win"), ("Reset", null));
@@ -922,7 +923,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job20_ABoxDroppedByAKilledEnemyIsStoredOnTheWin()
+		public void ABoxDroppedByAKilledEnemyIsStoredOnTheWin()
 		{
 			var (player, enemy) = NewBattle();
 			// Each kill may drop a rare box; the pick-up manager follows the enemies as FSMBattleSetup starts it.
@@ -945,7 +946,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job17_DefeatWithoutAnAdGoesOnToTheNextBattle()
+		public void DefeatWithoutAnAdGoesOnToTheNextBattle()
 		{
 			var (player, enemy) = NewBattle();
 			var flow = Flow("Check>Defeat:Lose, Defeat>Revive:1, Defeat>Reset", S<FSMCheckGameStatePlayer>("Check"),
@@ -970,7 +971,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job17_ACompletedVideoRevivesThePlayerAndGoesBackToTheTurn()
+		public void ACompletedVideoRevivesThePlayerAndGoesBackToTheTurn()
 		{
 			var (player, enemy) = NewBattle();
 			var flow = Flow("Check>Defeat:Lose, Defeat>Revive:1, Revive>Turn", S<FSMCheckGameStatePlayer>("Check"),
@@ -997,7 +998,7 @@ namespace JaltaTor.Tests
 		}
 	
 		[Fact]
-		public void Job32_TheBattlesStartAndEndReachTheSdkWithItsTurnsAndHits()
+		public void TheBattlesStartAndEndReachTheSdkWithItsTurnsAndHits()
 		{
 			var (player, enemy) = NewBattle();
 			var events = new List<string>();

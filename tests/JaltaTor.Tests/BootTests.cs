@@ -9,7 +9,7 @@ using Xunit;
 
 namespace JaltaTor.Tests
 {
-	// The boot (job 1) from the first scene the start opens, over the data files in JaltaTor/StreamingAssets.
+	// The boot from the first scene the start opens, over the data files in JaltaTor/StreamingAssets.
 	public class BootTests
 	{
 		static string ThisFile([CallerFilePath] string path = null) => path;

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace JaltaTor.Tests
 {
-	// Menu jobs (2-7), the box and level jobs (18-21) and the progression rules, over the boot data of
+	// The menu, the boxes, the level steps and the progression rules, over the boot data of
 	// JaltaTor/StreamingAssets; what those files cannot hold (object references) is made as the editor would.
 	public class MenuJobsTests : IDisposable
 	{
@@ -248,7 +248,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job02MenuSetupShowsThePanelsAndGrantsTheDefaults()
+		public void MenuSetupShowsThePanelsAndGrantsTheDefaults()
 		{
 			Start();
 			Player.NextInstantRewardBoxDate = DateTime.Now.AddHours(-1);
@@ -273,7 +273,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job03SwipeToAnUnlockedRegionSelectsIt()
+		public void SwipeToAnUnlockedRegionSelectsIt()
 		{
 			Start();
 			Player.UnlockRegion("desert");
@@ -287,7 +287,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job04LockedRegionIsBoughtWithKeysAndBringsItsCharacter()
+		public void LockedRegionIsBoughtWithKeysAndBringsItsCharacter()
 		{
 			Start();
 			var flow = MenuScene(typeof(UIRegionLocked));
@@ -304,7 +304,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job05CharacterIsBoughtWithCoinsThenSelected()
+		public void CharacterIsBoughtWithCoinsThenSelected()
 		{
 			Start();
 			var flow = MenuScene(typeof(UICharacterCarousel), typeof(UIEconomy));
@@ -324,7 +324,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job06GoButtonLoadsTheBattleScene()
+		public void GoButtonLoadsTheBattleScene()
 		{
 			Start();
 			MenuScene();
@@ -337,7 +337,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job18LevelStepAdvancesAfterItsBattleCount()
+		public void LevelStepAdvancesAfterItsBattleCount()
 		{
 			Start(Level(@"{""levelCompletion"":2,""_numberOfBattle"":1}"), Level(@"{""levelCompletion"":2,""_numberOfBattle"":1}"));
 			Battle();
@@ -359,7 +359,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job19FreeBoxOpensForItsCoinsAndTheNextOneCountsDown()
+		public void FreeBoxOpensForItsCoinsAndTheNextOneCountsDown()
 		{
 			Start();
 			Player.NextInstantRewardBoxDate = DateTime.Now.AddHours(-1);
@@ -387,7 +387,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job20BattleBoxIsTimedThenOpensForItsKeys()
+		public void BattleBoxIsTimedThenOpensForItsKeys()
 		{
 			Start();
 			// FSMWin stores the boxes the battle gave; only two fit.
@@ -418,7 +418,7 @@ namespace JaltaTor.Tests
 		}
 
 		[Fact]
-		public void Job21SoakBoxOpensAtItsCountAndWaitsSixHours()
+		public void SoakBoxOpensAtItsCountAndWaitsSixHours()
 		{
 			Start();
 			Panels(typeof(UISoakBox), typeof(UIOpenRewarBox));

@@ -16,8 +16,7 @@ using Xunit;
 
 namespace JaltaTor.Tests
 {
-	// Shop, builder, tutorial, settings, back/quit, debug menu, localization and A/B configuration
-	// (jobs 23-26, 30, 31, 33, 34), over the data files plus the assets each test builds.
+	// Shop, builder, tutorial, settings, back/quit, debug menu, localization and A/B configuration, over the data files plus the assets each test builds.
 	public class MetaJobsTests
 	{
 		const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;

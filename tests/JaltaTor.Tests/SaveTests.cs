@@ -8,7 +8,7 @@ using Xunit;
 
 namespace JaltaTor.Tests
 {
-	// The player's save (job 27) through DataManager and SaveController as the game makes them, and
+	// The player's save through DataManager and SaveController as the game makes them, and
 	// the flow's lookups of scenes and gates.
 	public class SaveTests
 	{
