@@ -97,7 +97,7 @@ namespace JaltaTor
 			/// Server only, because instantiation goes through NetworkServices.Spawn; clients get
 			/// null.
 			/// </summary>
-			public GameObject OnCreate(Vector3 pos, Quaternion rot) //On Create
+			public GameObject OnCreate(Vector3 pos, Quaternion rot)
 			{
 				if(!Singleton<NetworkServices>.Instance.isServer)
 					return null;
