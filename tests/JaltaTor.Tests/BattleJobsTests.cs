@@ -177,7 +177,9 @@ namespace JaltaTor.Tests
 			powerUps.powerUpButtons.buttonSprite = powerUps.powerUpButtons.gameObject.AddComponent<Image>();
 			Panel<UIPowerup>(db, P.UIPowerupFireButton);
 			var aiming = Panel<UISwingAimingLine>(db, P.UISwingAimingLine);
-			Rect("Ghost", aiming.transform);
+			var ghost = Rect("Ghost", aiming.transform);
+			Add<Image>(ghost, "Dot");
+			Add<Image>(ghost, "Dot");
 			Rect("Mask", Add<Image>(aiming.transform, "Arrow").transform);
 			Panel<UIPanel>(db, P.UISplashThem);
 			var intro = Panel<UIIntro>(db, P.UIIntro);
@@ -469,6 +471,10 @@ namespace JaltaTor.Tests
 			Assert.True(In(flow, "Flight"));
 			Projectile ball = Shots.refProjectiles.Single();
 			Assert.Equal(20f * controller.StoredStrength * Mathf.Cos(45f * Mathf.Deg2Rad), ball.Rigidbody.velocity.x, 3);
+			// The ghost line of the shot keeps its dots spaced along it by the strength.
+			var ghost = UIGameManager.Instance.GetPanel(P.UISwingAimingLine).transform.GetChild(0);
+			for (int i = 0; i < 2; i++)
+				Assert.Equal(2f * controller.StoredStrength * (150 + i), ((RectTransform)ghost.GetChild(i)).anchoredPosition.x, 3);
 		}
 
 		[Fact]

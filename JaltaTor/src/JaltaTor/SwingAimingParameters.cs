@@ -75,12 +75,10 @@ public class SwingAimingParameters : AimingParameters
             alpha = Mathf.Clamp(alpha, MINALPHA, MAXALPHA);
 
             Image im = point.GetComponent<Image>();
-            // Each dot is spaced along the local x axis by strength, but the next call moves it
-            // back onto the controller's screen point.
+            // Each dot is spaced along the ghost line's local x axis by strength; the line itself
+            // sits on the controller's screen point.
             rdt.anchoredPosition = new Vector2(2f * strength * (WEAPON_LENGTH + i * DOT_SEPARATION), 0f);
             im.color = new Color(1f, 1f, 1f, alpha);
-
-            MatchUIObjectToWorldPosition(_player.ControllerOrigin, rdt);
         }
 
 
